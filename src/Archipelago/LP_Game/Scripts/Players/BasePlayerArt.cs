@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.Players
+{
+    public abstract class BasePlayerArt : MonoBehaviour, IPlayerStateProcessor
+    {
+        public abstract PlayerStateObj ProcessState(PlayerStateObj inState);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Norvonor.LPEngine.Actions
+{
+	public class OpenPauseMenuAction : BaseAction
+	{
+		public override void DoAction()
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Norvonor.LPEngine.Colors
+{
+    public interface IKeyedColorProviderUser
+    {
+        void SetColor(KeyedColorProvider provider);
+    }
+}

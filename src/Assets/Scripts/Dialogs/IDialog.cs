@@ -1,0 +1,8 @@
+namespace Norvonor.LPEngine.Dialogs
+{
+    public interface IDialog
+    {
+        Line GetNextLine();
+        void OnDialogClose();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Norvonor.LPEngine.Dialogs
+{
+    public interface IDialogActionParser
+    {
+        void ParseActions(string[] actions, IDialogActionReceiver receiver);
+    }
+}

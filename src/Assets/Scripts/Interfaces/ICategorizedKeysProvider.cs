@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public interface ICategorizedKeysProvider
+{
+    Dictionary<string, List<string>> GetCategorizedKeys();
+}

@@ -1,0 +1,4 @@
+public interface IKeyed
+{
+    string Key { get; }
+}

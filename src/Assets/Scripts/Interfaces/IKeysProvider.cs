@@ -1,0 +1,4 @@
+public interface IKeysProvider
+{
+    string[] GetKeys();
+}

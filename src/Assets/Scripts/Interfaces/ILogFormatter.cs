@@ -1,0 +1,4 @@
+public interface ILogFormatter
+{
+    string FormatMessage(string inMessage);
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine
+{
+    public class KeyedGameObject : MonoBehaviour, IKeyed
+    {
+        [SerializeField]
+        private string _key;
+        public string Key => _key;
+    }
+}

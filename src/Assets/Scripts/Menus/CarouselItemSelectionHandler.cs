@@ -1,0 +1,10 @@
+using UnityEngine;
+using Norvonor.LPEngine.UI;
+
+namespace Norvonor.LPEngine.MVC
+{
+	public abstract class CarouselItemSelectionHandler: MonoBehaviour
+	{
+		public abstract void HandleSelection( CarouselItem selectedItem );
+	}
+}

@@ -1,0 +1,33 @@
+using Norvonor.LPEngine.Interactables;
+using TMPro;
+using UnityEngine;
+
+namespace Norvonor.LPEngine.UI
+{
+	/// <summary>
+	/// Defines a word writte on alignment override handler for output.
+	/// </summary>
+	public class WordWriteOnAlignmentArgs : MonoBehaviour, ITextDisplayHandlerArgsProvider
+	{
+		/// <summary>
+		/// The alignment.
+		/// </summary>
+		[SerializeField] TextAlignmentOptions _alignment;
+
+		/// <summary>
+		/// Alignment property.
+		/// </summary>
+		public TextAlignmentOptions Alignment => _alignment;
+
+		/// <inheritdoc />
+		public string GetArgs()
+		{
+			return "";
+		}
+
+		/// <summary>
+		/// OverrideTextDisplayKey property.
+		/// </summary>
+		public string OverrideTextDisplayKey => "WordWriteOn";
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class UiSoundManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BaseButtonPromptView : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

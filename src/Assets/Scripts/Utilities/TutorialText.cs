@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TutorialTextPopup : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

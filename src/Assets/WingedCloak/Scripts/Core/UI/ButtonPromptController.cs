@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.UI
+{
+	public abstract class BaseButtonPromptController : MonoBehaviour
+	{
+		
+	}
+	
+	public class ButtonPromptController : BaseButtonPromptController
+	{
+		
+	}
+}

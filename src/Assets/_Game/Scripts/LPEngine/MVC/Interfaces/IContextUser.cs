@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.MVC
+{
+    public interface IContextUser
+    {
+        void SetContext(BaseViewContext context);
+    }
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.Utilities
+{
+    public interface IWeighted
+    {
+
+        public int Weight { get; }
+
+    }
+
+}

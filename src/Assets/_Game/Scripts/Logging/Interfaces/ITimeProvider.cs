@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Norvonor.Logging
+{
+    public interface ITimeProvider
+    {
+        public string GetTimeStamp();
+    }
+
+
+
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.Highway
+{
+    public interface IPooledObject
+    {
+        void ReturnToPool();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.MVC
+{
+    public abstract class SelectableAudioProvider : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.Players
+{
+	public class PlayerAnimationControllerMirroredTurnaround : PlayerAnimationController
+	{
+		private Vector3 _flippedScale = new Vector3(-1f, 1f, 1f);
+
+		protected override void HandleTurnaround(PlayerStateObj obj)
+		{
+			base.HandleTurnaround(obj);
+			Vector3 vector = !_isFlipped || _inQuickTurn ? Vector3.one : _flippedScale;
+			transform.localScale = vector;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using Norvonor.LPEngine.Transitions;
+
+
+namespace Norvonor.LPEngine.Actions
+{
+    public class QuitGameAction : BaseAction
+    {
+        [SerializeField] private BaseTransitionArgs _transitionArgs;
+
+        public override void DoAction()
+        {
+            GameManager.GAME.SetPause(true, gameObject, "CONTEXT_PAUSE_LOCK");
+            GameManager.TransitionManager.RunTransition(_transitionArgs, true, null, null, OnTransitionComplete);
+        }
+
+        private void OnTransitionComplete()
+        {
+            Application.Quit();
+        }
+    }
+}

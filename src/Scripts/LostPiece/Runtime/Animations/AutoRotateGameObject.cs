@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.Animations
+{
+    public class AutoRotateGameObject : MonoBehaviour
+    {
+        [SerializeField] private float _rotationSpeed;
+        [SerializeField] private bool _localSpace = true;
+
+        private void Update()
+        {
+            var space = _localSpace ? transform.up : Vector3.up;
+            transform.Rotate(space, _rotationSpeed * Time.deltaTime);
+        }
+    }
+}

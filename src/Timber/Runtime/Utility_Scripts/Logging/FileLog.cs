@@ -1,0 +1,9 @@
+using Norvonor.LPEngine.Extensions;
+using UnityEngine;
+
+namespace Norvonor.Logging
+{
+    public class FileLog : ILog
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+namespace Norvonor.LPEngine.SceneState
+{
+    public class FloatSceneStateObjectParameter : SceneStateObjectParameter<float>
+    {
+        public SceneStateObjectParameter<float>.Comparisons Comparison;
+        
+        public override bool IsResolved(float withValue)
+        {
+            switch (Comparison)
+            {
+                case Comparisons.IsEqual:
+                    return Value == withValue;
+                case Comparisons.IsLess:
+                    return Value < withValue;
+                case Comparisons.IsGreater:
+                    return Value > withValue;
+                case Comparisons.IsLessOrEqual:
+                    return Value <= withValue;
+                case Comparisons.IsGreaterOrEqual:
+                    return Value >= withValue;
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using Norvonor.LPEngine.Actions;
+using Norvonor.LPEngine.Colors;
+using UnityEngine;
+
+namespace Norvonor.LPEngine.Options
+{
+    public class DialogueColorMappings : MonoBehaviour
+    {
+        [System.Serializable]
+        public class TwoColorMapping
+        {
+            public Color TextColor = Color.white;
+            public Color BgColor = Color.black;
+        }
+        
+        [Header("Array Item 0 is saved for default!")]
+        [SerializeField] private TwoColorMapping[] _mappings;
+        
+        public void ApplyMapping(int index)
+        {
+            if (index == 0)
+            {
+                if(SingletonMonoBehavior<ColorProviderManager>.Instance != null)
+                {
+                    SingletonMonoBehavior<ColorProviderManager>.Instance.UnlockColor(ColorKey.DialogBackground);
+                    SingletonMonoBehavior<ColorProviderManager>.Instance.UnlockColor(ColorKey.DialogText);
+
+                    var setColActions = FindObjectsOfType<SetKeyedColorAction>();
+
+                    foreach (var act in setColActions)
+                    {
+                        act.DoAction();
+                    }
+                }
+
+                return;
+            }
+            
+            var clampedIndex = Mathf.Clamp(index, 0, _mappings.Length - 1);
+            
+            var color = _mappings[clampedIndex];
+            
+            if(SingletonMonoBehavior<ColorProviderManager>.Instance != null)
+            {
+                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogBackground, color.BgColor);
+                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogText, color.TextColor);
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UI;
+using GameSettingsHandler = Norvonor.Options.GameSettingsHandler;
+
+namespace Norvonor.LPEngine.Options
+{
+    public class GetOption_Bool : BaseGetOption<bool>
+    {
+        [SerializeField] private OptionsManager.OptionKey _key;
+        
+        public override bool GetOptionValue()
+        {
+            return SingletonMonoBehavior<OptionsManager>.Instance != null && SingletonMonoBehavior<OptionsManager>.Instance.GetOptionValue_Bool(_key);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UI;
+using GameSettingsHandler = Norvonor.Options.GameSettingsHandler;
+
+namespace Norvonor.LPEngine.Options
+{
+    public class GetOption_Float : BaseGetOption<float>
+    {
+        [SerializeField] private OptionsManager.OptionKey _key;
+
+        public override float GetOptionValue()
+        {
+            return SingletonMonoBehavior<OptionsManager>.Instance != null
+                ? SingletonMonoBehavior<OptionsManager>.Instance.GetOptionValue_Float(_key)
+                : 0f;
+        }
+    }
+}
