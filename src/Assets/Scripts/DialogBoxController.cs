@@ -1,4 +1,3 @@
-using Tools.Scripts;
 using UnityEngine;
 
 namespace Norvonor.LPEngine.Dialogs

@@ -1,5 +1,4 @@
 using System;
-using Norvonor.Options;
 using UnityEngine;
 
 namespace Norvonor.LPEngine.Options

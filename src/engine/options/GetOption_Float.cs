@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using GameSettingsHandler = Norvonor.Options.GameSettingsHandler;
 
 namespace Norvonor.LPEngine.Options
 {

@@ -1,5 +1,4 @@
 using TMPro;
-using Tools.Scripts;
 using Norvonor.LPEngine.Transitions;
 using UnityEngine;
 using UnityEngine.UI;

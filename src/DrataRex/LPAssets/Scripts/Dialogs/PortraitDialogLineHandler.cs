@@ -3,7 +3,6 @@ using Norvonor.LPEngine.Transitions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Tools.Scripts;
 
 namespace Norvonor.LPEngine.Dialogs
 {

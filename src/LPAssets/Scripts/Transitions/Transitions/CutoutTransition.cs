@@ -1,4 +1,3 @@
-using Norvonor.Core.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 

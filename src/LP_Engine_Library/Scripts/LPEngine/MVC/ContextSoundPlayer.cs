@@ -14,6 +14,8 @@ namespace Norvonor.LPEngine.MVC
             Move,
             CarouselClick,
             CarouselSlide,
+            ScrollHorFast,
+            ScrollHorSlow,
         }
 
         [SerializeField] private ContextSound _selectSound;
@@ -21,6 +23,8 @@ namespace Norvonor.LPEngine.MVC
         [SerializeField] private ContextSound _backSound;
         [SerializeField] private ContextSound _carouelClick;
         [SerializeField] private ContextSound _carouselSlide;
+        [SerializeField] private ContextSound _scrollHorFast;
+        [SerializeField] private ContextSound _scrollHorSlow;
 
         private AudioSource _source;
 
@@ -52,6 +56,10 @@ namespace Norvonor.LPEngine.MVC
                     return _carouelClick;
                 case SoundKey.CarouselSlide:
                     return _carouselSlide;
+                case SoundKey.ScrollHorFast:
+                    return _scrollHorFast;
+                case SoundKey.ScrollHorSlow:
+                    return _scrollHorSlow;
                 default:
                     return null;
             }

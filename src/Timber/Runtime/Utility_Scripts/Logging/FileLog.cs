@@ -1,4 +1,3 @@
-using Norvonor.LPEngine.Extensions;
 using UnityEngine;
 
 namespace Norvonor.Logging

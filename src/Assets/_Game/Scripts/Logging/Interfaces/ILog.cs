@@ -1,0 +1,6 @@
+namespace Norvonor.Logging
+{
+    public interface ILog
+    {
+    }
+}
