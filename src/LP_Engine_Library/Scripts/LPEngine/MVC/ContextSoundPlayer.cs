@@ -23,8 +23,6 @@ namespace Norvonor.LPEngine.MVC
         [SerializeField] private ContextSound _backSound;
         [SerializeField] private ContextSound _carouelClick;
         [SerializeField] private ContextSound _carouselSlide;
-        [SerializeField] private ContextSound _scrollHorFast;
-        [SerializeField] private ContextSound _scrollHorSlow;
 
         private AudioSource _source;
 
@@ -55,11 +53,10 @@ namespace Norvonor.LPEngine.MVC
                 case SoundKey.CarouselClick:
                     return _carouelClick;
                 case SoundKey.CarouselSlide:
-                    return _carouselSlide;
                 case SoundKey.ScrollHorFast:
-                    return _scrollHorFast;
+                    return _carouselSlide;
                 case SoundKey.ScrollHorSlow:
-                    return _scrollHorSlow;
+                    return _carouelClick;
                 default:
                     return null;
             }
