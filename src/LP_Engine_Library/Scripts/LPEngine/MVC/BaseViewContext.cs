@@ -126,7 +126,7 @@ namespace Norvonor.LPEngine.MVC
             }
         }
 
-        public void EnterContext(Action onContextEntered)
+        public void EnterContext(Action onContextEntered = null)
         {
             _isOpen = true;
             _contextRoot.SetActive(true);
@@ -197,7 +197,7 @@ namespace Norvonor.LPEngine.MVC
             OpenView(_startView.Key, onViewOpened);
         }
 
-        public void OpenView(string viewKey, Action onViewOpened)
+        public void OpenView(string viewKey, Action onViewOpened = null)
         {
             if (_isOpeningView)
             {

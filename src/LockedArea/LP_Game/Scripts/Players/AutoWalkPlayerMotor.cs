@@ -38,7 +38,7 @@ namespace Norvonor.LPEngine.Players
                 }
                 
                 var direction = new Vector2(0f, 1f * _autowalkSpeed);
-                MovePlayer(direction, dontRotate: false, skipInputEval: true);
+                MovePlayer(direction, false, true);
             }
             else
             {

@@ -13,7 +13,7 @@ namespace Norvonor.LPEngine.Actions
 
     public abstract class IntAction : BaseAction<int> { }
 
-    public class FloatOptionSetterAction : BaseAction<float>
+    public class FloatOptionSetterAction : FloatAction
     {
         [SerializeField]
         private Options.OptionsManager.OptionKey _key;

@@ -25,9 +25,9 @@ namespace Norvonor.LPEngine.ObjectPooling
             }
         }
 
-        public ObjectPoolItem GetInstance()
+        public ObjectPoolItem<T> GetInstance()
         {
-            ObjectPoolItem item;
+            ObjectPoolItem<T> item;
             
             if(_idlePool.Count > 0)
             {

@@ -1,9 +1,0 @@
-using UnityEngine;
-
-namespace Norvonor.LPEngine.Highway
-{
-    public interface IPooledObject
-    {
-        void ReturnToPool();
-    }
-}
