@@ -29,6 +29,14 @@ namespace Norvonor.LPEngine.Utilities
             Init();
         }
 
+        void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.BackQuote))
+            {
+                ToggleActive();
+            }
+        }
+
         private void Init()
         {
             _commandParser = new CommandParser(new BaseCommandMappingsProvider());

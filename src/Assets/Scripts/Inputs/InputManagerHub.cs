@@ -38,6 +38,11 @@ namespace Norvonor.LPEngine.Inputs
 
 		private void Update()
 		{
+			if ( !_inputEnabled )
+			{
+				return;
+			}
+
 			if ( _currentStyle != InputStyles.Keyboard )
 			{
 				if ( _keyboard.CheckForAnyInput() )
@@ -59,6 +64,19 @@ namespace Norvonor.LPEngine.Inputs
 
 		public void DisableAllInput( bool isEnabled )
 		{
+			_inputEnabled = isEnabled;
+			if ( _inputEnabled )
+			{
+				SetInputStyle( _currentStyle );
+			}
+			else
+			{
+				if ( _deadInputManager == null )
+				{
+					_deadInputManager = gameObject.AddComponent<DeadInputManager>();
+				}
+				_activeInputManager = _deadInputManager;
+			}
 		}
 
 		private void SetInputStyle( InputStyles style )

@@ -29,6 +29,7 @@ namespace Norvonor.LPEngine.Interactables
         public void Init()
         {
             _displayHandlerDict = new Dictionary<string, UI.BaseTextDisplayHandler>();
+            _defaultTextDisplayHandler.Init();
 
             // Add the default key to the Dict
             _displayHandlerDict.Add(_defaultTextDisplayHandler.Key, _defaultTextDisplayHandler);

@@ -43,7 +43,15 @@ namespace Norvonor.LPEngine.SceneControllers
             else
             {
                 _activeScenes.AddRange(subScenes);
+                StartCoroutine(C_InitComplete(onInitComplete));
             }
+        }
+
+        private IEnumerator C_InitComplete(Action onInitComplete)
+        {
+            // wait a frame so GameManager finishes initializing its managers first
+            yield return null;
+            onInitComplete?.Invoke();
         }
 
         public override void LoadScenes(string mainScene, string[] subScenes, Action onAllScenesLoaded = null)

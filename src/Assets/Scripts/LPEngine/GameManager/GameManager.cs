@@ -138,6 +138,7 @@ namespace Norvonor.LPEngine
             if (GAME == null)
             {
                 GAME = this;
+                _ltf = new LogToFile(false);
                 gameObject.transform.SetParent(null);
                 DontDestroyOnLoad(gameObject);
                 SAVE = new SaveManager();

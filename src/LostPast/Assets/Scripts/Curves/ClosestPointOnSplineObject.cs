@@ -13,6 +13,7 @@ namespace Norvonor.LPEngine.Curves
         [SerializeField] float _nearAdjust = 0.3f;
 
         private float _t;
+        private Action _onTargetReached;
 
 
         public void SetTarget(Transform target)
@@ -25,6 +26,7 @@ namespace Norvonor.LPEngine.Curves
         public void SetTarget(Transform target, Action onTargetReached)
         {
             _closetTo = target;
+            _onTargetReached = onTargetReached;
             Vector3 closestPoint = _spline.GetClosestPointOnSpline(_closetTo.position, ref _t, _steps);
             transform.position = closestPoint;
         }
@@ -38,6 +40,10 @@ namespace Norvonor.LPEngine.Curves
 
             Vector3 closestPoint = _spline.GetClosestPointOnSpline(_closetTo.position, ref _t, _steps, _nearAdjust);
             transform.position = closestPoint;
+
+            Action onTargetReached = _onTargetReached;
+            _onTargetReached = null;
+            onTargetReached?.Invoke();
         }
     }
 }

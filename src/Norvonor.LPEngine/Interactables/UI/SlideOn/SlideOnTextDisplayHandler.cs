@@ -53,6 +53,7 @@ namespace Norvonor.LPEngine.Interactables
                 _activeColor = _defaultSlideOn.InteractionText.color;
             }
 
+            _defaultSlideOn.Init();
             InitializeArrangements();
             SetArrangement(_defaultSlideOn);
         }

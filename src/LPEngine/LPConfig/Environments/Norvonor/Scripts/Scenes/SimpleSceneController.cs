@@ -26,6 +26,14 @@ namespace Norvonor.LPEngine.SceneControllers
 			SceneManager.sceneUnloaded += SceneManagerOnSceneUnloaded;
 
 			RefreshActiveScenes();
+			StartCoroutine(C_InitComplete(onInitComplete));
+		}
+
+		private IEnumerator C_InitComplete(Action onInitComplete)
+		{
+			// wait a frame so GameManager finishes initializing its managers first
+			yield return null;
+			onInitComplete?.Invoke();
 		}
 
 		private void RefreshActiveScenes()
