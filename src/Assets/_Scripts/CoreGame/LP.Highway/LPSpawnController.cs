@@ -43,7 +43,7 @@ namespace Norvonor.LPEngine.Highway
         {
             _poolParent = new GameObject("POOL_PARENT");
             _poolParent.transform.SetParent(transform);
-            MoveGroup prefab = MoveGroup.Create(gameObject);
+            MoveGroup prefab = MoveGroup.Create(gameObject, true);
             _moveGroupPool = new ObjectPool<MoveGroup>(prefab, _poolParent.transform, 1);
 
             _objectPool = new MultiObjectPool(_poolParent.transform);

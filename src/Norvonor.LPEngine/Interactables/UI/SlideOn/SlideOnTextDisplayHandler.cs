@@ -150,7 +150,7 @@ namespace Norvonor.LPEngine.Interactables
                 } else
                 {
                     timer -= Time.deltaTime * _wordHideModifier;
-                    float percent = _wordDisplaySpeed - (timer / _wordDisplaySpeed);
+                    float percent = 1 - (timer / _wordDisplaySpeed);
                     Vector2 anchoredPosition = Vector2.Lerp(_goalPosition, _startPosition, percent);
                     _interactionText.rectTransform.anchoredPosition = anchoredPosition;
                     if (timer <= 0)

@@ -137,7 +137,7 @@ namespace Norvonor.LPEngine.SceneControllers
 			{
 				if (!_activeSubScenes.Contains(scene))
 				{
-					var operation = SceneManager.LoadSceneAsync(scene);
+					var operation = SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
 					if (operation != null)
 					{
 						while (!operation.isDone)
