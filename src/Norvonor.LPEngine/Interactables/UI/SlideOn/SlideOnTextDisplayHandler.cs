@@ -53,6 +53,7 @@ namespace Norvonor.LPEngine.Interactables
                 _activeColor = _defaultSlideOn.InteractionText.color;
             }
 
+            _defaultSlideOn.Init();
             InitializeArrangements();
             SetArrangement(_defaultSlideOn);
         }
@@ -149,7 +150,7 @@ namespace Norvonor.LPEngine.Interactables
                 } else
                 {
                     timer -= Time.deltaTime * _wordHideModifier;
-                    float percent = _wordDisplaySpeed - (timer / _wordDisplaySpeed);
+                    float percent = 1 - (timer / _wordDisplaySpeed);
                     Vector2 anchoredPosition = Vector2.Lerp(_goalPosition, _startPosition, percent);
                     _interactionText.rectTransform.anchoredPosition = anchoredPosition;
                     if (timer <= 0)
