@@ -1,0 +1,93 @@
+// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): Coroutine and the yield instructions
+// the game waits on.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour Owner;
+        internal readonly IEnumerator Routine;
+        internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
+        internal object Waiting;
+        internal float WaitUntilTime;
+        internal int StartedFrame;
+        internal bool Finished;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            Owner = owner;
+            Routine = routine;
+            Stack.Push(routine);
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float Seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            Seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current => null;
+
+        public bool MoveNext() => keepWaiting;
+
+        public void Reset()
+        {
+        }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => _predicate();
+    }
+
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private readonly float _until;
+
+        public WaitForSecondsRealtime(float seconds)
+        {
+            _until = Time.unscaledTime + seconds;
+        }
+
+        public override bool keepWaiting => Time.unscaledTime < _until;
+    }
+}
