@@ -56,7 +56,7 @@ namespace UnityEngine
 
         public bool activeSelf => _activeSelf;
 
-        public bool activeInHierarchy => !IsDestroyed && _activeSelf && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !IsDestroyed && _activeSelf && (_transform?.parent == null || _transform.parent.gameObject.activeInHierarchy);
 
         public int layer { get; set; }
 
