@@ -1,0 +1,26 @@
+// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): the host's part for the application: its
+// folders, the screen size, text assets and asset bundle contents.
+namespace UnityEngine
+{
+    public static partial class UnityHost
+    {
+        /// <summary>Sets Application.persistentDataPath (the folder is created if missing).</summary>
+        public static void SetPersistentDataPath(string path) => Application.SetPersistentDataPath(path);
+
+        /// <summary>Sets Application.dataPath; streamingAssetsPath is its StreamingAssets subfolder.</summary>
+        public static void SetDataPath(string path) => Application.SetDataPath(path);
+
+        /// <summary>Sets the size Screen.width and Screen.height report.</summary>
+        public static void SetScreenSize(int width, int height)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+
+        /// <summary>Makes a named TextAsset holding the given text.</summary>
+        public static TextAsset CreateTextAsset(string name, string text) => new TextAsset(text) { name = name };
+
+        /// <summary>Sets the assets (found by name) that the asset bundle file at the given path holds.</summary>
+        public static void RegisterAssetBundle(string path, params Object[] assets) => AssetBundle.Register(path, assets);
+    }
+}
