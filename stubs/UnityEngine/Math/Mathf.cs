@@ -34,6 +34,10 @@ namespace UnityEngine
             return Clamp(value, 0f, 1f);
         }
 
+        public static float Min(float a, float b) => a < b ? a : b;
+
+        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
+
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
