@@ -128,6 +128,7 @@ namespace UnityEngine
         {
             if (!isActiveAndEnabled)
             {
+                Debug.LogWarning("Can not play a disabled audio source");
                 return;
             }
             Settle();
@@ -183,6 +184,7 @@ namespace UnityEngine
             }
             if (!isActiveAndEnabled)
             {
+                Debug.LogWarning("Can not play a disabled audio source");
                 return;
             }
             Settle();

@@ -6,11 +6,10 @@ namespace UnityEngine
 {
     public enum CameraClearFlags
     {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Skybox,
+        SolidColor,
+        Depth,
+        Nothing
     }
 
     [Flags]
@@ -18,8 +17,7 @@ namespace UnityEngine
     {
         None = 0,
         Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4
+        DepthNormals = 2
     }
 
     public sealed class Camera : Behaviour
@@ -30,10 +28,6 @@ namespace UnityEngine
             Right,
             Mono
         }
-
-        // Screen size until Screen (Application/) is in: the pixel size of a camera without a target texture.
-        private static int ScreenWidth => 1920;
-        private static int ScreenHeight => 1080;
 
         [SerializeField] private float m_Depth;
         [SerializeField] private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
@@ -111,9 +105,9 @@ namespace UnityEngine
             set => m_DepthTextureMode = value;
         }
 
-        public int pixelWidth => m_TargetTexture != null ? m_TargetTexture.width : ScreenWidth;
+        public int pixelWidth => m_TargetTexture != null ? m_TargetTexture.width : Screen.width;
 
-        public int pixelHeight => m_TargetTexture != null ? m_TargetTexture.height : ScreenHeight;
+        public int pixelHeight => m_TargetTexture != null ? m_TargetTexture.height : Screen.height;
 
         /// <summary>Width over height: the pixel size's unless set.</summary>
         public float aspect
