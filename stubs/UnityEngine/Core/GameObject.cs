@@ -69,7 +69,7 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshFilter>().sharedMesh = Mesh.ForPrimitive(type);
             go.AddComponent<MeshRenderer>();
             switch (type)
             {

@@ -10,13 +10,11 @@ namespace UnityEngine
     internal static class Messages
     {
         private const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        private static readonly ConcurrentDictionary<(Type, string), MethodInfo> _methods = new ConcurrentDictionary<(Type, string), MethodInfo>();
-
-        internal static bool Has(Component target, string message) => Find(target.GetType(), message) != null;
+        private static readonly ConcurrentDictionary<(Type, string, Type), MethodInfo> _methods = new ConcurrentDictionary<(Type, string, Type), MethodInfo>();
 
         internal static void Send(Component target, string message, params object[] args)
         {
-            var method = Find(target.GetType(), message);
+            var method = Find(target.GetType(), message, args.Length == 1 ? args[0]?.GetType() : null);
             if (method == null)
             {
                 return;
@@ -36,13 +34,13 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo Find(Type type, string message)
+        private static MethodInfo Find(Type type, string message, Type argument)
         {
-            return _methods.GetOrAdd((type, message), key =>
+            return _methods.GetOrAdd((type, message, argument), key =>
             {
                 for (var t = key.Item1; t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
                 {
-                    var method = t.GetMethods(FLAGS).FirstOrDefault(m => m.Name == key.Item2 && m.GetParameters().Length <= 1);
+                    var method = t.GetMethods(FLAGS).FirstOrDefault(m => m.Name == key.Item2 && Accepts(m.GetParameters(), key.Item3));
                     if (method != null)
                     {
                         return method;
@@ -51,5 +49,8 @@ namespace UnityEngine
                 return null;
             });
         }
+
+        private static bool Accepts(ParameterInfo[] parameters, Type argument)
+            => parameters.Length == 0 || (parameters.Length == 1 && argument != null && parameters[0].ParameterType.IsAssignableFrom(argument));
     }
 }
