@@ -64,6 +64,9 @@ namespace UnityEngine
                 throw new ArgumentException("JSON parse error: " + e.Message, e);
             }
         }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+            => JsonConvert.PopulateObject(json, objectToOverwrite, _settings);
     }
 
     internal sealed class UnityFieldsResolver : DefaultContractResolver
