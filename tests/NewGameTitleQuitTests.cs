@@ -15,7 +15,7 @@ namespace Norvonor.LPEngine.Tests
         private static bool ContextLocked => GameManager.PAUSE.IsPaused(BaseViewContext.PAUSE_LOCK);
 
         /// <summary>A level under way: its scene loaded, music and ambience playing, some scene state set.</summary>
-        private static (GameObject music, GameObject ambience) PlayLevel(string level)
+        internal static (GameObject music, GameObject ambience) PlayLevel(string level)
         {
             SceneLoadingTests.Scenes(level, "Highway", "Entrance_BASE_LEVEL", "Entrance_CheckIn");
             GameManager.SCENE.LoadSubScenes(new[] { level });

@@ -1,7 +1,7 @@
 using System.IO;
 using Norvonor.LPEngine.Actions;
+using Norvonor.LPEngine.MVC;
 using Norvonor.LPEngine.SceneState;
-using Norvonor.LPEngine.Sounds;
 using UnityEngine;
 using Xunit;
 
@@ -52,14 +52,10 @@ namespace Norvonor.LPEngine.Tests
             Restart();
             Assert.Equal("3", GameManager.GAME.LoadValue("glowbones_setup"));
             Assert.True(ContinueFlag);
-            SceneLoadingTests.Scenes("Entrance_BASE_LEVEL", "Entrance_CheckIn");
-            var theme = Spawn("Theme", go => Add<MusicObject>(go, ("_key", "theme"), ("_clip", UnityHost.MakeAudioClip("theme", 60f))));
-            GameManager.MUSIC.PlayMusic("theme");
-            var wind = Spawn("Wind", go => go.AddComponent<AmbientAudioObject>().gameObject.AddComponent<AudioSource>());
-            Frames(1);
+            var (theme, wind) = NewGameTitleQuitTests.PlayLevel("Highway");
 
             SceneLoadingTests.Action<ContinueGameAction>().DoAction();
-            Assert.True(GameManager.PAUSE.IsPaused(Norvonor.LPEngine.MVC.BaseViewContext.PAUSE_LOCK));
+            Assert.True(GameManager.PAUSE.IsPaused(BaseViewContext.PAUSE_LOCK));
             Assert.True(GameManager.TransitionManager.IsInTransition);
             Run(0.6f);
             Assert.True(theme == null);
@@ -68,6 +64,7 @@ namespace Norvonor.LPEngine.Tests
 
             Assert.False(GameManager.PAUSE.IsPaused());
             Assert.Equal(new[] { "Boot", "Entrance_BASE_LEVEL", "Entrance_CheckIn" }, SceneLoadingTests.Loaded());
+            Assert.False(SceneStateManager.Instance.HasValue<bool>("door_open"));
             Assert.Equal(3, SceneStateManager.Instance.GetValue<int>("glowbones_setup"));
         }
 
