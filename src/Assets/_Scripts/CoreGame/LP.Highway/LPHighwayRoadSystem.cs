@@ -58,7 +58,7 @@ namespace Norvonor.LPEngine.Highway
             while (remainingDistance < _travelDistance)
             {
                 ObjectPoolItem<HighwayChunk> chunk = _pools.GetRandomSelection().GetInstance();
-                chunk.Value.TravelPosition = remainingDistance;
+                chunk.Value.TravelPosition = _travelDistance - remainingDistance;
                 remainingDistance += chunk.Value.ChunkLength;
 
                 if (lastAddedChunk != null)
