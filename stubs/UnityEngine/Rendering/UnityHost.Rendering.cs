@@ -1,4 +1,6 @@
 // Part of the plain stand-in for the Unity engine (stubs/UnityEngine): the host's part for rendering assets.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static partial class UnityHost
@@ -10,5 +12,8 @@ namespace UnityEngine
             sprite.name = name;
             return sprite;
         }
+
+        /// <summary>The file names of the screenshots asked for through ScreenCapture, in order.</summary>
+        public static IReadOnlyList<string> ScreenshotRequests => ScreenCapture.Requests;
     }
 }
