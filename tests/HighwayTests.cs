@@ -11,7 +11,41 @@ namespace Norvonor.LPEngine.Tests
         private const int GROUND_LAYER = 8;
 
         [Fact]
-        public void RoadChunksStreamEndToEndAndRecycle()
+        public void TheHighwaySceneStreamsRoadPropsAndDetails()
+        {
+            Boot();
+            HighwayRoadSystem road = null;
+            SpawnController spawner = null;
+            HighwayDetailLine line = null;
+            HighwayDetailBiomeItemProvider provider = null;
+            UnityHost.RegisterScene("Highway", () =>
+            {
+                road = Road(Chunk("Asphalt", 10f));
+                spawner = SpawnScene(Group((Template("Rock"), 1)));
+                provider = Provider(Biome("Pines", 1, 10f, Item(Template("Pine"), 2f)));
+                line = Line(provider, 20f);
+            });
+            var loaded = false;
+            GameManager.SCENE.LoadScenes("Highway", new string[0], () => loaded = true);
+            Run(2.5f);
+            Assert.True(loaded);
+            var chunks = road.GetComponentsInChildren<HighwayChunk>().Select(c => c.TravelPosition).OrderBy(t => t).ToArray();
+            Assert.InRange(chunks.Length, 3, 4);
+            Assert.All(chunks.Skip(1).Zip(chunks), p => Assert.Equal(10f, p.First - p.Second, 3));
+            var rocks = spawner.GetComponentsInChildren<MoveGroup>().SelectMany(g => g.GetComponentsInChildren<Transform>()).Where(t => t.name == "Rock").ToArray();
+            Assert.Equal(75, rocks.Length);
+            Assert.All(rocks, r => Assert.InRange(r.position.x, -5f, 35f));
+            var pines = line.transform.Find("SpawnLineParent").Cast<Transform>().Select(t => t.position.z).OrderBy(z => z).ToArray();
+            Assert.InRange(pines.Length, 9, 11);
+            Assert.All(pines.Skip(1).Zip(pines), p => Assert.InRange(p.First - p.Second, 1.8f, 2.2f));
+
+            Run(4f);
+            Assert.InRange(new[] { line.transform, provider.transform }.Sum(p => p.GetComponentsInChildren<Transform>(true).Count(t => t.name == "Pine")), 10, 12);
+            Assert.Empty(UnityHost.LoggedExceptions);
+        }
+
+        [Fact]
+        public void ChunksOfTwoLengthsJoinEndToEndAndAreReused()
         {
             Boot();
             var road = Road(Chunk("Straight", 10f), Chunk("Long", 15f));
@@ -35,14 +69,14 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
-        public void SpawnControllerFillsTheGroundGridMovesGroupsAndReturnsThem()
+        public void PropGroupsFillTheGroundGridByWeightMoveAndReturnToTheirPools()
         {
             Boot();
-            var rock = Template("Rock");
-            var controller = SpawnScene(Group(1, (rock, 1)));
+            var controller = SpawnScene(Group((Template("Tree"), 0), (Template("Rock"), 1)));
             var pool = controller.transform.Find("POOL_PARENT");
             var first = pool.GetComponentsInChildren<MoveGroup>().Single();
-            var rocks = first.GetComponentsInChildren<Transform>().Where(t => t.name == "Rock").ToArray();
+            var rocks = first.transform.Cast<Transform>().ToArray();
+            Assert.All(rocks, r => Assert.Equal("Rock", r.name));
             Assert.Equal(25, rocks.Length);
             Assert.All(rocks, r => Assert.Equal(0f, r.position.y, 3));
             Assert.Equal(25, rocks.Select(r => ((int)((r.position.x + 5f) / 2f), (int)((r.position.z + 5f) / 2f))).Distinct().Count());
@@ -62,44 +96,6 @@ namespace Norvonor.LPEngine.Tests
             var instances = pool.GetComponentsInChildren<Transform>(true).Count(t => t.name == "Rock");
             Run(3f);
             Assert.Equal(instances, pool.GetComponentsInChildren<Transform>(true).Count(t => t.name == "Rock"));
-            Assert.Empty(UnityHost.LoggedExceptions);
-        }
-
-        [Fact]
-        public void WeightedPicksNeverTakeAWeightlessItem()
-        {
-            Boot();
-            var controller = SpawnScene(Group(1, (Template("Rock"), 0), (Template("Tree"), 1)));
-            Run(2.5f);
-            var names = controller.GetComponentsInChildren<MoveGroup>().SelectMany(g => g.GetComponentsInChildren<Transform>())
-                .Where(t => t.GetComponent<MoveGroup>() == null).Select(t => t.name).ToArray();
-            Assert.Equal(75, names.Length);
-            Assert.All(names, n => Assert.Equal("Tree", n));
-        }
-
-        [Fact]
-        public void DetailLineStreamsBiomeItemsAlongTheLineAndReusesThem()
-        {
-            Boot();
-            var provider = Provider(Biome("Pines", 1, 10f, Item(Template("Pine"), 2f)));
-            var line = Spawn("Line", go =>
-            {
-                var start = new GameObject("Start").transform;
-                var end = new GameObject("End").transform;
-                end.position = new Vector3(0f, 0f, 20f);
-                Add<HighwayDetailLine>(go, ("BiomeItemProvider", provider), ("_localScaleRange", Vector2.one), ("_movementSpeed", 10f),
-                    ("_startPoint", start), ("_endPoint", end));
-            });
-            Run(3f);
-            var items = line.transform.Find("SpawnLineParent").Cast<Transform>().Select(t => t.position.z).OrderBy(z => z).ToArray();
-            Assert.InRange(items.Length, 9, 11);
-            for (var i = 1; i < items.Length; i++)
-            {
-                Assert.InRange(items[i] - items[i - 1], 1.8f, 2.2f);
-            }
-            var instances = Object.FindObjectsOfType<Transform>().Count(t => t.name == "Pine");
-            Run(4f);
-            Assert.InRange(Object.FindObjectsOfType<Transform>().Count(t => t.name == "Pine"), instances - 1, instances + 1);
             Assert.Empty(UnityHost.LoggedExceptions);
         }
 
@@ -153,30 +149,23 @@ namespace Norvonor.LPEngine.Tests
             var rock = Template("Rock");
             var area = Area();
             var parent = new GameObject("Temp").transform;
-            var tester = Spawn("Tester", go => Add<SpawnTester>(go, ("_group", Group(1, (rock, 1))), ("_area", area), ("_tempParent", parent)));
-            var tester2 = tester.GetComponent<SpawnTester>();
-            tester2.RefreshArea();
-            tester2.RefreshArea();
+            var tester = Spawn("Tester", go => Add<SpawnTester>(go, ("_group", Group((rock, 1))), ("_area", area), ("_tempParent", parent)))
+                .GetComponent<SpawnTester>();
+            tester.RefreshArea();
+            tester.RefreshArea();
             UnityHost.Step();
             Assert.Equal(25, parent.childCount);
             Assert.All(parent.Cast<Transform>(), t => Assert.Equal(0f, t.position.y, 3));
-            tester2.ClearArea();
+            tester.ClearArea();
             Assert.Equal(0, parent.childCount);
 
             var pines = Biome("Pines", 1, 1f, Item(Template("Pine"), 2f));
-            var line = Spawn("Line", go =>
-            {
-                var start = new GameObject("Start").transform;
-                var end = new GameObject("End").transform;
-                end.position = new Vector3(0f, 0f, 10f);
-                Add<HighwayDetailLine>(go, ("_localScaleRange", Vector2.one), ("_movementSpeed", 10f), ("_startPoint", start), ("_endPoint", end));
-            });
-            var debugger = Spawn("Debugger", go => Add<HighwayDetailLineDebugger>(go, ("_line", line.GetComponent<HighwayDetailLine>()), ("_biome", pines)))
+            var line = Line(null, 10f);
+            var debugger = Spawn("Debugger", go => Add<HighwayDetailLineDebugger>(go, ("_line", line), ("_biome", pines)))
                 .GetComponent<HighwayDetailLineDebugger>();
             debugger.DebugLine();
             debugger.DebugLine();
-            var z = debugger.transform.Cast<Transform>().Select(t => t.position.z).ToArray();
-            Assert.Equal(new[] { 9f, 7f, 5f, 3f, 1f }, z.Select(v => (float)System.Math.Round(v, 3)));
+            Assert.Equal(new[] { 9f, 7f, 5f, 3f, 1f }, debugger.transform.Cast<Transform>().Select(t => (float)System.Math.Round(t.position.z, 3)));
         }
 
         private static HighwayRoadSystem Road(params HighwayChunk[] chunks)
@@ -221,7 +210,7 @@ namespace Norvonor.LPEngine.Tests
                 ("_minimumSpacing", 2f), ("_groundLayer", GROUND_LAYER))).GetComponent<SpawnArea>();
         }
 
-        private static SpawnGroup Group(int weight, params (GameObject item, int weight)[] items)
+        private static SpawnGroup Group(params (GameObject item, int weight)[] items)
         {
             var spawnItems = items.Select(i =>
             {
@@ -231,7 +220,7 @@ namespace Norvonor.LPEngine.Tests
                 return item;
             }).ToArray();
             return Spawn("Group", go => Add<SpawnGroup>(go, ("_durationRange", Vector2.one * 100f), ("_densityRange", Vector2.one),
-                ("_weight", weight), ("_spawnableItems", spawnItems))).GetComponent<SpawnGroup>();
+                ("_spawnableItems", spawnItems))).GetComponent<SpawnGroup>();
         }
 
         private static SpawnController SpawnScene(params SpawnGroup[] groups)
@@ -246,6 +235,18 @@ namespace Norvonor.LPEngine.Tests
             }).GetComponent<SpawnController>();
         }
 
+        private static HighwayDetailLine Line(HighwayDetailBiomeItemProvider provider, float length)
+        {
+            return Spawn("Line", go =>
+            {
+                var start = new GameObject("Start").transform;
+                var end = new GameObject("End").transform;
+                end.position = new Vector3(0f, 0f, length);
+                Add<HighwayDetailLine>(go, ("BiomeItemProvider", provider), ("_localScaleRange", Vector2.one), ("_movementSpeed", 10f),
+                    ("_startPoint", start), ("_endPoint", end));
+            }).GetComponent<HighwayDetailLine>();
+        }
+
         private static HighwayDetailBiomeItemProvider Provider(params HighwayDetailBiome[] biomes)
             => Spawn("Provider", go => Add<HighwayDetailBiomeItemProvider>(go, ("_biomes", biomes))).GetComponent<HighwayDetailBiomeItemProvider>();
 
@@ -256,7 +257,7 @@ namespace Norvonor.LPEngine.Tests
                 .GetComponent<HighwayDetailBiome>();
         }
 
-        // A detail item whose bounds renderer is sized as the imported models are (a hundredth of the item's length).
+        // A detail item of the given length: GetSize reads its bounds renderer at a hundredth of the scale.
         private static HighwayDetailBiomeGroupItem Item(GameObject detail, float size)
         {
             var bounds = GameObject.CreatePrimitive(PrimitiveType.Cube);
