@@ -12,7 +12,11 @@ namespace Norvonor.LPEngine.Tests
     /// </summary>
     public static class PlayerRig
     {
-        public static PlayerAndCameraSingleton Build(Vector3 position, bool activate = true)
+        public static PlayerAndCameraSingleton Build(Vector3 position, bool activate = true) => Build<PlayerMotor>(position, activate);
+
+        /// <summary>A rig whose motor is a TMotor; setup adds parts to the player object before the rig wakes.</summary>
+        public static PlayerAndCameraSingleton Build<TMotor>(Vector3 position, bool activate = true, System.Action<GameObject> setup = null)
+            where TMotor : PlayerMotor
         {
             var rigObject = new GameObject("PlayerRig");
             rigObject.SetActive(false);
@@ -20,7 +24,7 @@ namespace Norvonor.LPEngine.Tests
             var controller = player.AddComponent<CharacterController>();
             var eye = Child("Eye", player.transform, new Vector3(0f, 1f, 0f));
             var interactor = Add<RayCastInteractor>(player, ("_castOrigin", eye.transform), ("_maxCastDistance", 2f));
-            var motor = Add<PlayerMotor>(player, ("_walkSpeed", 3f), ("_turnSpeed", 90f), ("_gravity", 9.8f),
+            var motor = Add<TMotor>(player, ("_walkSpeed", 3f), ("_turnSpeed", 90f), ("_gravity", 9.8f),
                 ("_interactor", (Interactor)interactor), ("_controller", controller));
             var art = Add<PlayerArt>(Child("Art", player.transform, position));
             Add<Player>(player, ("_motor", (BasePlayerMotor)motor), ("_art", art));
@@ -32,6 +36,7 @@ namespace Norvonor.LPEngine.Tests
                 ("_camera", camera), ("_moveInTarget", eye.transform), ("_turnSpeed", 5f), ("_followSpeed", 5f), ("_cameraMoveInSpeed", 5f));
             var rig = Add<PlayerAndCameraSingleton>(rigObject, ("_basePlayer", (BasePlayer)player.GetComponent<Player>()),
                 ("_baseCameraController", (BaseCameraController)cameraController));
+            setup?.Invoke(player);
             rigObject.SetActive(true);
             if (activate)
             {
