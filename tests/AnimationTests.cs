@@ -15,7 +15,6 @@ namespace Norvonor.LPEngine.Tests
         /// <summary>The active rig on a floor, its Art holding Turn/Model with an Animator and a T animation controller.</summary>
         public static T AnimatedRig<T>(Action<GameObject, T> setup = null) where T : BasePlayerAnimationController
         {
-            PlayerRig.Floor();
             T controller = null;
             PlayerRig.Build<PlayerMotor>(new Vector3(0f, 1f, 0f), setup: p =>
             {
@@ -46,6 +45,7 @@ namespace Norvonor.LPEngine.Tests
         public void TheAnimatorFollowsTheWalkAndTurnsAroundWalkingBack()
         {
             Boot();
+            PlayerRig.Floor();
             var controller = AnimatedRig<PlayerAnimationControllerMirroredTurnaround>();
             var animator = controller.GetComponent<Animator>();
             var turn = controller.transform.parent;
@@ -72,6 +72,7 @@ namespace Norvonor.LPEngine.Tests
         public void CartwheelsFailTheirMinimumThenFollowTheSkillCurveAndFireTheirAttemptEvents()
         {
             Boot();
+            PlayerRig.Floor();
             Probe failed = NewProbe(), thirdFail = NewProbe(), firstSuccess = NewProbe();
             var controller = AnimatedRig<CartwheelAmbientPlayerAnimationController>((p, c) => Add<CartwheelAmbientPlayerAnimationController>(c.gameObject,
                 ("_failTriggerName", "fail"), ("_successTriggerName", "success"), ("_failAnimationLength", 0.5f), ("_successAnimationLength", 0.5f),
@@ -107,6 +108,7 @@ namespace Norvonor.LPEngine.Tests
         public void AmbientAnimationsWaitForNoInteractableInReach()
         {
             Boot();
+            PlayerRig.Floor();
             LayerWeightAmbientPlayerAnimationController layer = null;
             var trigger = AnimatedRig<TriggerAmbientPlayerAnimationController>((p, c) =>
             {
