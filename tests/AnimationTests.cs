@@ -19,10 +19,7 @@ namespace Norvonor.LPEngine.Tests
             PlayerRig.Build<PlayerMotor>(new Vector3(0f, 1f, 0f), setup: p =>
             {
                 var art = p.transform.Find("Art");
-                var turn = new GameObject("Turn").transform;
-                turn.SetParent(art, false);
-                var model = new GameObject("Model");
-                model.transform.SetParent(turn, false);
+                var model = Child("Model", Child("Turn", art).transform);
                 controller = Add<T>(model, ("_artController", art.GetComponent<PlayerArt>()), ("_animator", model.AddComponent<Animator>()));
                 if (controller is WithAmbientPlayerAnimationController)
                 {
@@ -31,14 +28,6 @@ namespace Norvonor.LPEngine.Tests
                 setup?.Invoke(p, controller);
             });
             return controller;
-        }
-
-        private static void Press()
-        {
-            UnityHost.PressButton("Interact_Keyboard");
-            Frames(1);
-            UnityHost.ReleaseButton("Interact_Keyboard");
-            Frames(1);
         }
 
         [Fact]
@@ -139,7 +128,7 @@ namespace Norvonor.LPEngine.Tests
             Boot();
             var done = NewProbe();
             var prop = Spawn("Prop", go => go.AddComponent<Animation>().clip = UnityHost.MakeAnimationClip("open", 0.5f));
-            var play = Add<PlayAnimationWithCallbackAction>(new GameObject("Play"), ("_clip", prop.GetComponent<Animation>()), ("_onAnimationComplete", (BaseAction)done));
+            var play = Act<PlayAnimationWithCallbackAction>(("_clip", prop.GetComponent<Animation>()), ("_onAnimationComplete", (BaseAction)done));
             var animator = prop.AddComponent<Animator>();
             Add<SetAniParamBoolAction>(prop, ("_animator", animator), ("_parameterName", "open"), ("_value", true)).DoAction();
             Add<SetAniParamFloatAction>(prop, ("_animator", animator), ("_parameterName", "speed"), ("_value", 2f)).DoAction();

@@ -11,14 +11,6 @@ namespace Norvonor.LPEngine.Tests
 {
     public class BirdTests : World
     {
-        private static void Press(string button)
-        {
-            UnityHost.PressButton(button);
-            Frames(1);
-            UnityHost.ReleaseButton(button);
-            Frames(1);
-        }
-
         [Fact]
         public void InteractEntersBirdwatchingLookingAtABirdShowsItsInfoAndBackLeaves()
         {
@@ -31,15 +23,9 @@ namespace Norvonor.LPEngine.Tests
             TextMeshProUGUI prompt = null, info = null;
             var ambient = AnimationTests.AnimatedRig<BirdwatchingAmbientAnimationController>((p, c) =>
             {
-                var eye = new GameObject("EyeLine").transform;
-                eye.SetParent(p.transform, false);
-                eye.localPosition = new Vector3(0f, 0f, 5f);
-                view = new GameObject("Binoculars");
-                view.transform.SetParent(p.transform, false);
-                var turn = new GameObject("Turn").transform;
-                turn.SetParent(view.transform, false);
-                var tilt = new GameObject("Tilt").transform;
-                tilt.SetParent(turn, false);
+                view = Child("Binoculars", p.transform);
+                var turn = Child("Turn", view.transform).transform;
+                var tilt = Child("Tilt", turn).transform;
                 var ui = new GameObject("PromptUi");
                 prompt = ui.AddComponent<TextMeshProUGUI>();
                 info = new GameObject("Info").AddComponent<TextMeshProUGUI>();
@@ -48,11 +34,11 @@ namespace Norvonor.LPEngine.Tests
                     ("_turnAxis", turn), ("_tiltAxis", tilt), ("_turnSpeed", 90f), ("_tiltSpeed", 90f), ("_tiltRange", new Vector2(-30f, 30f)),
                     ("_promptShowAndHideElement", (ShowAndHideElement)Add<FadeOnRect>(ui, ("_elementRoot", ui), ("_canvasGroup", ui.AddComponent<CanvasGroup>()))),
                     ("_promptText", prompt), ("_onBirdwatchingEntered", (BaseAction)entered), ("_onBirdwatchingExited", (BaseAction)exited));
-                Add<BirdwatchingAmbientAnimationController>(c.gameObject, ("_eyeLineTarget", eye), ("_birdwatchingController", watching));
+                Add<BirdwatchingAmbientAnimationController>(c.gameObject, ("_eyeLineTarget", Child("EyeLine", p.transform, Vector3.forward * 5f).transform), ("_birdwatchingController", watching));
             });
             var rig = GameManager.PLAYER;
             Frames(130);
-            Press("Interact_Keyboard");
+            Press();
             Assert.True(GameManager.PAUSE.IsPaused());
             Frames(30);
             Assert.True(watching.IsBirdwatching && view.activeSelf && entered.Done == 1);
@@ -64,13 +50,13 @@ namespace Norvonor.LPEngine.Tests
             UnityHost.SetAxis("Horizontal_Keyboard", 0f);
             Frames(40);
             Assert.Equal(("A heron", true), (prompt.text, prompt.gameObject.activeSelf));
-            Press("Interact_Keyboard");
+            Press();
             Frames(40);
             Assert.StartsWith("Tall.<alpha=#00>", info.text); // the rest hidden
-            Press("Interact_Keyboard");
+            Press();
             Frames(40);
             Assert.StartsWith("Grey.<alpha=#00>", info.text);
-            Press("Interact_Keyboard");
+            Press();
             Frames(3);
             Assert.False(info.gameObject.activeSelf);
             Frames(60);

@@ -10,12 +10,6 @@ namespace Norvonor.LPEngine.Tests
 {
     public class InputTests : World
     {
-        private static int Nav()
-        {
-            GameManager.INPUT.GetMenuNav(out var direction);
-            return direction;
-        }
-
         [Fact]
         public void TheHubReadsTheDeviceLastUsedAndDisableAllInputSilencesIt()
         {
@@ -29,6 +23,13 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal((-0.5f, true), (input.GetHorizontal(), input.GetInteractDown()));
             UnityHost.Step();
             Assert.False(input.GetInteractDown());
+            input.SetInteractDelay(2);
+            UnityHost.ReleaseButton("Interact_Keyboard");
+            UnityHost.Step();
+            UnityHost.PressButton("Interact_Keyboard");
+            UnityHost.PressButton("Back_Keyboard");
+            UnityHost.Step();
+            Assert.Equal((false, false, true), (input.GetInteractDown(), input.GetBackButtonDown(), input.GetInteractDown()));
 
             UnityHost.SetAxis("Horizontal_Keyboard", 0f);
             var pad = UnityHost.ConnectGamepad();
@@ -118,19 +119,6 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
-        public void TheInteractDelaySwallowsThePressesOfItsFrames()
-        {
-            Boot();
-            GameManager.INPUT.SetInteractDelay(2);
-            UnityHost.PressButton("Interact_Keyboard");
-            UnityHost.PressButton("Back_Keyboard");
-            UnityHost.Step();
-            Assert.False(GameManager.INPUT.GetInteractDown());
-            Assert.False(GameManager.INPUT.GetBackButtonDown());
-            Assert.True(GameManager.INPUT.GetInteractDown());
-        }
-
-        [Fact]
         public void TouchDragsMoveTapsInteractAndTheOptionsSetTheDeadZone()
         {
             Boot();
@@ -162,6 +150,26 @@ namespace Norvonor.LPEngine.Tests
             UnityHost.ReleaseTouch(0);
             UnityHost.Step();
             Assert.True(touch.GetInteractDown());
+        }
+    
+        [Fact]
+        public void TheLegacyControllerTakesTheStrongerStickAndSwapsItsButtonsWhenInverted()
+        {
+            Boot();
+            var pad = Spawn("Pad", go => Add<ControllerInputManager>(go)).GetComponent<ControllerInputManager>();
+            UnityHost.SetAxis("Horizontal_Controller", 0.3f);
+            UnityHost.SetAxis("Horizontal2_Controller", -0.6f);
+            UnityHost.SetAxis("Vertical_Controller", 0.15f);
+            UnityHost.PressButton("Back_Controller");
+            UnityHost.PressButton("Interact_Controller_Swap");
+            UnityHost.Step();
+            Assert.Equal((-0.6f, -1f, 0f), (pad.GetHorizontal(), pad.GetHorizontalRaw(), pad.GetVerticalRaw()));
+            Assert.False(pad.GetInteractDown());
+            Assert.True(pad.GetDirectionalDoubleTap(out var direction)); // back held with a direction
+            Assert.Equal((int)BaseInputManager.NavDirections.Left, direction);
+            Assert.False(pad.GetDirectionalDoubleTap(out _));
+            Options.OptionsManager.Instance.SetOptionValue(Options.OptionsManager.OptionKey.InvertInputButtons, 1f);
+            Assert.Equal((0.3f, true), (pad.GetHorizontal(), pad.GetInteractDown()));
         }
     }
 }

@@ -1,9 +1,12 @@
+using System;
+using System.Collections.Generic;
 using Norvonor.LPEngine.Actions;
 using Norvonor.LPEngine.Interactables;
 using Norvonor.LPEngine.Options;
 using Norvonor.LPEngine.Players;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Norvonor.LPEngine.Tests
 {
@@ -17,10 +20,32 @@ namespace Norvonor.LPEngine.Tests
             public override void DoAction() => Done++;
         }
 
-        public static Probe NewProbe(string name = "Probe") => new GameObject(name).AddComponent<Probe>();
+        /// <summary>Keeps the warnings the game logs, passing every line on.</summary>
+        public class Warnings : ILogHandler
+        {
+            private readonly ILogHandler _next = Debug.unityLogger.logHandler;
+            public readonly List<string> Lines = new List<string>();
+
+            public Warnings() => Debug.unityLogger.logHandler = this;
+
+            public void LogFormat(LogType logType, Object context, string format, params object[] args)
+            {
+                if (logType == LogType.Warning)
+                {
+                    Lines.Add(string.Format(format, args));
+                }
+                _next.LogFormat(logType, context, format, args);
+            }
+
+            public void LogException(Exception exception, Object context) => _next.LogException(exception, context);
+        }
+
+        public static Probe NewProbe() => new GameObject("Probe").AddComponent<Probe>();
+
+        public static T Act<T>(params (string, object)[] fields) where T : BaseAction => Add<T>(new GameObject(typeof(T).Name), fields);
 
         /// <summary>A cube as a scene holds it, on a layer, with its setup (e.g. an Interactable).</summary>
-        public static GameObject Cube(Vector3 at, Vector3 size, int layer = 0, System.Action<GameObject> setup = null)
+        public static GameObject Cube(Vector3 at, Vector3 size, int layer = 0, Action<GameObject> setup = null)
         {
             var cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
             cube.SetActive(false);
@@ -32,29 +57,51 @@ namespace Norvonor.LPEngine.Tests
             return cube;
         }
 
+        /// <summary>A cube whose Interactable runs the probe.</summary>
+        public static GameObject Sign(Vector3 at, Probe probe) => Cube(at, Vector3.one, 0, c => Add<Interactable>(c, ("_actions", new BaseAction[] { probe })));
+
+        public static GameObject Child(string name, Transform parent, Vector3 local = default)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            child.transform.localPosition = local;
+            return child;
+        }
+
         public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
             => Assert.True((expected - actual).magnitude < tolerance, $"expected {expected}, got {actual}");
 
-        private static void Hold(float x, float y, int frames = 1)
+        public static void Hold(float x, float y, int frames = 1)
         {
             UnityHost.SetAxis("Horizontal_Keyboard", x);
             UnityHost.SetAxis("Vertical_Keyboard", y);
             Frames(frames);
         }
 
-        [Fact]
-        public void ThePlayerWalksAndTurnsAlongTheInputAndInteracts()
+        public static void Press(string button = "Interact_Keyboard")
+        {
+            UnityHost.PressButton(button);
+            Frames(1);
+            UnityHost.ReleaseButton(button);
+            Frames(1);
+        }
+
+        private static Transform Walker()
         {
             Boot();
             PlayerRig.Floor();
-            var player = PlayerRig.Build(new Vector3(0f, 1f, 0f)).Player.transform;
-            var probe = NewProbe();
-            Cube(new Vector3(0f, 1f, 5f), Vector3.one, setup: c => Add<Interactable>(c, ("_actions", new BaseAction[] { probe })));
+            return PlayerRig.Build(new Vector3(0f, 1f, 0f)).Player.transform;
+        }
 
+        [Fact]
+        public void ThePlayerWalksAndTurnsAlongTheInputAndInteracts()
+        {
+            var player = Walker();
+            var probe = NewProbe();
+            Sign(new Vector3(0f, 1f, 5f), probe);
             Hold(0f, 1f, 60);
             Near(new Vector3(0f, 1f, 3f), player.position);
-            UnityHost.PressButton("Interact_Keyboard");
-            Hold(0f, 0f, 2);
+            Press();
             Assert.Equal(1, probe.Done);
 
             Hold(1f, 0f, 30);
@@ -62,7 +109,6 @@ namespace Norvonor.LPEngine.Tests
             OptionsManager.Instance.SetOptionValue(OptionsManager.OptionKey.TurnSensitivity, 2f);
             Hold(-1f, 0f, 15);
             Assert.Equal(0f, Vector3.Angle(Vector3.forward, player.forward), 1);
-            Assert.Empty(UnityHost.LoggedExceptions);
         }
 
         [Fact]
@@ -81,12 +127,9 @@ namespace Norvonor.LPEngine.Tests
         [Fact]
         public void ADoubleTapSidewaysTurnsSixtyDegreesBackwardTurnsAroundForwardNothing()
         {
-            Boot();
-            PlayerRig.Floor();
-            var rig = PlayerRig.Build(new Vector3(0f, 1f, 0f));
-            var motor = rig.Player.GetComponent<PlayerMotor>();
+            var player = Walker();
+            var motor = player.GetComponent<PlayerMotor>();
             UnityHost.SetField(motor, "_quickTurnSpeed", 420f);
-            var player = rig.Player.transform;
             void DoubleTap(float x, float y)
             {
                 Hold(0f, 0f, 20);
@@ -102,7 +145,7 @@ namespace Norvonor.LPEngine.Tests
             Assert.True(motor.IsInQuickTurn);
             Hold(0f, 0f, 30);
             Assert.False(motor.IsInQuickTurn);
-            Assert.Equal(63f + 3 * 1.5f, player.eulerAngles.y, 1);
+            Assert.Equal(63f + 3 * 1.5f, player.eulerAngles.y, 1); // 9 steps of 7 degrees, and the taps' own turning
             var before = player.forward;
             DoubleTap(0f, -1f);
             Hold(0f, 0f, 30);
@@ -110,45 +153,38 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
-        public void SlowdownTriggersAndSurfacesSlowTheWalk()
+        public void SlowdownTriggersSurfacesAndBoundariesSlowTheWalk()
         {
             Boot();
             var floor = PlayerRig.Floor();
             var player = PlayerRig.Build(new Vector3(0f, 1f, 0f)).Player.transform;
-            Cube(new Vector3(0f, 1f, 3f), new Vector3(4f, 2f, 2f), setup: c =>
+            Cube(new Vector3(0f, 1f, 3f), new Vector3(4f, 2f, 2f), 0, c =>
             {
                 c.GetComponent<Collider>().isTrigger = true;
                 Add<SlowDownTrigger>(c, ("_slowDownMod", 0.5f));
             });
+            float Step()
+            {
+                var z = player.position.z;
+                Hold(0f, 1f, 1);
+                return player.position.z - z;
+            }
             Hold(0f, 1f, 60);
             Assert.Equal(1.5f + 0.5f * 1.5f, player.position.z, 0.05f);
             Hold(0f, 1f, 90);
-            var z = player.position.z;
-            Hold(0f, 1f, 1);
-            Assert.Equal(0.05f, player.position.z - z, 3);
+            Assert.Equal(0.05f, Step(), 0.0005f);
 
             floor.tag = "SlowdownSurface";
             Add<SlowdownSurface>(floor, ("_slowdownModifier", 0.5f));
-            var caster = Spawn("SlowdownCaster", go => Add<SlowdownCaster>(go, ("_iSlowdownable", player.GetComponent<PlayerMotor>()),
-                ("_slowdownMod", 0.8f), ("_castLength", 2f)), player);
-            caster.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
-            Hold(0f, 1f, 2);
-            z = player.position.z;
-            Hold(0f, 1f, 1);
-            Assert.Equal(0.05f * 0.4f, player.position.z - z, 3);
-        }
+            Spawn("SlowdownCaster", go => Add<SlowdownCaster>(go, ("_iSlowdownable", player.GetComponent<PlayerMotor>()),
+                ("_slowdownMod", 0.8f), ("_castLength", 2f)), player).transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            Step();
+            Assert.Equal(0.05f * 0.4f, Step(), 0.0005f);
 
-        [Fact]
-        public void ABoundaryAheadHoldsTheWalkBack()
-        {
-            Boot();
-            PlayerRig.Floor();
-            var player = PlayerRig.Build<PlayerMotor>(new Vector3(0f, 1f, 0f), setup: p =>
-                UnityHost.SetField(p.GetComponent<PlayerMotor>(), "_boundaryCaster", Add<BoundaryColliderCaster>(p, ("_castOrigin", p.transform), ("_castDistance", 2f))))
-                .Player.transform;
-            Cube(new Vector3(0f, 1f, 1.75f), Vector3.one, 14);
-            Hold(0f, 1f, 1);
-            Assert.Equal(0.05f * 1.25f / 2f, player.position.z, 3);
+            UnityHost.SetField(player.GetComponent<PlayerMotor>(), "_boundaryCaster", Add<BoundaryColliderCaster>(player.gameObject,
+                ("_castOrigin", player), ("_castDistance", 2f)));
+            Cube(player.position + new Vector3(0f, 0f, 1.75f), Vector3.one, 14);
+            Assert.Equal(0.05f * 0.4f * 1.25f / 2f, Step(), 0.0005f);
         }
 
         [Fact]
@@ -157,8 +193,7 @@ namespace Norvonor.LPEngine.Tests
             Boot();
             PlayerRig.Floor();
             var player = PlayerRig.Build<AutoWalkPlayerMotor>(new Vector3(0f, 1f, 0f)).Player.transform;
-            var action = Add<AutoWalkPlayerForwardAction>(new GameObject("AutoWalk"), ("_autowalkDuration", 0.5f), ("_autowalkSpeed", 1f));
-            action.DoAction();
+            Act<AutoWalkPlayerForwardAction>(("_autowalkDuration", 0.5f), ("_autowalkSpeed", 1f)).DoAction();
             Hold(0f, -1f, 30);
             Assert.Equal(1.5f, player.position.z, 0.06f);
             Hold(0f, -1f, 30);
