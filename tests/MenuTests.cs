@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Norvonor.LPEngine.Actions;
 using Norvonor.LPEngine.MVC;
 using Norvonor.LPEngine.SceneState;
@@ -22,7 +23,12 @@ namespace Norvonor.LPEngine.Tests
             return (RectTransform)go.transform;
         }
 
-        protected static T Ui<T>(string name, Transform parent, params (string, object)[] fields) where T : Component => Add<T>(Ui(name, parent).gameObject, fields);
+        protected static T Ui<T>(string name, Transform parent, params (string, object)[] fields) where T : Component
+        {
+            T component = null;
+            UnityHost.Build(() => component = Add<T>(Ui(name, parent).gameObject, fields));
+            return component;
+        }
 
         /// <summary>A context under a menu root: its views are built by the callback into the context root.</summary>
         protected static BaseViewContext Context(System.Func<Transform, BaseView[]> views, params (string, object)[] fields)
@@ -59,7 +65,7 @@ namespace Norvonor.LPEngine.Tests
             var item = Ui(name, parent);
             var highlight = Ui("Highlight", item).gameObject;
             var effect = Add<GameobjectActiveSelectionEffectProvider>(item.gameObject, ("_selectionObject", highlight));
-            return Add<T>(item.gameObject, fields).With("_selectionEffectProvider", effect);
+            return Add<T>(item.gameObject, fields.Prepend(("_selectionEffectProvider", effect)).ToArray());
         }
 
         protected static void Link(BaseViewSelectable from, BaseViewSelectable up = null, BaseViewSelectable down = null)
