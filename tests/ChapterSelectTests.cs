@@ -12,14 +12,16 @@ namespace Norvonor.LPEngine.Tests
 {
     public class ChapterSelectTests : MenuWorld
     {
-        private static ChapterSelectCarouselItem Card(Transform parent, ChapterSelectCarouselItemHandler handler = null)
+        /// <summary>A carousel card of the boot scene's chapter list, with a button that hands the card to the handler.</summary>
+        private static ChapterSelectCarouselItem Card(ChapterSelectCarouselItemHandler handler = null)
         {
-            var card = Ui("Card", parent);
+            var card = Ui("Card");
             card.sizeDelta = new Vector2(200, 100);
             var root = Ui("Root", card);
             var item = Add<ChapterSelectCarouselItem>(card.gameObject, ("_data", Get(Get(GameManager.GAME, "_continueGameHelper"), "_chapterSelectData")), ("_root", root.gameObject),
                 ("_containerRect", card), ("_chapterImage", Ui<Image>("Image", root)), ("_chapterTitle", Ui<TextMeshProUGUI>("Title", root)), ("_scaleRoot", root), ("_fadeObj", Ui<CanvasGroup>("Fade", root)));
-            Ui<ChapterSelectButton>("Button", root, ("_item", item), ("_handler", handler), ("_button", Ui<Button>("Button", root)));
+            var button = Ui<Button>("Button", root);
+            Add<ChapterSelectButton>(button.gameObject, ("_item", item), ("_handler", handler), ("_button", button));
             return item;
         }
 
@@ -33,34 +35,29 @@ namespace Norvonor.LPEngine.Tests
         {
             Boot();
             CarouselUI carousel = null;
-            CarouselSelectable selectable = null;
-            var context = Context(root => new BaseView[]
+            BaseViewContext context = null;
+            Scene(() =>
             {
-                View("chapters", root, items =>
-                {
-                    var bounds = Ui("Bounds", items);
-                    bounds.sizeDelta = new Vector2(300, 100);
-                    carousel = Ui<CarouselUI>("Carousel", items, ("_itemTemplate", Card(items)), ("_containerBounds", bounds), ("_itemParent", Ui("Items", items)), ("_animationDuration", 0.5f));
-                    return new BaseViewSelectable[] { selectable = Item<CarouselSelectable>("Select", items, ("_carousel", carousel)) };
-                })
+                var bounds = Ui("Bounds");
+                bounds.sizeDelta = new Vector2(300, 100);
+                carousel = Ui<CarouselUI>("Carousel", null, ("_itemTemplate", Card()), ("_containerBounds", bounds), ("_itemParent", Ui("Items")), ("_animationDuration", 0.5f));
+                var select = Item<CarouselSelectable>("Select", ("_carousel", carousel));
+                context = Context(View("chapters", select));
+                select.With("_selectionHandler", Handler(context));
             });
-            UnityHost.SetField(selectable, "_selectionHandler", Handler(context));
-            UnityHost.SetField(context, "_contextSoundPlayer", Add<ContextSoundPlayer>(context.gameObject, ("_carouelClick", Sound("click", 0.05f)), ("_carouselSlide", Sound("slide", 1f))));
             context.EnterContext();
-            Frames(3);
+            Frames(2);
 
             Assert.Equal("Highway", Title(carousel));
-            Nav(3);
-            Assert.Equal("Highway", Title(carousel));
-            Assert.False(UiSource.isPlaying);
-            UnityHost.SetAxis("Horizontal_Keyboard", 1);
+            Assert.False(Nav(3));
+            Axes(1, 0);
             UnityHost.Step();
             Assert.True(UiSource.isPlaying);
             Run(0.3f);
             Assert.False(UiSource.isPlaying);
             Run(0.3f);
             Assert.True(UiSource.isPlaying);
-            UnityHost.SetAxis("Horizontal_Keyboard", 0);
+            Axes(0, 0);
             Run(1f);
             Assert.Equal("Check-in", Title(carousel));
             Nav(1);
@@ -70,7 +67,7 @@ namespace Norvonor.LPEngine.Tests
             Assert.True(GameManager.PAUSE.IsPaused(BaseViewContext.PAUSE_LOCK));
             Run(1f);
             Assert.True(SceneManager.GetSceneByName("Entrance_CheckIn").isLoaded);
-            Assert.False(context.transform.Find("ContextRoot").gameObject.activeSelf || GameManager.PAUSE.IsPaused());
+            Assert.False(Open(context) || GameManager.PAUSE.IsPaused());
             Assert.True(GameManager.IsComingFromChapterSelect());
         }
 
@@ -78,27 +75,26 @@ namespace Norvonor.LPEngine.Tests
         public void ASwipeSnapsTheTouchCarouselToACardWhoseButtonLoadsItsChapter()
         {
             Boot();
-            TouchCarouselUI carousel = null;
-            UnityHost.Build(() =>
+            ScrollRect scroll = null;
+            RectTransform content = null;
+            TextMeshProUGUI tip = null;
+            Scene(() =>
             {
                 var view = Ui("Viewport");
                 view.sizeDelta = new Vector2(300, 100);
-                var content = Ui("Content", view);
-                carousel = Ui<TouchCarouselUI>("Touch", view, ("_itemTemplate", Card(view, Handler())), ("_carouselItemParent", content), ("_minimumSnapVelocity", 1e9f), ("_anchorSnapSpeed", 10f),
-                    ("_scroll", Add<ScrollRect>(view.gameObject, ("m_Content", content), ("m_Vertical", false), ("m_Inertia", false))));
-                Ui<RandomStringText>("Tip", view, ("_text", Ui<TextMeshProUGUI>("Text", view)), ("_strings", new[] { "Rest", "Look up" }));
+                scroll = Add<ScrollRect>(view.gameObject, ("m_Content", content = Ui("Content", view)), ("m_Vertical", false), ("m_Inertia", false));
+                Ui<TouchCarouselUI>("Touch", null, ("_itemTemplate", Card(Handler())), ("_scroll", scroll), ("_carouselItemParent", content), ("_minimumSnapVelocity", 1e9f), ("_anchorSnapSpeed", 10f));
+                Ui<RandomStringText>("Tip", null, ("_text", tip = Ui<TextMeshProUGUI>("Text")), ("_strings", new[] { "Rest", "Look up" }));
             });
-            var scroll = carousel.GetComponentInParent<ScrollRect>();
-            Assert.Contains(scroll.transform.Find("Text").GetComponent<TextMeshProUGUI>().text, new[] { "Rest", "Look up" });
-            Frames(2);
+            Assert.Contains(tip.text, new[] { "Rest", "Look up" });
             Assert.Equal(0f, scroll.horizontalNormalizedPosition, 2);
 
-            UnityHost.SetTouch(0, new Vector2(200, 50));
+            UnityHost.SetTouch(0, Vector2.zero);
             UnityHost.Drag(scroll.gameObject, new Vector2(200, 50), new Vector2(50, 50));
             UnityHost.ReleaseTouch(0);
             Run(1f);
             Assert.Equal(0.5f, scroll.horizontalNormalizedPosition, 2);
-            UnityHost.Click(scroll.transform.Find("Content").GetChild(1).Find("Root/Button").gameObject);
+            UnityHost.Click(content.GetChild(1).Find("Root/Button").gameObject);
             Run(1f);
             Assert.True(SceneManager.GetSceneByName("Entrance_BASE_LEVEL").isLoaded);
         }
@@ -109,8 +105,8 @@ namespace Norvonor.LPEngine.Tests
             Boot();
             var views = (BaseTutorialView[])Get(GameManager.TUTORIAL, "_tutorialViews");
             var prompt = Ui("Prompt", views[0].transform);
-            var fade = Ui<FadeOnRect>("Fade", prompt, ("_elementRoot", prompt.gameObject), ("_canvasGroup", Ui<CanvasGroup>("Group", prompt)), ("_showDuration", 0.5f), ("_hideDuration", 0.5f));
-            UnityHost.SetField(views[0], "_keyboardTutorialRoot", fade);
+            var fade = Ui<CanvasGroup>("Group", prompt);
+            UnityHost.SetField(views[0], "_keyboardTutorialRoot", Ui<FadeOnRect>("Fade", prompt, ("_elementRoot", prompt.gameObject), ("_canvasGroup", fade), ("_showDuration", 0.5f), ("_hideDuration", 0.5f)));
             var slide = views[1].transform.Find("Keyboard").GetComponent<RectTransform>();
             slide.sizeDelta = new Vector2(100, 50);
             GameManager.TUTORIAL.ClearActiveTutorial();
@@ -119,13 +115,13 @@ namespace Norvonor.LPEngine.Tests
             Action<ShowTutorialAction>(null, ("_tutorialKey", "movement")).DoAction();
             Action<ShowTutorialAction>(null, ("_tutorialKey", "turning_camera")).DoAction();
             Run(0.6f);
-            Assert.Equal(1f, prompt.GetComponentInChildren<CanvasGroup>().alpha);
-            UnityHost.SetAxis("Horizontal_Keyboard", 1);
+            Assert.Equal(1f, fade.alpha);
+            Axes(1, 0);
             Run(1.1f);
-            UnityHost.SetAxis("Horizontal_Keyboard", 0);
+            Axes(0, 0);
             Run(0.6f);
             Assert.False(prompt.gameObject.activeSelf);
-            Assert.Equal(0f, prompt.GetComponentInChildren<CanvasGroup>(true).alpha);
+            Assert.Equal(0f, fade.alpha);
             Run(1f);
             Assert.Equal(Vector2.zero, slide.anchoredPosition);
             Assert.True(slide.gameObject.activeSelf);

@@ -14,51 +14,58 @@ namespace Norvonor.LPEngine.Tests
 {
     public class OptionsTests : MenuWorld
     {
-        private static void Set(Key key, float value) => Action<FloatOptionSetterAction>(null, ("_key", key)).DoAction(value);
+        private static FloatOptionSetterAction Setter(Key key) => Action<FloatOptionSetterAction>(null, ("_key", key));
 
-        private static T Getter<T>(Key key, Transform parent) where T : BaseGetOption => Ui<T>(typeof(T).Name, parent, ("_key", key));
+        private static void Set(Key key, float value) => Setter(key).DoAction(value);
+
+        private static T Getter<T>(Key key) where T : BaseGetOption => Ui<T>(typeof(T).Name, null, ("_key", key));
 
         private static float Float(Key key) => OptionsManager.Instance.GetOptionValue_Float(key);
+
+        private static void Mappings(params DialogueColorMappings.TwoColorMapping[] mappings)
+            => UnityHost.SetField(GameManager.GAME.GetComponentInChildren<DialogueColorMappings>(), "_mappings", mappings);
 
         [Fact]
         public void AnOptionsMenuSetsStoresAndShowsTheValues()
         {
             Boot();
-            SliderSelectable music = null;
-            RectTransform[] marks = null;
-            var context = Context(root => new BaseView[]
+            Mappings(new(), new());
+            Slider slider = null;
+            GameObject on = null;
+            RectTransform mark = null;
+            var points = new RectTransform[3];
+            BaseViewContext context = null;
+            Scene(() =>
             {
-                View("options", root, items =>
+                for (var i = 0; i < 3; i++)
                 {
-                    music = Item<SliderSelectable>("Music", items, ("_slider", Ui<Slider>("Slider", items)), ("_slideSpeed", 0.05f),
-                        ("_onSelectedUpdated", Action<FloatOptionSetterAction>(items, ("_key", Key.MusicVolume))), ("GetOptionValue", Getter<GetOption_Float>(Key.MusicVolume, items)));
-                    marks = new[] { Ui("P0", items), Ui("P1", items), Ui("P2", items) };
-                    marks[2].position = Vector3.one;
-                    return new BaseViewSelectable[]
-                    {
-                        music,
-                        Item<ToggleSelectable>("Tutorials", items, ("_toggleObj", Ui("On", items).gameObject), ("GetOption", Getter<GetOption_Bool>(Key.Tutorials, items))),
-                        Item<PointArraySelectable>("Colors", items, ("_points", marks), ("_indicator", Ui("Mark", items)), ("GetOption", Getter<GetOption_Int>(Key.DialogueColorMapping, items)))
-                    };
-                })
+                    (points[i] = Ui("Point")).position = Vector3.right * i;
+                }
+                var music = Item<SliderSelectable>("Music", ("_slider", slider = Ui<Slider>("Slider")), ("_slideSpeed", 0.05f), ("_onSelectedUpdated", Setter(Key.MusicVolume)),
+                    ("GetOptionValue", Getter<GetOption_Float>(Key.MusicVolume)));
+                var colors = Item<PointArraySelectable>("Colors", ("_points", points), ("_indicator", mark = Ui("Mark")), ("GetOption", Getter<GetOption_Int>(Key.DialogueColorMapping)));
+                context = Context(View("options", colors, music, Item<ToggleSelectable>("Tutorials", ("_toggleObj", on = Ui("On").gameObject), ("GetOption", Getter<GetOption_Bool>(Key.Tutorials)))));
+                Link(colors, down: music);
             });
-            UnityHost.SetField(GameManager.GAME.GetComponentInChildren<DialogueColorMappings>(), "_mappings", new DialogueColorMappings.TwoColorMapping[] { new(), new() });
-            var items = music.transform.parent;
             context.EnterContext();
-            Frames(3);
-            Assert.Equal(1f, items.Find("Slider").GetComponent<Slider>().value);
-            Assert.True(items.Find("On").gameObject.activeSelf);
+            Frames(9);
+            Assert.Equal(1f, slider.value);
+            Assert.True(on.activeSelf);
+            Assert.Equal(points[0].position, mark.position);
+            Nav(1);
+            Assert.Equal(points[1].position, mark.position);
 
-            UnityHost.SetAxis("Horizontal_Keyboard", -1);
+            Nav(2);
+            Axes(-1, 0);
             Frames(5);
-            UnityHost.SetAxis("Horizontal_Keyboard", 0);
+            Axes(0, 0);
             Frames(1);
             Assert.Equal(0.75f, Float(Key.MusicVolume), 3);
             Assert.Equal(0.75f, GameManager.GAME.transform.Find("OverrideMusic").GetComponent<AudioSource>().volume, 3);
             Set(Key.Tutorials, 0);
             Set(Key.DialogueColorMapping, 2);
-            Assert.False(items.Find("On").gameObject.activeSelf);
-            Assert.Equal(marks[2].position, items.Find("Mark").position);
+            Assert.False(on.activeSelf);
+            Assert.Equal(points[2].position, mark.position);
         }
 
         [Fact]
@@ -87,10 +94,10 @@ namespace Norvonor.LPEngine.Tests
         {
             Boot();
             Run(1.1f);
-            var joystickRoot = Ui("Joystick", null).gameObject;
+            GameObject joystickRoot = null;
             VirtualJoystickController joystick = null;
-            UnityHost.Build(() => joystick = Ui<VirtualJoystickController>("JoystickController", null, ("_root", joystickRoot), ("_joystickBaseRoot", Ui("Base", null)), ("_joystickTopRoot", Ui("Top", null)),
-                ("_canvasCamera", Ui<Camera>("Camera", null))));
+            Scene(() => joystick = Ui<VirtualJoystickController>("Joystick", null, ("_root", joystickRoot = Ui("Root").gameObject), ("_joystickBaseRoot", Ui("Base")),
+                ("_joystickTopRoot", Ui("Top")), ("_canvasCamera", Ui<Camera>("Camera"))));
             Set(Key.MasterVolume, 0.5f);
             Set(Key.AmbientVolume, 0.4f);
             Set(Key.UiVolume, 0.3f);
@@ -102,14 +109,10 @@ namespace Norvonor.LPEngine.Tests
 
             Set(Key.Tutorials, 0f);
             Action<ShowTutorialAction>(null, ("_tutorialKey", "movement")).DoAction();
-            Frames(2);
             Assert.False(((GameObject)Get(GameManager.TUTORIAL, "_tutorialRoot")).activeSelf);
 
-            UnityHost.SetField(GameManager.GAME.GetComponentInChildren<DialogueColorMappings>(), "_mappings", new[]
-            {
-                new DialogueColorMappings.TwoColorMapping(), new DialogueColorMappings.TwoColorMapping { TextColor = Color.red, BgColor = Color.blue }
-            });
-            Action<SetKeyedColorAction>(null, ("_key", (object)ColorKey.DialogText), ("_color", Color.yellow));
+            Mappings(new(), new() { TextColor = Color.red, BgColor = Color.blue });
+            Action<SetKeyedColorAction>(null, ("_key", ColorKey.DialogText), ("_color", Color.yellow));
             Set(Key.DialogueColorMapping, 1f);
             Assert.Equal(Color.red, ColorProviderManager.Instance.GetColor(ColorKey.DialogText));
             Assert.Equal(Color.blue, ColorProviderManager.Instance.GetColor(ColorKey.DialogBackground));

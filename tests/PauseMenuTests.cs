@@ -2,24 +2,21 @@ using Norvonor.LPEngine.Actions;
 using Norvonor.LPEngine.MVC;
 using Norvonor.LPEngine.Transitions;
 using Norvonor.LPEngine.UI;
-using UnityEngine;
 using Xunit;
 
 namespace Norvonor.LPEngine.Tests
 {
     public class PauseMenuTests : MenuWorld
     {
-        private static bool Open(BaseViewContext pause) => pause.transform.Find("ContextRoot").gameObject.activeSelf;
-
         private static BaseViewContext PauseMenu()
         {
-            var pause = Context(root => new BaseView[] { View("pause", root, items => new BaseViewSelectable[0]) });
-            UnityHost.Build(() => Ui<PauseMenuController>("PauseMenu", null, ("_pauseContext", pause)));
+            BaseViewContext pause = null;
+            Scene(() => Ui<PauseMenuController>("PauseMenu", null, ("_pauseContext", pause = Context(View("pause")))));
             return pause;
         }
 
         [Fact]
-        public void TheStartButtonOpensAndClosesThePauseMenuAndPausesTheGame()
+        public void TheStartButtonAndTheActionsOpenAndCloseThePauseMenuAndPauseTheGame()
         {
             Boot();
             var pause = PauseMenu();
@@ -28,11 +25,10 @@ namespace Norvonor.LPEngine.Tests
             Assert.True(Open(pause));
             Assert.True(GameManager.PAUSE.IsPaused(PauseMenuController.PAUSE_MENU_PAUSE_LOCK));
             Tap(START);
-            Assert.False(Open(pause));
-            Assert.False(GameManager.PAUSE.IsPaused());
+            Assert.False(Open(pause) || GameManager.PAUSE.IsPaused());
             Action<OpenPauseMenuAction>(null).DoAction();
             Action<OpenPauseMenuAction>(null).DoAction();
-            Assert.True(Open(pause));
+            Assert.True(Open(pause) && GameManager.PAUSE.IsPaused());
             Action<TogglePauseMenuAction>(null).DoAction();
             Assert.False(Open(pause) || GameManager.PAUSE.IsPaused());
         }
@@ -42,7 +38,7 @@ namespace Norvonor.LPEngine.Tests
         {
             Boot();
             var pause = PauseMenu();
-            var suppression = Ui<PauseMenuSuppression>("NoPause", null);
+            var suppression = Ui<PauseMenuSuppression>("NoPause");
 
             Tap(START);
             Assert.False(Open(pause));

@@ -10,9 +10,9 @@ namespace Norvonor.LPEngine.Tests
     {
         private static UnityEvent Count(int[] counts, int slot)
         {
-            var e = new UnityEvent();
-            e.AddListener(() => counts[slot]++);
-            return e;
+            var onEvent = new UnityEvent();
+            onEvent.AddListener(() => counts[slot]++);
+            return onEvent;
         }
 
         [Fact]
@@ -48,8 +48,7 @@ namespace Norvonor.LPEngine.Tests
             Run(0.5f);
             UnityHost.PointerExit(button);
             Frames(2);
-            Assert.Equal(2, counts[0]);
-            Assert.Equal(1, counts[1]);
+            Assert.Equal(new[] { 2, 1 }, counts[..2]);
             Assert.InRange(counts[2], 15, 19);
             Assert.Equal(1, counts[3]);
         }
