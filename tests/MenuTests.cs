@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,14 +12,14 @@ using Xunit;
 
 namespace Norvonor.LPEngine.Tests
 {
-    /// <summary>Menus built in code as a scene holds them, the keyboard as the menus read it; no test may log an exception.</summary>
+    /// <summary>Menus built in code as a scene holds them, the keyboard as menus read it; no test may log an exception.</summary>
     public abstract class MenuWorld : World, System.IDisposable
     {
         protected const string INTERACT = "Interact_Keyboard", BACK = "Back_Keyboard", START = "Start_Keyboard";
 
         public void Dispose() => Assert.Empty(UnityHost.LoggedExceptions);
 
-        /// <summary>Builds scene objects (their Awake once all are built), then runs a frame for their Start.</summary>
+        /// <summary>Builds scene objects (Awake once all are built) and runs a frame for their Start.</summary>
         protected static void Scene(System.Action build)
         {
             UnityHost.Build(build);
@@ -41,15 +42,12 @@ namespace Norvonor.LPEngine.Tests
 
         protected static T Action<T>(Transform parent, params (string, object)[] fields) where T : Component => Ui<T>(typeof(T).Name, parent, fields);
 
-        /// <summary>A context holding the views, with short select / move / back / click sounds and a long slide sound.</summary>
+        /// <summary>A context of the views, with short select, move, back and click sounds and a long slide sound.</summary>
         protected static BaseViewContext Context(params BaseView[] views)
         {
             var menu = Ui("Menu");
             var root = Ui("ContextRoot", menu);
-            foreach (var view in views)
-            {
-                view.transform.SetParent(root, false);
-            }
+            Array.ForEach(views, view => view.transform.SetParent(root, false));
             var sounds = Add<ContextSoundPlayer>(menu.gameObject, ("_selectSound", Sound(0.02f)), ("_moveSelectionSound", Sound(0.02f)), ("_backSound", Sound(0.02f)),
                 ("_carouelClick", Sound(0.04f)), ("_carouselSlide", Sound(1f)));
             return Add<BaseViewContext>(menu.gameObject, ("_contextRoot", root.gameObject), ("_views", views), ("_startView", views[0]), ("_contextSoundPlayer", sounds));
@@ -60,10 +58,7 @@ namespace Norvonor.LPEngine.Tests
         {
             var view = Ui(key);
             var root = Ui("Root", view);
-            foreach (var item in items)
-            {
-                item.transform.SetParent(root, false);
-            }
+            Array.ForEach(items, item => item.transform.SetParent(root, false));
             var start = items.Length > 0 ? Add<StartSelectableProvider>(view.gameObject, ("_startSelectable", items[0])) : null;
             return Add<BasicView>(view.gameObject, ("_key", key), ("_root", root.gameObject), ("_startSelectableProvider", start));
         }
@@ -87,10 +82,10 @@ namespace Norvonor.LPEngine.Tests
 
         protected static AudioSource UiSource => BaseSoundManager.Instance.GetOneShotAudioSource(BaseSoundManager.OneShotAudioType.UI);
 
-        /// <summary>Presses a button for a frame, lets go and waits 3 frames; tells whether a UI sound started.</summary>
+        /// <summary>Presses a button for a frame, lets go, waits 3 frames; true when a UI sound started.</summary>
         protected static bool Tap(string button) => Input(() => UnityHost.PressButton(button), () => UnityHost.ReleaseButton(button));
 
-        /// <summary>Pushes the keyboard axes toward 0 up, 1 right, 2 down or 3 left as Tap does.</summary>
+        /// <summary>Pushes the keyboard toward 0 up, 1 right, 2 down or 3 left, as Tap does.</summary>
         protected static bool Nav(int direction) => Input(() => Axes(direction == 1 ? 1 : direction == 3 ? -1 : 0, direction == 0 ? 1 : direction == 2 ? -1 : 0), () => Axes(0, 0));
 
         protected static void Axes(float x, float y)
