@@ -43,7 +43,11 @@ namespace Norvonor.LPEngine.Example
             Add<SceneStateManager>(sceneState, ("_verifier", sceneState.GetComponent<SceneRequirementVerifier>()));
             Add<SoundManager>(Child("SoundManager", root.transform));
             Add<ColorProviderManager>(Child("Colors", root.transform), ("_defaultColorProvider", Add<KeyedColorProvider>(Child("DefaultColors", root.transform))));
-            var colorMappings = Add<DialogueColorMappings>(Child("DialogueColorMappings", root.transform));
+            var colorMappings = Add<DialogueColorMappings>(Child("DialogueColorMappings", root.transform), ("_mappings", new[]
+            {
+                new DialogueColorMappings.TwoColorMapping(),
+                new DialogueColorMappings.TwoColorMapping { TextColor = Color.black, BgColor = Color.white }
+            }));
 
             var input = Child("Input", root.transform);
             var inputHub = Add<InputManagerHub>(input,
