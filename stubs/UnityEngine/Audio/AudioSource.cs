@@ -192,6 +192,12 @@ namespace UnityEngine
             Settle();
         }
 
+        internal AudioClip[] PlayingOneShots()
+        {
+            Settle();
+            return _oneShots.ConvertAll(shot => shot.Clip).ToArray();
+        }
+
         // Brings the playback positions up to the current game time and ends what has finished.
         private void Settle()
         {

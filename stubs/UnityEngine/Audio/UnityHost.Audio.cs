@@ -5,5 +5,8 @@ namespace UnityEngine
     {
         /// <summary>Makes an AudioClip of the given name lasting the given number of seconds.</summary>
         public static AudioClip MakeAudioClip(string name, float lengthSeconds) => new AudioClip(name, lengthSeconds);
+
+        /// <summary>The clips of the one-shots the source is playing now, oldest first: what would be heard from it.</summary>
+        public static AudioClip[] PlayingOneShots(AudioSource source) => source.PlayingOneShots();
     }
 }
