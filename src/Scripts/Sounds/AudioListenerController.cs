@@ -76,7 +76,7 @@ namespace Norvonor.LPEngine.Sounds {
         }
         private IEnumerator C_TransitionVolume(float duration) {
             float timer = 0f;
-            float originalVolume = AudioListener.volume;
+            float originalVolume = _baseLevel;
 
             while (timer < duration) {
                 timer += Time.deltaTime;
