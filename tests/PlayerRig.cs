@@ -8,11 +8,12 @@ namespace Norvonor.LPEngine.Tests
 {
     /// <summary>
     /// A player rig as a scene holds one (PlayerAndCameraSingleton with Player, PlayerMotor, CharacterController,
-    /// RayCastInteractor and a CameraController), made the active player through SetActivePlayerAndCamera; and a floor.
+    /// RayCastInteractor and a CameraController, plus the parts a test adds to the player before the rig wakes), made the
+    /// active player through SetActivePlayerAndCamera; and a floor.
     /// </summary>
     public static class PlayerRig
     {
-        public static PlayerAndCameraSingleton Build(Vector3 position, bool activate = true)
+        public static PlayerAndCameraSingleton Build(Vector3 position, bool activate = true, System.Action<GameObject> parts = null)
         {
             var rigObject = new GameObject("PlayerRig");
             rigObject.SetActive(false);
@@ -32,6 +33,7 @@ namespace Norvonor.LPEngine.Tests
                 ("_camera", camera), ("_moveInTarget", eye.transform), ("_turnSpeed", 5f), ("_followSpeed", 5f), ("_cameraMoveInSpeed", 5f));
             var rig = Add<PlayerAndCameraSingleton>(rigObject, ("_basePlayer", (BasePlayer)player.GetComponent<Player>()),
                 ("_baseCameraController", (BaseCameraController)cameraController));
+            parts?.Invoke(player);
             rigObject.SetActive(true);
             if (activate)
             {
