@@ -1,0 +1,135 @@
+using System.Linq;
+using Norvonor.LPEngine.Actions;
+using Norvonor.LPEngine.Transitions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Types = Norvonor.LPEngine.Transitions.TransitionManager.TransitionTypes;
+
+namespace Norvonor.LPEngine.Tests
+{
+    public class TransitionTests : World
+    {
+        private static GameObject Root => (GameObject)Get(GameManager.TransitionManager, "_transtionRoot");
+
+        private static T Args<T>(params (string field, object value)[] fields) where T : Component
+        {
+            T args = null;
+            Spawn(typeof(T).Name, go => args = Add<T>(go, fields));
+            return args;
+        }
+
+        [Fact]
+        public void DoTransitionActionFadesOutAndInWithItsActionsAndPause()
+        {
+            Boot();
+            var sign = new GameObject("Sign");
+            var fadeArgs = Args<FadeTransitionArgs>(("_duration", 0.5f), ("PausePlayer", true));
+            BaseAction Toggle(bool state) => Args<SetGameObjectActiveStateAction>(("_overrideGameObject", sign), ("_setToActiveState", state));
+            var fadeOut = Args<DoTransitionAction>(("_transitionType", Types.Fade), ("_isTransitionOut", true), ("_baseTransitionArgs", (BaseTransitionArgs)fadeArgs),
+                ("_onTransitionBegin", new[] { Toggle(false) }), ("_onTransitionEnd", new[] { Toggle(true) }));
+            var fadeIn = Args<DoTransitionAction>(("_transitionType", Types.Fade), ("_baseTransitionArgs", (BaseTransitionArgs)fadeArgs));
+            var fade = GameManager.TransitionManager.GetComponentInChildren<FadeTransition>();
+            var image = (Image)Get(fade, "_image");
+
+            fadeOut.DoAction();
+            Assert.True(GameManager.TransitionManager.IsInTransition);
+            Assert.True(GameManager.PAUSE.IsPaused());
+            Assert.False(sign.activeSelf);
+            Run(0.25f);
+            Assert.InRange(image.color.a, 0.4f, 0.6f);
+            Run(0.3f);
+            Assert.Equal(1f, image.color.a);
+            Assert.True(image.gameObject.activeInHierarchy);
+            Assert.True(sign.activeSelf);
+            Assert.False(GameManager.PAUSE.IsPaused());
+            Assert.False(GameManager.TransitionManager.IsInTransition);
+
+            fadeIn.DoAction();
+            Run(0.6f);
+            Assert.Equal(0f, image.color.a);
+            Assert.False(image.gameObject.activeSelf);
+            Assert.False(Root.activeSelf);
+        }
+
+        [Theory]
+        [InlineData(Types.Cut)]
+        [InlineData(Types.Hotdog)]
+        [InlineData(Types.Cutout)]
+        public void EachTransitionCoversOverItsTimeAndRevealsAgain(Types type)
+        {
+            Boot();
+            BaseTransitionArgs args = type switch
+            {
+                Types.Cut => Args<CutTransitionArgs>(("CutDuration", 0.5f)),
+                Types.Hotdog => Args<HotdogTransitionArgs>(("_duration", 0.5f)),
+                _ => Args<CutoutTransitionArgs>(("_duration", 0.5f), ("MaxSize", 100f))
+            };
+            var transition = (BaseTransition)GameManager.TransitionManager.GetComponentsInChildren<BaseTransition>().First(t => t.GetTransitionType() == type);
+            var visual = transition.transform.Find("Visual").gameObject;
+            var panel = visual.GetComponentInChildren<Image>(true).rectTransform;
+            var finished = 0;
+
+            GameManager.TransitionManager.RunTransition(args, true, null, null, () => finished++);
+            Run(0.25f);
+            Assert.True(visual.activeInHierarchy);
+            var halfway = (panel.anchoredPosition, panel.sizeDelta);
+            Run(0.3f);
+            Assert.Equal(1, finished);
+            Assert.True(visual.activeInHierarchy);
+            Assert.True(Root.activeSelf);
+            if (type != Types.Cut)
+            {
+                Assert.NotEqual(halfway, (panel.anchoredPosition, panel.sizeDelta));
+            }
+
+            var revealed = GameManager.TransitionManager.RunTransition(args, false);
+            Run(0.25f);
+            Assert.True(visual.activeSelf);
+            Assert.False(revealed.IsFulfilled());
+            Run(0.3f);
+            Assert.True(revealed.IsFulfilled());
+            Assert.False(visual.activeSelf);
+            Assert.False(Root.activeSelf);
+        }
+
+        [Fact]
+        public void CutoutWithObjectFocusOpensOnTheFocusSeenByTheActiveCamera()
+        {
+            Boot();
+            var camera = PlayerRig.Build(Vector3.zero).Camera.Camera.transform;
+            var focus = new GameObject("Focus").transform;
+            focus.position = camera.position + camera.forward * 10f + camera.right * 3f;
+            var args = Args<CutoutTransitionWithObjectFocusArgs>(("_focus", focus));
+            var cutout = (RectTransform)((Image)Get(GameManager.TransitionManager.GetComponentInChildren<CutoutTransition>(), "_cutoutImage")).rectTransform;
+
+            GameManager.TransitionManager.RunTransition(args, true);
+            UnityHost.Step();
+            Assert.True(cutout.anchoredPosition.x > 5f);
+            Assert.Equal(0f, cutout.anchoredPosition.y, 2);
+        }
+
+        [Fact]
+        public void AnUnknownTypeFallsBackToInstantAndALaterRunClearsTheEarlier()
+        {
+            Boot();
+            var done = 0;
+            GameManager.TransitionManager.RunTransition(Types.None, null, true, null, null, () => done++);
+            UnityHost.Step();
+            Assert.Equal(1, done);
+            Assert.True(Root.activeSelf);
+
+            var hotdog = GameManager.TransitionManager.GetComponentInChildren<HotdogTransition>().transform.Find("Visual").gameObject;
+            GameManager.TransitionManager.RunTransition(Args<HotdogTransitionArgs>(("_duration", 1f)), true);
+            Run(0.3f);
+            Assert.True(hotdog.activeSelf);
+            GameManager.TransitionManager.RunTransition(Types.None, null, false, null, null, () => done++);
+            Assert.False(hotdog.activeSelf);
+            UnityHost.Step();
+            Assert.Equal(2, done);
+            Assert.False(Root.activeSelf);
+            Run(1f);
+            Assert.False(hotdog.activeSelf);
+        }
+    }
+}
