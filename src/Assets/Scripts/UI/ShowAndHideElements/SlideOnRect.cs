@@ -18,8 +18,8 @@ namespace Norvonor.LPEngine.UI
 
         public override void Init()
         {
+            _goalPosition = _isInitialized ? _goalPosition : _slideOnRect.anchoredPosition;
             _isInitialized = true;
-            _goalPosition = _slideOnRect.anchoredPosition;
             _startPosition = _goalPosition + _slideOnRect.sizeDelta * _showDirection;
             _slideOnRect.anchoredPosition = _startPosition;
             _slideOnRoot.SetActive(false);
