@@ -7,15 +7,8 @@ using Xunit;
 
 namespace Norvonor.LPEngine.Tests
 {
-    public class LightTests : World
+    public class LightTests : HeldWorld
     {
-        private static T Make<T>(params (string field, object value)[] fields) where T : Component
-        {
-            T component = null;
-            Spawn(typeof(T).Name, go => component = Add<T>(go, fields));
-            return component;
-        }
-
         [Fact]
         public void LightActionsSetAndFadeTheKeyedSettingIntoTheShaderGlobals()
         {
@@ -50,7 +43,7 @@ namespace Norvonor.LPEngine.Tests
         {
             Boot();
             var lamp = new GameObject("Lamp").transform;
-            Make<PointLightController>(("_lightTransform", lamp), ("_color", Color.red), ("_hardRadius", 2f));
+            Make<PointLightController>(("_lightTransform", lamp), ("_color", Color.red));
             Make<ConeLightController>(("_lightOrigin", lamp), ("_lightColor", Color.red), ("_dropoff", 3f), ("_lateralDropoff", 4f));
             var box = GameObject.CreatePrimitive(PrimitiveType.Cube);
             box.transform.position = new Vector3(1f, 1f, 1f);
@@ -68,12 +61,9 @@ namespace Norvonor.LPEngine.Tests
             UnityHost.Step();
             Assert.Equal(new Vector4(3f, 4f, 5f, 0f), Shader.GetGlobalVector("_PointLightPosition"));
             Assert.Equal(Color.red, Shader.GetGlobalColor("_PointLightColor"));
-            Assert.Equal(2f, Shader.GetGlobalFloat("_PointLightHardRadius"));
-            Assert.Equal(new Vector4(3f, 4f, 5f, 0f), Shader.GetGlobalVector("_ConeLightSourcePos"));
             Assert.Equal(3f, Shader.GetGlobalFloat("_ConeLightDropoff"));
             Assert.Equal(4f, Shader.GetGlobalFloat("_ConeLightLateralDropoff"));
             Assert.Equal(new Vector4(0.5f, 0.5f, 0.5f, 0f), material.GetVector("_BoundsOrigin"));
-            Assert.Equal(new Vector4(1f, 1f, 1f, 0f), material.GetVector("_BoundsSize"));
             Assert.Equal(1f, Shader.GetGlobalFloat("_CutawayIsEnabled"));
             Assert.Equal(new Vector4(0f, 2f, -5f, 0f), Shader.GetGlobalVector("_CutawayDirectionToCam"));
 

@@ -8,27 +8,20 @@ using Types = Norvonor.LPEngine.Transitions.TransitionManager.TransitionTypes;
 
 namespace Norvonor.LPEngine.Tests
 {
-    public class TransitionTests : World
+    public class TransitionTests : HeldWorld
     {
         private static GameObject Root => (GameObject)Get(GameManager.TransitionManager, "_transtionRoot");
-
-        private static T Args<T>(params (string field, object value)[] fields) where T : Component
-        {
-            T args = null;
-            Spawn(typeof(T).Name, go => args = Add<T>(go, fields));
-            return args;
-        }
 
         [Fact]
         public void DoTransitionActionFadesOutAndInWithItsActionsAndPause()
         {
             Boot();
             var sign = new GameObject("Sign");
-            var fadeArgs = Args<FadeTransitionArgs>(("_duration", 0.5f), ("PausePlayer", true));
-            BaseAction Toggle(bool state) => Args<SetGameObjectActiveStateAction>(("_overrideGameObject", sign), ("_setToActiveState", state));
-            var fadeOut = Args<DoTransitionAction>(("_transitionType", Types.Fade), ("_isTransitionOut", true), ("_baseTransitionArgs", (BaseTransitionArgs)fadeArgs),
+            var fadeArgs = Make<FadeTransitionArgs>(("_duration", 0.5f), ("PausePlayer", true));
+            BaseAction Toggle(bool state) => Make<SetGameObjectActiveStateAction>(("_overrideGameObject", sign), ("_setToActiveState", state));
+            var fadeOut = Make<DoTransitionAction>(("_transitionType", Types.Fade), ("_isTransitionOut", true), ("_baseTransitionArgs", (BaseTransitionArgs)fadeArgs),
                 ("_onTransitionBegin", new[] { Toggle(false) }), ("_onTransitionEnd", new[] { Toggle(true) }));
-            var fadeIn = Args<DoTransitionAction>(("_transitionType", Types.Fade), ("_baseTransitionArgs", (BaseTransitionArgs)fadeArgs));
+            var fadeIn = Make<DoTransitionAction>(("_transitionType", Types.Fade), ("_baseTransitionArgs", (BaseTransitionArgs)fadeArgs));
             var fade = GameManager.TransitionManager.GetComponentInChildren<FadeTransition>();
             var image = (Image)Get(fade, "_image");
 
@@ -59,14 +52,16 @@ namespace Norvonor.LPEngine.Tests
         public void EachTransitionCoversOverItsTimeAndRevealsAgain(Types type)
         {
             Boot();
+            var camera = PlayerRig.Build(Vector3.zero).Camera.Camera.transform;
+            var focus = new GameObject("Focus").transform;
+            focus.position = camera.position + camera.forward * 10f + camera.right * 3f;
             BaseTransitionArgs args = type switch
             {
-                Types.Cut => Args<CutTransitionArgs>(("CutDuration", 0.5f)),
-                Types.Hotdog => Args<HotdogTransitionArgs>(("_duration", 0.5f)),
-                _ => Args<CutoutTransitionArgs>(("_duration", 0.5f), ("MaxSize", 100f))
+                Types.Cut => Make<CutTransitionArgs>(("CutDuration", 0.5f)),
+                Types.Hotdog => Make<HotdogTransitionArgs>(("_duration", 0.5f)),
+                _ => Make<CutoutTransitionWithObjectFocusArgs>(("_duration", 0.5f), ("MaxSize", 100f), ("_focus", focus))
             };
-            var transition = (BaseTransition)GameManager.TransitionManager.GetComponentsInChildren<BaseTransition>().First(t => t.GetTransitionType() == type);
-            var visual = transition.transform.Find("Visual").gameObject;
+            var visual = GameManager.TransitionManager.GetComponentsInChildren<BaseTransition>().First(t => t.GetTransitionType() == type).transform.Find("Visual").gameObject;
             var panel = visual.GetComponentInChildren<Image>(true).rectTransform;
             var finished = 0;
 
@@ -76,37 +71,19 @@ namespace Norvonor.LPEngine.Tests
             var halfway = (panel.anchoredPosition, panel.sizeDelta);
             Run(0.3f);
             Assert.Equal(1, finished);
-            Assert.True(visual.activeInHierarchy);
-            Assert.True(Root.activeSelf);
-            if (type != Types.Cut)
+            Assert.True(visual.activeInHierarchy && Root.activeSelf);
+            Assert.True(type == Types.Cut || halfway != (panel.anchoredPosition, panel.sizeDelta));
+            if (type == Types.Cutout)
             {
-                Assert.NotEqual(halfway, (panel.anchoredPosition, panel.sizeDelta));
+                Assert.True(panel.anchoredPosition.x > 5f && Mathf.Abs(panel.anchoredPosition.y) < 0.01f);
             }
 
             var revealed = GameManager.TransitionManager.RunTransition(args, false);
             Run(0.25f);
-            Assert.True(visual.activeSelf);
-            Assert.False(revealed.IsFulfilled());
+            Assert.True(visual.activeSelf && !revealed.IsFulfilled());
             Run(0.3f);
             Assert.True(revealed.IsFulfilled());
-            Assert.False(visual.activeSelf);
-            Assert.False(Root.activeSelf);
-        }
-
-        [Fact]
-        public void CutoutWithObjectFocusOpensOnTheFocusSeenByTheActiveCamera()
-        {
-            Boot();
-            var camera = PlayerRig.Build(Vector3.zero).Camera.Camera.transform;
-            var focus = new GameObject("Focus").transform;
-            focus.position = camera.position + camera.forward * 10f + camera.right * 3f;
-            var args = Args<CutoutTransitionWithObjectFocusArgs>(("_focus", focus));
-            var cutout = (RectTransform)((Image)Get(GameManager.TransitionManager.GetComponentInChildren<CutoutTransition>(), "_cutoutImage")).rectTransform;
-
-            GameManager.TransitionManager.RunTransition(args, true);
-            UnityHost.Step();
-            Assert.True(cutout.anchoredPosition.x > 5f);
-            Assert.Equal(0f, cutout.anchoredPosition.y, 2);
+            Assert.False(visual.activeSelf || Root.activeSelf);
         }
 
         [Fact]
@@ -120,7 +97,7 @@ namespace Norvonor.LPEngine.Tests
             Assert.True(Root.activeSelf);
 
             var hotdog = GameManager.TransitionManager.GetComponentInChildren<HotdogTransition>().transform.Find("Visual").gameObject;
-            GameManager.TransitionManager.RunTransition(Args<HotdogTransitionArgs>(("_duration", 1f)), true);
+            GameManager.TransitionManager.RunTransition(Make<HotdogTransitionArgs>(("_duration", 1f)), true);
             Run(0.3f);
             Assert.True(hotdog.activeSelf);
             GameManager.TransitionManager.RunTransition(Types.None, null, false, null, null, () => done++);

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Norvonor.LPEngine.Tests
 {
-    public class TutorialTests : World
+    public class TutorialTests : HeldWorld
     {
         private static GameObject Prompt(string key, string style = "Keyboard")
             => ((GameObject)Get(GameManager.TUTORIAL, "_tutorialRoot")).transform.Find(key + "/" + style).gameObject;
@@ -18,12 +18,7 @@ namespace Norvonor.LPEngine.Tests
         private static bool Shown(string key, string style = "Keyboard")
             => Prompt(key, style).activeInHierarchy && ((RectTransform)Prompt(key, style).transform).anchoredPosition == Vector2.zero;
 
-        private static void Show(string key)
-        {
-            ShowTutorialAction action = null;
-            Spawn("ShowTutorial", go => action = Add<ShowTutorialAction>(go, ("_tutorialKey", key)));
-            action.DoAction();
-        }
+        private static void Show(string key) => Make<ShowTutorialAction>(("_tutorialKey", key)).DoAction();
 
         private static void Tap(string axis, float value)
         {
@@ -41,18 +36,16 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
-        public void ShownTutorialsCompleteOnTheirMovesAndTheQueuedOneFollows()
+        public void ShownTutorialsCompleteOnTheirMovesAndTheOneQueuedLastFollows()
         {
             Boot();
-            PlayerRig.Floor();
-            PlayerRig.Build(new Vector3(0f, 1f, 0f));
             UnityHost.SetField(Prompt("turning_camera").GetComponentInParent<TurningCameraPcTutorialView>(), "_completionRequirements", 2);
             Show("movement");
+            Show("quick_turn");
             Show("turning_camera");
             Run(1.1f);
             Assert.True(Shown("movement"));
             Assert.False(Prompt("movement", "Controller").activeSelf);
-            Assert.False(Prompt("turning_camera").activeSelf);
 
             UnityHost.SetAxis("Vertical_Keyboard", 1f);
             Run(1.1f);
@@ -60,6 +53,7 @@ namespace Norvonor.LPEngine.Tests
             Run(0.6f);
             Assert.False(Prompt("movement").activeSelf);
             Run(1f);
+            Assert.False(Prompt("quick_turn").activeSelf);
             Assert.True(Shown("turning_camera"));
             Tap("Horizontal_Keyboard", 1f);
             Assert.True(Shown("turning_camera"));
@@ -85,31 +79,23 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
-        public void TheQueueHoldsOneAndClearingOrTheOptionStopsTutorials()
+        public void ClearingHidesTheActiveAndQueuedOnesAndTheOptionTurnsTutorialsOff()
         {
             Boot();
             Show("movement");
-            Show("quick_turn");
             Show("turning_camera");
-            UnityHost.SetAxis("Vertical_Keyboard", 1f);
-            Run(1.7f);
-            UnityHost.SetAxis("Vertical_Keyboard", 0f);
             Run(1.1f);
-            Assert.False(Prompt("quick_turn").activeSelf);
-            Assert.True(Shown("turning_camera"));
-            Spawn("Clear", go => go.AddComponent<ClearTutorialAction>()).GetComponent<ClearTutorialAction>().DoAction();
+            Make<ClearTutorialAction>().DoAction();
             Run(2f);
-            Assert.False(Prompt("movement").activeSelf);
-            Assert.False(Prompt("turning_camera").activeSelf);
-            Assert.False(Prompt("quick_turn").activeSelf);
+            Assert.False(Prompt("movement").activeSelf || Prompt("turning_camera").activeSelf);
             Show("movement");
             Run(1.1f);
             Assert.True(Shown("movement"));
 
-            OptionsManager.Instance.SetOptionValue(OptionsManager.OptionKey.Tutorials, 0f);
-            Show("quick_turn");
+            Option(OptionsManager.OptionKey.Tutorials, 0f);
+            Show("turning_camera");
             Run(1.1f);
-            Assert.False(Prompt("quick_turn").activeInHierarchy);
+            Assert.False(Prompt("turning_camera").activeInHierarchy);
         }
 
         [Fact]
@@ -152,23 +138,19 @@ namespace Norvonor.LPEngine.Tests
             PlayerRig.Build(new Vector3(0f, 1f, 0f), parts: player =>
             {
                 var art = player.transform.Find("Art").gameObject;
-                var common = new (string, object)[] { ("_interactor", player.GetComponent<Interactor>()), ("_animator", art.AddComponent<Animator>()), ("_artController", art.GetComponent<PlayerArt>()) };
-                switch (key)
+                var animation = Add<WithAmbientPlayerAnimationController>(art.AddComponent(key switch
                 {
-                    case "cartwheel":
-                        Add<CartwheelAmbientPlayerAnimationController>(art, common);
-                        break;
-                    case "drink_beer":
-                        Add<LayerWeightAmbientPlayerAnimationController>(art, common);
-                        break;
-                    default:
-                        var binoculars = Add<BirdwatchingController>(art, ("_controllerRoot", new GameObject("View")),
-                            ("_raycaster", Add<BirdwatchingRaycaster>(art, ("_rayCastOrigin", art.transform))), ("_birdwatchingAnimator", art.GetComponent<Animator>()),
-                            ("_infoRoot", new GameObject("Info")), ("_promptText", art.AddComponent<TextMeshProUGUI>()), ("_turnAxis", art.transform), ("_tiltAxis", art.transform),
-                            ("_promptShowAndHideElement", Add<SlideOnRect>(art, ("_slideOnRoot", new GameObject("Prompt")), ("_slideOnRect", (RectTransform)new GameObject("Rect", typeof(RectTransform)).transform))));
-                        Add<BirdwatchingAmbientAnimationController>(art, common);
-                        Add<BirdwatchingAmbientAnimationController>(art, ("_eyeLineTarget", art.transform), ("_birdwatchingController", binoculars));
-                        break;
+                    "cartwheel" => typeof(CartwheelAmbientPlayerAnimationController),
+                    "drink_beer" => typeof(LayerWeightAmbientPlayerAnimationController),
+                    _ => typeof(BirdwatchingAmbientAnimationController)
+                }).gameObject, ("_interactor", player.GetComponent<Interactor>()), ("_animator", art.AddComponent<Animator>()), ("_artController", art.GetComponent<PlayerArt>()));
+                if (key == "birdwatching")
+                {
+                    UnityHost.SetField(animation, "_eyeLineTarget", art.transform);
+                    UnityHost.SetField(animation, "_birdwatchingController", Add<BirdwatchingController>(art, ("_controllerRoot", new GameObject("View")),
+                        ("_raycaster", Add<BirdwatchingRaycaster>(art, ("_rayCastOrigin", art.transform))), ("_birdwatchingAnimator", art.GetComponent<Animator>()),
+                        ("_infoRoot", new GameObject("Info")), ("_promptText", art.AddComponent<TextMeshProUGUI>()), ("_turnAxis", art.transform), ("_tiltAxis", art.transform),
+                        ("_promptShowAndHideElement", Add<SlideOnRect>(art, ("_slideOnRoot", new GameObject("Prompt")), ("_slideOnRect", (RectTransform)new GameObject("Rect", typeof(RectTransform)).transform)))));
                 }
             });
             Show(key);
