@@ -58,7 +58,8 @@ namespace Norvonor.LPEngine.Example
             var cameras = Add<CameraManager>(Child("Cameras", root.transform));
             var music = Add<MusicManager>(Child("Music", root.transform));
             var overrideMusic = Child("OverrideMusic", root.transform);
-            Add<MusicObject>(overrideMusic, ("_source", overrideMusic.AddComponent<AudioSource>()));
+            Add<MusicObject>(overrideMusic, ("_source", overrideMusic.AddComponent<AudioSource>()), ("_key", "override"),
+                ("_clip", UnityHost.MakeAudioClip("OverrideMusic", 60f)));
             UnityHost.SetField(music, "_overrideMusicObject", overrideMusic.GetComponent<MusicObject>());
 
             var listener = Child("AudioListener", root.transform);
@@ -167,9 +168,9 @@ namespace Norvonor.LPEngine.Example
         private static LightSettingController BuildLights(Transform parent)
         {
             var lights = Child("Lights", parent);
-            Add<LightColorSetting>(Child("Day", lights.transform), ("_key", "day"), ("_mainLightColor", Color.white), ("_skyColor", Color.blue));
+            var day = Add<LightColorSetting>(Child("Day", lights.transform), ("_key", "day"), ("_mainLightColor", Color.white), ("_skyColor", Color.blue));
             Add<LightColorSetting>(Child("Night", lights.transform), ("_key", "night"), ("_mainLightColor", Color.blue), ("_skyColor", Color.black));
-            return Add<LightSettingController>(lights);
+            return Add<LightSettingController>(lights, ("_activeLightColorSetting", day));
         }
 
         private static ContinueGameHelper BuildContinueGameHelper(Transform parent)
