@@ -89,14 +89,8 @@ namespace Norvonor.LPEngine.Tests
         [Fact]
         public void MusicAndAmbienceMultiplyWithTheMasterAndOverrideLevels()
         {
-            var radio = UnityHost.MakeAudioClip("radio", 30f);
-            UnityHost.RegisterScene(BootScene.SCENE_NAME, () =>
-            {
-                BootScene.Build();
-                UnityHost.SetField(Get(Object.FindObjectOfType<MusicManager>(), "_overrideMusicObject"), "_clip", radio);
-            });
-            SceneManager.LoadScene(BootScene.SCENE_NAME);
-            Frames(5);
+            Boot();
+            var radio = (AudioClip)Get(Get(GameManager.MUSIC, "_overrideMusicObject"), "_clip");
             Option(Key.MusicVolume, 0.5f);
             Option(Key.AmbientVolume, 0.5f);
             AudioSource wind = null;
