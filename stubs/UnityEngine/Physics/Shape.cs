@@ -85,7 +85,7 @@ namespace UnityEngine
             normal = Vector3.zero;
             var offset = o - ClosestOnSegment(o, A, B);
             var away = offset.magnitude;
-            if (away < radius)
+            if (away <= radius)
             {
                 // Started inside: a hit only when touching the surface and moving in.
                 if (away < radius - TOLERANCE || away < 1e-6f)
