@@ -47,6 +47,9 @@ namespace Norvonor.LPEngine.Tests
 
         protected static BaseAction[] Acts(params BaseAction[] actions) => actions;
 
+        protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
+            => Assert.True(Vector3.Distance(expected, actual) < tolerance, $"expected {expected}, got {actual}");
+
         protected static Tally Count() => new GameObject("Tally").AddComponent<Tally>();
 
         protected static T Find<T>(Component root, string path) where T : Component => root.transform.Find(path).GetComponent<T>();
