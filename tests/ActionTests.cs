@@ -48,8 +48,7 @@ namespace Norvonor.LPEngine.Tests
             Action<FollowPlayerWithSameOffsetAction>(("_objectToFollowPlayer", lantern.transform)).DoAction();
             Action<SaveThisGameObjectAction>(("_overrideObject", keep)).DoAction();
             Action<DestroyThisGameObjectAction>(("_overrideObjectToDestroy", target)).DoAction();
-            Assert.Equal(new[] { false, true, true, false, false, true, false }, things.Select(t => t.activeSelf));
-            Assert.True(crate.activeSelf);
+            Assert.Equal(new[] { false, true, true, false, false, true, false, true }, things.Append(crate).Select(t => t.activeSelf));
             Near(new Vector3(2f, 0f, 0f), crate.transform.position);
             Near(new Vector3(0f, 90f, 0f), keep.transform.eulerAngles);
             Frames(1);
@@ -61,8 +60,7 @@ namespace Norvonor.LPEngine.Tests
             Near(new Vector3(5f, 1f, 0f), lantern.transform.position);
             SceneManager.LoadScene("Elsewhere");
             Frames(2);
-            Assert.True(keep != null && lantern != null);
-            Assert.True(crate == null);
+            Assert.True(keep != null && lantern != null && crate == null);
         }
 
         [Fact]
@@ -139,7 +137,7 @@ namespace Norvonor.LPEngine.Tests
             var npc = Spawn("Npc", go => go.AddComponent<NpcMotor>());
             Action<MoveToRandomTransformAction>(("_objToMove", npc), ("_randomTransforms", spots.Select(s => s.transform).ToArray())).DoAction();
             var x = npc.transform.position.x;
-            Assert.Equal(5f, System.Math.Abs(x));
+            Assert.Equal(5f, Mathf.Abs(x));
             Action<NpcDoJump>(("_npc", npc.GetComponent<NpcMotor>())).DoAction();
             Action<LerpAction>(("_metersPerSecond", 2f), ("_lerpObj", cart), ("_goalObj", goal), ("_onLerpCompletedActions", Acts(arrived))).DoAction();
             Run(0.25f);

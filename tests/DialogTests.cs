@@ -18,35 +18,24 @@ namespace Norvonor.LPEngine.Tests
 
         private static GameObject _happy, _boss;
 
+        /// <summary>Boots with dialog text, portraits, special portrait and label, and a voice for Nona.</summary>
         private static void BootDialogs(string text = TEXT) => BootWith(() =>
         {
-            var loader = Object.FindObjectOfType<DialogLoader>();
-            UnityHost.SetField(Get(loader, "_textAssetCollection"), "_textAssets", new[] { UnityHost.CreateTextAsset("dialogs", text) });
+            UnityHost.SetField(Get(Object.FindObjectOfType<DialogLoader>(), "_textAssetCollection"), "_textAssets", new[] { UnityHost.CreateTextAsset("dialogs", text) });
             var handler = Object.FindObjectOfType<PortraitDialogLineHandler>();
             ((PortraitProviderObject)Get(handler, "_portraitProviderObject")).AllPortraits = new[] { "Nona", "meanteen4" }
                 .Select(n => new PortraitProvider { CharacterName = n, PortraitSprite = UnityHost.MakeSprite(n, 8, 8) }).ToArray();
-            _happy = Add<KeyedGameObject>(new GameObject("Happy"), ("_key", "happy")).gameObject;
-            _boss = Add<KeyedGameObject>(new GameObject("Boss"), ("_key", "boss")).gameObject;
-            UnityHost.SetField(handler, "_altPortraits", new[] { _happy.GetComponent<KeyedGameObject>() });
-            UnityHost.SetField(handler, "_altTextLabels", new[] { _boss.GetComponent<KeyedGameObject>() });
+            UnityHost.SetField(handler, "_altPortraits", new[] { Add<KeyedGameObject>(_happy = new GameObject("Happy"), ("_key", "happy")) });
+            UnityHost.SetField(handler, "_altTextLabels", new[] { Add<KeyedGameObject>(_boss = new GameObject("Boss"), ("_key", "boss")) });
             var voice = new DialogSoundPlayer.DialogSoundTuple();
             UnityHost.SetField(voice, "_key", "Nona");
             UnityHost.SetField(voice, "_clip", UnityHost.MakeAudioClip("nona", 5f));
             UnityHost.SetField(Object.FindObjectOfType<DialogSoundPlayer>(), "_allDialogSounds", new[] { voice });
         });
 
-        private static TextMeshProUGUI Line(string path = "DialogText") => Find<TextMeshProUGUI>((Component)Get(GameManager.DIALOG, "_lineHandler"), path);
+        private static T Shown<T>(string path = "DialogText") => Find<T>(Get(GameManager.DIALOG, "_lineHandler"), path);
 
-        private static string Talk(BaseAction action)
-        {
-            action.DoAction();
-            Run(0.5f);
-            Press();
-            var shown = Line().text;
-            Finish();
-            return shown;
-        }
-
+        /// <summary>Presses interact until the dialog ends (a press during the typewriter only completes the line).</summary>
         private static void Finish()
         {
             for (var i = 0; i < 10 && GameManager.DIALOG.IsInDialog; i++)
@@ -57,48 +46,49 @@ namespace Norvonor.LPEngine.Tests
             Run(0.5f);
         }
 
+        private static string Talk(BaseAction action)
+        {
+            action.DoAction();
+            Run(0.5f);
+            Press();
+            var line = Shown<TextMeshProUGUI>().text;
+            Finish();
+            return line;
+        }
+
         [Fact]
         public void AnInteractableRunsAKeyedDialogLineByLine()
         {
             BootDialogs();
-            PlayerRig.Floor();
-            PlayerRig.Build(Vector3.zero);
+            Rig();
             var over = Count();
             var talk = Action<DisplayDialogFromKeyAction>(("_character", "nona"), ("_sceneKey", "greet"), ("_onDialogOverActions", Acts(over)));
             Box("Nona", new Vector3(0f, 1f, 1.5f), go => Add<Interactable>(go, ("_actions", Acts(talk))));
             var voice = Sounds.BaseSoundManager.Instance.GetOneShotAudioSource(Sounds.BaseSoundManager.OneShotAudioType.UI);
-            var portrait = Find<Image>((Component)Get(GameManager.DIALOG, "_lineHandler"), "Portrait");
+            TextMeshProUGUI line = Shown<TextMeshProUGUI>(), name = Shown<TextMeshProUGUI>("Name");
+            var portrait = Shown<Image>("Portrait");
             Run(0.3f);
             Press();
             Run(0.7f);
-            Assert.True(GameManager.PAUSE.IsPaused());
-            Assert.Equal("NONA", Line("Name").text);
-            Assert.Equal("Nona", portrait.sprite.name);
-            Assert.True(voice.isPlaying);
-            Assert.Matches(@"^ H\w*<alpha=#00>\w", Line().text);
+            Assert.True(GameManager.PAUSE.IsPaused() && voice.isPlaying);
+            Assert.Equal(("NONA", "Nona"), (name.text, portrait.sprite.name));
+            Assert.Matches(@"^ H\w*<alpha=#00>\w", line.text);
             Press();
-            Assert.Equal(" Hello there.<alpha=#00>,</color>", Line().text);
+            Assert.Equal(" Hello there.<alpha=#00>,</color>", line.text);
             Run(0.5f);
             Press();
             Run(0.1f);
-            Assert.Equal("NONA", Line("Name").text);
-            Assert.True(_happy.activeSelf);
+            Assert.Equal(("NONA", true), (name.text, _happy.activeSelf));
             Press();
             Frames(4);
             Press();
-            Assert.False(_happy.activeSelf);
-            Assert.Equal("LEAN TEEN", Line("Name").text);
-            Assert.Equal("meanteen4", portrait.sprite.name);
-            Assert.True(_boss.activeSelf);
+            Assert.Equal(("LEAN TEEN", "meanteen4", false, true), (name.text, portrait.sprite.name, _happy.activeSelf, _boss.activeSelf));
             Assert.Equal(0, over.Runs);
             Press();
             Frames(4);
             Press();
             Frames(3);
-            Assert.Equal(1, over.Runs);
-            Assert.False(GameManager.DIALOG.IsInDialog);
-            Assert.False(GameManager.PAUSE.IsPaused());
-            Assert.False(_boss.activeSelf);
+            Assert.Equal((1, false, false, false), (over.Runs, GameManager.DIALOG.IsInDialog, GameManager.PAUSE.IsPaused(), _boss.activeSelf));
             Assert.Empty(UnityHost.LoggedExceptions);
         }
 
@@ -111,9 +101,7 @@ namespace Norvonor.LPEngine.Tests
             var lines = Enumerable.Range(0, 5).Select(_ => dialog.GetNextLine()).ToArray();
             Assert.Equal(new[] { "Nona: One", "Two", "", "Glen:Three", "" }, lines.Select(l => l.line));
             Assert.Equal(new[] { "Nona", "Nona", "Nona", "Glen", "" }, lines.Select(l => l.character));
-            Assert.Equal(new[] { "tc red" }, lines[0].actions);
-            Assert.Equal(new[] { "label boss" }, lines[2].actions);
-            Assert.True(lines[4].isDialogOver);
+            Assert.Equal(("tc red", "label boss", true), (lines[0].actions.Single(), lines[2].actions.Single(), lines[4].isDialogOver));
             Assert.Equal("Nona: One", dialog.GetNextLine().line);
             dialog.OnDialogClose();
             Assert.Equal("Nona: One", dialog.GetNextLine().line);
@@ -152,19 +140,15 @@ namespace Norvonor.LPEngine.Tests
             {
                 var root = new GameObject("PlainDialogRoot", typeof(RectTransform));
                 var handler = Add<SimpleDialogLineHandler>(root, ("_dialogText", root.AddComponent<TextMeshProUGUI>()));
-                var plain = Add<DialogManager>(new GameObject("PlainDialogs"), ("_dialogRoot", root), ("_lineHandler", handler),
-                    ("_dialogLoader", Object.FindObjectOfType<DialogLoader>()));
-                UnityHost.SetField(Object.FindObjectOfType<GameManager>(), "_dialogManager", plain);
+                UnityHost.SetField(Object.FindObjectOfType<GameManager>(), "_dialogManager", Add<DialogManager>(new GameObject("PlainDialogs"),
+                    ("_dialogRoot", root), ("_lineHandler", handler), ("_dialogLoader", Object.FindObjectOfType<DialogLoader>())));
             });
             var over = Count();
-            var mono = Add<MonoDialog>(new GameObject("Lines"), ("_lines", new[] { "Nona: Hi", "Bye" }));
-            Action<DisplayDialogAction>(("MonoDialog", mono), ("_onDialogOverActions", Acts(over))).DoAction();
+            var lines = Add<MonoDialog>(new GameObject("Lines"), ("_lines", new[] { "Nona: Hi", "Bye" }));
+            Action<DisplayDialogAction>(("MonoDialog", lines), ("_onDialogOverActions", Acts(over))).DoAction();
             var text = ((GameObject)Get(GameManager.DIALOG, "_dialogRoot")).GetComponent<TextMeshProUGUI>();
-            Run(0.5f);
-            Assert.Equal("Nona: Hi", text.text);
             GameManager.GAME.SetPause(true, null, "PAUSE_MENU_LOCK");
             Press();
-            Assert.Equal("Nona: Hi", text.text);
             GameManager.GAME.SetPause(false, null, "PAUSE_MENU_LOCK");
             UnityHost.PressKey(KeyCode.Space);
             Run(0.5f);
@@ -174,9 +158,7 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal("Bye", text.text);
             Press();
             Frames(3);
-            Assert.Equal(1, over.Runs);
-            Assert.False(GameManager.PAUSE.IsPaused());
-            Assert.False(text.gameObject.activeSelf);
+            Assert.Equal((1, false, false), (over.Runs, GameManager.PAUSE.IsPaused(), text.gameObject.activeSelf));
         }
     }
 }

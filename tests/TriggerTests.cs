@@ -10,19 +10,11 @@ namespace Norvonor.LPEngine.Tests
 {
     public class TriggerTests : SceneWorld
     {
-        private static Transform Player(Vector3 at)
-        {
-            PlayerRig.Floor();
-            var player = PlayerRig.Build(at).Player.transform;
-            player.gameObject.tag = "Player";
-            return player;
-        }
-
         [Fact]
         public void WalkingThroughATriggerFiresItsTaggedActions()
         {
             Boot();
-            var player = Player(Vector3.zero);
+            var player = Rig(Vector3.zero);
             Tally entered = Count(), left = Count(), npcOnly = Count();
             GameObject inside = new GameObject("Inside"), outside = new GameObject("Outside");
             Box("Doorway", new Vector3(0f, 1f, 3f), go =>
@@ -33,15 +25,13 @@ namespace Norvonor.LPEngine.Tests
             }, true);
             Box("NpcGate", new Vector3(0f, 1f, 3f), go => Add<OnTriggerEnterActionTrigger>(go, ("_requiredTag", "Npc"), ("_actions", Acts(npcOnly))), true);
             Frames(1);
-            Assert.False(inside.activeSelf);
+            Assert.True(outside.activeSelf && !inside.activeSelf);
             UnityHost.SetAxis("Vertical_Keyboard", 1f);
             Run(0.8f);
-            Assert.Equal((1, 0, 0), (entered.Runs, left.Runs, npcOnly.Runs));
-            Assert.True(inside.activeSelf && !outside.activeSelf);
+            Assert.Equal((1, 0, 0, true, false), (entered.Runs, left.Runs, npcOnly.Runs, inside.activeSelf, outside.activeSelf));
             Run(1.5f);
+            Assert.Equal((1, 1, 0, false, true), (entered.Runs, left.Runs, npcOnly.Runs, inside.activeSelf, outside.activeSelf));
             Assert.True(player.position.z > 4.5f);
-            Assert.Equal((1, 1, 0), (entered.Runs, left.Runs, npcOnly.Runs));
-            Assert.True(outside.activeSelf && !inside.activeSelf);
         }
 
         [Fact]
@@ -92,7 +82,7 @@ namespace Norvonor.LPEngine.Tests
         public void ALookedAtObjectFiresWhileSeenWithinItsDistance()
         {
             Boot();
-            var player = Player(Vector3.zero);
+            var player = Rig(Vector3.zero);
             Add<IsLookingActor>(player.gameObject, ("_lookCastOrigin", player.Find("Eye")), ("_lookDistance", 5f));
             Tally seen = Count(), unseen = Count(), far = Count();
             Box("Painting", new Vector3(0f, 1f, 1.5f), go => Add<IsLookedAtActionTrigger>(go, ("_maxDistance", 2f), ("_lookedAtActions", Acts(seen)), ("_lookedAwayActions", Acts(unseen))));
@@ -108,7 +98,7 @@ namespace Norvonor.LPEngine.Tests
         public void DirectionalTriggersPickByWhereThePlayerStandsAndFaces()
         {
             Boot();
-            var player = Player(new Vector3(0f, 0f, 0.5f));
+            var player = Rig(new Vector3(0f, 0f, 0.5f));
             GameObject front = new GameObject("Front"), back = new GameObject("Back"), plain = new GameObject("Plain");
             Tally facing = Count(), away = Count();
             var frontOption = new DirectionalToggleOption { Values = new Vector2(-90f, 90f), Display = front };
@@ -122,13 +112,11 @@ namespace Norvonor.LPEngine.Tests
             }, true);
             Assert.Equal(1, away.Runs);
             Frames(3);
-            Assert.True(front.activeSelf && !back.activeSelf && !plain.activeSelf);
-            Assert.Equal(1, facing.Runs);
+            Assert.Equal((true, false, false, 1), (front.activeSelf, back.activeSelf, plain.activeSelf, facing.Runs));
             player.position = new Vector3(0f, 0f, -0.5f);
             player.Rotate(Vector3.up, 180f);
             Frames(3);
-            Assert.True(back.activeSelf && !front.activeSelf);
-            Assert.Equal((1, 2), (facing.Runs, away.Runs));
+            Assert.Equal((true, false, 1, 2), (back.activeSelf, front.activeSelf, facing.Runs, away.Runs));
             player.position = new Vector3(9f, 0f, 0f);
             Frames(2);
             Assert.True(plain.activeSelf && !back.activeSelf);
