@@ -24,7 +24,7 @@ namespace Norvonor.LPEngine.Tests
             floor.layer = 8;
             var player = PlayerRig.Build(Vector3.zero).Player.transform;
             var things = Objects(7);
-            var tent = Add<TentDoorController>(new GameObject("Tent"), ("_leftDoorUnlockedObject", things[0]), ("_leftDoorLockedObject", things[1]),
+            Add<TentDoorController>(new GameObject("Tent"), ("_leftDoorUnlockedObject", things[0]), ("_leftDoorLockedObject", things[1]),
                 ("_rightDoorUnlockedObject", things[2]), ("_rightDoorLockedObject", things[3]));
             var dropper = new GameObject("Dropper");
             dropper.transform.position = new Vector3(2f, 2f, 0f);
