@@ -10,13 +10,6 @@ namespace UnityEngine
         /// <summary>Sets Application.dataPath; streamingAssetsPath is its StreamingAssets subfolder.</summary>
         public static void SetDataPath(string path) => Application.SetDataPath(path);
 
-        /// <summary>Sets the size Screen.width and Screen.height report.</summary>
-        public static void SetScreenSize(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
-
         /// <summary>Makes a named TextAsset holding the given text.</summary>
         public static TextAsset CreateTextAsset(string name, string text) => new TextAsset(text) { name = name };
 

@@ -161,12 +161,6 @@ namespace UnityEngine
             }
         }
 
-        public void UnPause()
-        {
-            Settle();
-            _paused = false;
-        }
-
         public void Stop()
         {
             _mainPlaying = false;

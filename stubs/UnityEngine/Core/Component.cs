@@ -45,8 +45,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 
-        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
-
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
@@ -54,9 +52,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>(bool includeInactive = false) => _gameObject.GetComponentInParent<T>(includeInactive);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-
         internal virtual bool IsEnabledForMessages => true;
 
         internal void AwakeAndEnable()
@@ -174,8 +169,5 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutine(this, routine);
 
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutinesOf(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

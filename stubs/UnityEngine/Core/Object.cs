@@ -97,10 +97,6 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : class => FindAll(typeof(T)).Cast<T>().ToArray();
 
-        public static Object FindObjectOfType(Type type) => FindAll(type).Cast<Object>().FirstOrDefault();
-
-        public static Object[] FindObjectsOfType(Type type) => FindAll(type).Cast<Object>().ToArray();
-
         private static IEnumerable<object> FindAll(Type type)
         {
             foreach (var go in GameObject.All.ToArray())

@@ -13,11 +13,7 @@ namespace UnityEngine
 
         public static float unscaledTime { get; internal set; }
 
-        public static float realtimeSinceStartup => unscaledTime;
-
         public static int frameCount { get; internal set; }
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float delta)
         {

@@ -37,21 +37,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
 
-        public int GetSiblingIndex() => _parent != null ? _parent.Children.IndexOf(this) : 0;
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent != null)
-            {
-                _parent.Children.Remove(this);
-                _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
-            }
-        }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
         public Vector3 position
         {
             get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
@@ -78,23 +63,11 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
-        public Vector3 forward
-        {
-            get => rotation * Vector3.forward;
-            set => rotation = Quaternion.LookRotation(value);
-        }
+        public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = Quaternion.FromToRotation(Vector3.right, value);
-        }
+        public Vector3 right => rotation * Vector3.right;
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -110,41 +83,8 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 TransformVector(Vector3 vector) => rotation * Vector3.Scale(lossyScale, vector);
-
-        public Vector3 InverseTransformVector(Vector3 vector) => Vector3.Scale(Inverse(lossyScale), Quaternion.Inverse(rotation) * vector);
-
         private static Vector3 Inverse(Vector3 scale)
             => new Vector3(scale.x == 0 ? 0 : 1 / scale.x, scale.y == 0 ? 0 : 1 / scale.y, scale.z == 0 ? 0 : 1 / scale.z);
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var turn = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRotation * turn;
-            }
-            else
-            {
-                rotation = turn * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
-            => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
@@ -177,18 +117,10 @@ namespace UnityEngine
             }
         }
 
-        public Transform Find(string path)
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
-            var current = this;
-            foreach (var part in path.Split('/'))
-            {
-                current = current.Children.FirstOrDefault(c => c.name == part);
-                if (current == null)
-                {
-                    return null;
-                }
-            }
-            return current;
+            this.position = position;
+            this.rotation = rotation;
         }
 
         public bool IsChildOf(Transform other)
@@ -203,12 +135,18 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
+        public Transform Find(string path)
         {
-            foreach (var child in Children.ToArray())
+            var current = this;
+            foreach (var part in path.Split('/'))
             {
-                child.SetParent(null);
+                current = current.Children.FirstOrDefault(c => c.name == part);
+                if (current == null)
+                {
+                    return null;
+                }
             }
+            return current;
         }
 
         public void SetParent(Transform parent) => SetParent(parent, true);

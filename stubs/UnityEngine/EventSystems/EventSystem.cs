@@ -12,8 +12,6 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current => _systems.Count > 0 ? _systems[0] : null;
 
-        public GameObject currentSelectedGameObject => _selected;
-
         public void SetSelectedGameObject(GameObject selected)
         {
             if (_selected == selected)

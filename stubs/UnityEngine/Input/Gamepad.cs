@@ -39,8 +39,6 @@ namespace UnityEngine.InputSystem
             return current;
         }
 
-        internal static void Disconnect() => current = null;
-
         internal static void NewFrame()
         {
             if (current != null)

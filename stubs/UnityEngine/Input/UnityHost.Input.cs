@@ -31,9 +31,6 @@ namespace UnityEngine
         /// <summary>Connects a gamepad, which becomes Gamepad.current, and returns it.</summary>
         public static Gamepad ConnectGamepad() => Gamepad.Connect();
 
-        /// <summary>Disconnects the gamepad: Gamepad.current becomes null.</summary>
-        public static void DisconnectGamepad() => Gamepad.Disconnect();
-
         /// <summary>Sets a gamepad stick or the dpad (e.g. UnityHost.SetGamepadStick(pad.leftStick, Vector2.up)).</summary>
         public static void SetGamepadStick(Vector2Control stick, Vector2 value) => stick.Set(value);
 

@@ -30,21 +30,8 @@ namespace UnityEngine
             this.depth = depth;
         }
 
-        private bool _created;
-
         public int depth { get; set; }
 
-        public bool IsCreated() => _created;
-
-        public bool Create()
-        {
-            _created = true;
-            return true;
-        }
-
-        public void Release()
-        {
-            _created = false;
-        }
+        public bool Create() => true;
     }
 }

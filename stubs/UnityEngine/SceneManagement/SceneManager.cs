@@ -23,8 +23,6 @@ namespace UnityEngine.SceneManagement
 
         public bool IsValid() => Handle != 0;
 
-        public int handle => Handle;
-
         public GameObject[] GetRootGameObjects()
         {
             var self = this;
@@ -54,8 +52,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static event UnityAction<Scene> sceneUnloaded;
-
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         public static int sceneCount => _loaded.Count;
 
@@ -96,18 +92,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static Scene GetActiveScene() => new Scene { Handle = _active };
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!_loaded.Contains(scene.Handle))
-            {
-                return false;
-            }
-            var previous = GetActiveScene();
-            _active = scene.Handle;
-            activeSceneChanged?.Invoke(previous, scene);
-            return true;
-        }
 
         public static Scene GetSceneAt(int index) => new Scene { Handle = _loaded[index] };
 
@@ -208,7 +192,6 @@ namespace UnityEngine.SceneManagement
             _active = _building = _dontDestroyOnLoad = 0;
             sceneLoaded = null;
             sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }
