@@ -8,9 +8,6 @@ namespace UnityEngine
 {
     public static partial class UnityHost
     {
-        /// <summary>Moves the pointer onto a UI object (OnPointerEnter); false when nothing handled it.</summary>
-        public static bool PointerEnter(GameObject target) => SendPointer<IPointerEnterHandler>(target, Pointer(target), (h, d) => h.OnPointerEnter(d)) != null;
-
         /// <summary>Moves the pointer off a UI object (OnPointerExit); false when nothing handled it.</summary>
         public static bool PointerExit(GameObject target) => SendPointer<IPointerExitHandler>(target, Pointer(target), (h, d) => h.OnPointerExit(d)) != null;
 
