@@ -14,15 +14,6 @@ namespace Norvonor.LPEngine.Tests
     /// <summary>Helpers of the interaction, dialog, scene-state, trigger, action and spline tests.</summary>
     public abstract class SceneWorld : World
     {
-        /// <summary>Boots with boot scene objects changed before their Awake, as other scene data would set them.</summary>
-        protected static void BootWith(Action setup)
-        {
-            UnityHost.RegisterScene(BootScene.SCENE_NAME, () => { BootScene.Build(); setup(); });
-            SceneManager.LoadScene(BootScene.SCENE_NAME);
-            Run(0.1f);
-            Assert.True(GameManager.IS_INITIALIZED);
-        }
-
         /// <summary>A floor and the active player rig, tagged "Player"; returns the player.</summary>
         protected static Transform Rig(Vector3 at = default)
         {

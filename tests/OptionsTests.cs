@@ -78,10 +78,7 @@ namespace Norvonor.LPEngine.Tests
             Set(Key.TurnSensitivity, 2f);
             Set(Key.InvertXAxis, 1f);
 
-            var path = DataPath;
-            _ = new OptionsTests();
-            UnityHost.SetPersistentDataPath(path);
-            Boot();
+            Restart();
             Assert.NotSame(options, OptionsManager.Instance);
             Assert.Equal(0.25f, Float(Key.MusicVolume));
             Assert.Equal(2f, OptionsManager.Instance.TurnSensitivity);

@@ -12,19 +12,7 @@ namespace Norvonor.LPEngine.Tests
         private const string CONTINUE_FLAG = "SHOW_CONTINUE_GAME_BUTTON";
 
         /// <summary>A second world on the same save folder: what a new start of the game finds.</summary>
-        private sealed class NextRun : World
-        {
-        }
-
         private string SaveFile => Path.Combine(DataPath, "save0", "GAME_save.wobj");
-
-        private void Restart()
-        {
-            var path = DataPath;
-            _ = new NextRun();
-            UnityHost.SetPersistentDataPath(path);
-            Boot();
-        }
 
         private void WriteSave(string text)
         {
