@@ -16,24 +16,6 @@ namespace UnityEngine
         [SerializeField] private float m_SlopeLimit = 45f;
         [SerializeField] private float m_StepOffset = 0.3f;
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set => m_Radius = value;
-        }
-
-        public float height
-        {
-            get => m_Height;
-            set => m_Height = value;
-        }
-
         public Vector3 velocity { get; private set; }
 
         public bool isGrounded { get; private set; }

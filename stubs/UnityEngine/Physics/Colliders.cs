@@ -40,12 +40,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center;
         [SerializeField] private Vector3 m_Size = Vector3.one;
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
         public Vector3 size
         {
             get => m_Size;
@@ -65,18 +59,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center;
         [SerializeField] private float m_Radius = 0.5f;
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set => m_Radius = value;
-        }
-
         internal override bool TryGetShape(out Shape shape)
         {
             var t = transform;
@@ -93,31 +75,6 @@ namespace UnityEngine
         [SerializeField] private float m_Radius = 0.5f;
         [SerializeField] private float m_Height = 2f;
         [SerializeField] private int m_Direction = 1;
-
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set => m_Radius = value;
-        }
-
-        public float height
-        {
-            get => m_Height;
-            set => m_Height = value;
-        }
-
-        // The capsule's axis in local space: 0 X, 1 Y, 2 Z.
-        public int direction
-        {
-            get => m_Direction;
-            set => m_Direction = value;
-        }
 
         internal override bool TryGetShape(out Shape shape)
         {
