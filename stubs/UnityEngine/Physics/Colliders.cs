@@ -40,12 +40,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center;
         [SerializeField] private Vector3 m_Size = Vector3.one;
 
-        public Vector3 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
-
         internal override bool TryGetShape(out Shape shape)
         {
             var t = transform;
