@@ -14,7 +14,6 @@ namespace UnityEngine
         [SerializeField] private int m_Priority = 128;
         [SerializeField] private float m_SpatialBlend;
         [SerializeField] private bool m_Spatialize;
-        [SerializeField] private bool m_Mute;
         [SerializeField] private bool m_PlayOnAwake = true;
 
         private readonly List<OneShot> _oneShots = new List<OneShot>();
@@ -51,16 +50,6 @@ namespace UnityEngine
             set => m_Volume = Mathf.Clamp01(value);
         }
 
-        public float pitch
-        {
-            get => m_Pitch;
-            set
-            {
-                Settle();
-                m_Pitch = Mathf.Clamp(value, -3f, 3f);
-            }
-        }
-
         public bool loop
         {
             get => m_Loop;
@@ -87,18 +76,6 @@ namespace UnityEngine
         {
             get => m_Spatialize;
             set => m_Spatialize = value;
-        }
-
-        public bool mute
-        {
-            get => m_Mute;
-            set => m_Mute = value;
-        }
-
-        public bool playOnAwake
-        {
-            get => m_PlayOnAwake;
-            set => m_PlayOnAwake = value;
         }
 
         public float time

@@ -37,7 +37,6 @@ namespace UnityEngine
         [SerializeField] private int m_CullingMask = -1;
         [SerializeField] private RenderTexture m_TargetTexture;
         [SerializeField] private DepthTextureMode m_DepthTextureMode;
-        private float? _aspect;
         private Shader _replacementShader;
         private string _replacementTag = "";
 
@@ -69,28 +68,10 @@ namespace UnityEngine
             set => m_ClearFlags = value;
         }
 
-        public float fieldOfView
-        {
-            get => m_FieldOfView;
-            set => m_FieldOfView = Mathf.Clamp(value, 1e-5f, 179f);
-        }
-
         public float nearClipPlane
         {
             get => m_NearClipPlane;
             set => m_NearClipPlane = value;
-        }
-
-        public float farClipPlane
-        {
-            get => m_FarClipPlane;
-            set => m_FarClipPlane = value;
-        }
-
-        public int cullingMask
-        {
-            get => m_CullingMask;
-            set => m_CullingMask = value;
         }
 
         public RenderTexture targetTexture
@@ -109,12 +90,7 @@ namespace UnityEngine
 
         public int pixelHeight => m_TargetTexture != null ? m_TargetTexture.height : Screen.height;
 
-        /// <summary>Width over height: the pixel size's unless set.</summary>
-        public float aspect
-        {
-            get => _aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f);
-            set => _aspect = value;
-        }
+        private float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 
         public void SetReplacementShader(Shader shader, string replacementTag)
         {
@@ -133,7 +109,6 @@ namespace UnityEngine
             m_CullingMask = other.m_CullingMask;
             m_TargetTexture = other.m_TargetTexture;
             m_DepthTextureMode = other.m_DepthTextureMode;
-            _aspect = other._aspect;
             _replacementShader = other._replacementShader;
             _replacementTag = other._replacementTag;
             transform.SetPositionAndRotation(other.transform.position, other.transform.rotation);

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Material : Object
     {
         private static readonly int COLOR = Shader.PropertyToID("_Color");
-        private static readonly int MAIN_TEX = Shader.PropertyToID("_MainTex");
 
         private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
         private readonly Dictionary<int, Vector4> _vectors = new Dictionary<int, Vector4>();
@@ -42,12 +41,6 @@ namespace UnityEngine
         {
             get => GetColor(COLOR);
             set => SetColor(COLOR, value);
-        }
-
-        public Texture mainTexture
-        {
-            get => GetTexture(MAIN_TEX);
-            set => SetTexture(MAIN_TEX, value);
         }
 
         public bool HasProperty(int nameID) => _floats.ContainsKey(nameID) || _vectors.ContainsKey(nameID) || _textures.ContainsKey(nameID);

@@ -23,16 +23,6 @@ namespace UnityEngine
             set => SetFirst(value, false);
         }
 
-        public Material[] sharedMaterials
-        {
-            get => (Material[])(m_Materials ?? Array.Empty<Material>()).Clone();
-            set
-            {
-                m_Materials = (Material[])(value ?? Array.Empty<Material>()).Clone();
-                _instanced = false;
-            }
-        }
-
         /// <summary>This renderer's own first material: the shared materials are copied on first use, as Unity does.</summary>
         public Material material
         {
@@ -42,20 +32,6 @@ namespace UnityEngine
                 return sharedMaterial;
             }
             set => SetFirst(value, true);
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Instance();
-                return sharedMaterials;
-            }
-            set
-            {
-                m_Materials = (Material[])(value ?? Array.Empty<Material>()).Clone();
-                _instanced = true;
-            }
         }
 
         /// <summary>The world-space box around what this renderer draws.</summary>
@@ -152,7 +128,6 @@ namespace UnityEngine
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_FlipX;
-        [SerializeField] private bool m_FlipY;
 
         public Sprite sprite
         {
@@ -172,12 +147,6 @@ namespace UnityEngine
             set => m_FlipX = value;
         }
 
-        public bool flipY
-        {
-            get => m_FlipY;
-            set => m_FlipY = value;
-        }
-
         internal override Bounds? LocalBounds()
         {
             if (m_Sprite == null)
@@ -185,7 +154,7 @@ namespace UnityEngine
                 return null;
             }
             var b = m_Sprite.bounds;
-            b.center = new Vector3(m_FlipX ? -b.center.x : b.center.x, m_FlipY ? -b.center.y : b.center.y, b.center.z);
+            b.center = new Vector3(m_FlipX ? -b.center.x : b.center.x, b.center.y, b.center.z);
             return b;
         }
     }
