@@ -136,6 +136,16 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
+        public void AFadeOnPromptFadesInToItsTextsOwnColour()
+        {
+            BootWith(() => ((TextMeshProUGUI)Get(UnityEngine.Object.FindObjectOfType<FadeOnTextDisplayHandler>(), "_fadeOnText")).color = Color.yellow);
+            Rig();
+            Box("Cup", new Vector3(0f, 1f, 1.5f), go => Add<Interactable>(go, ("_interactionLabel", "Take")).gameObject.AddComponent<WordFadeOnAlignmentArgs>());
+            Run(0.3f);
+            Assert.Equal(("Take", Color.yellow), (Prompt("FadeOn/Text").text, Prompt("FadeOn/Text").color));
+        }
+
+        [Fact]
         public void AMultiPromptInteractableStepsThroughItsPromptsAndRestartsWhenLeft()
         {
             Boot();

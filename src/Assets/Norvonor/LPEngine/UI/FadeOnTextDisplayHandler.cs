@@ -40,6 +40,7 @@ public class FadeOnTextDisplayHandler : BaseTextDisplayHandler
     {
         _defaultAlignment = _fadeOnText.alignment;
         _overrideAlignment = _defaultAlignment;
+        _activeColor = _fadeOnText.color;
     }
 
     public override void SetColor(Color color)
