@@ -4,6 +4,7 @@ using Norvonor.LPEngine.Actions.Animations;
 using Norvonor.LPEngine.Animations;
 using Norvonor.LPEngine.Interactables;
 using Norvonor.LPEngine.Players;
+using Norvonor.LPEngine.SceneState;
 using UnityEngine;
 using Xunit;
 using static Norvonor.LPEngine.Tests.PlayerMovementTests;
@@ -91,6 +92,22 @@ namespace Norvonor.LPEngine.Tests
             Frames(30);
             Assert.Equal(0f, controller.transform.parent.localEulerAngles.y); // no turnaround while cartwheeling
             Assert.Equal(1, firstSuccess.Done);
+        }
+
+        [Fact]
+        public void ACartwheelGatedOnASceneStateValuePlaysOnlyOnceAnActionSetsIt()
+        {
+            Boot();
+            PlayerRig.Floor();
+            var controller = AnimatedRig<CartwheelAmbientPlayerAnimationController>((p, c) => Add<CartwheelAmbientPlayerAnimationController>(c.gameObject,
+                ("_parameters", new SceneStateObjectParameter[] { Add<BoolSceneStateObjectParameter>(c.gameObject, ("_key", "cartwheel_ok"), ("Value", true)) })));
+            var allow = Spawn("Allow", go => Add<BoolSceneStateActionParameter>(go, ("_setKeyTo", "cartwheel_ok"), ("Value", true)).gameObject.AddComponent<SceneStateAction>());
+            Frames(15);
+            Press();
+            Assert.False(controller.InAnimation);
+            allow.GetComponent<SceneStateAction>().DoAction();
+            Press();
+            Assert.True(controller.InAnimation);
         }
 
         [Fact]

@@ -30,12 +30,26 @@ namespace Norvonor.LPEngine.Players
 			_interactor.OnInteractableUpdated += OnInteractableUpdated;
 			_interactableCooldownTimer = 0f;
 			_cooldownCoroutine = StartCoroutine(C_RecentInteractableCooldown());
+			if (SceneStateManager.Instance != null)
+			{
+				foreach (var parameter in _parameters)
+				{
+					parameter.SubscribeToManager(SceneStateManager.Instance);
+				}
+			}
 		}
 		
 		protected override void OnDisable()
 		{
 			base.OnDisable();
 			_interactor.OnInteractableUpdated -= OnInteractableUpdated;
+			if (SceneStateManager.Instance != null)
+			{
+				foreach (var parameter in _parameters)
+				{
+					parameter.UnsubscribeToManager(SceneStateManager.Instance);
+				}
+			}
 			if (_cooldownCoroutine != null)
 			{
 				StopCoroutine(_cooldownCoroutine);
