@@ -128,6 +128,13 @@ namespace Norvonor.LPEngine.Players
             {
                 GameManager.PLAYER.SetCameraActiveState(false);
             }
+
+            if (_exitBirdwatchingModeButton != null)
+            {
+                _exitBirdwatchingModeButton.gameObject.SetActive(true);
+                _exitBirdwatchingModeButton.onClick.AddListener(OnBirdwatchingExitButtonPressed);
+                _isActiveBirdwatchingExitButton = true;
+            }
         }
 
         void Update()
@@ -316,6 +323,13 @@ namespace Norvonor.LPEngine.Players
             _isBirdwatching = false;
 
             _birdwatchingAnimator.SetBool(IS_BIRDWATCHING_ANI_PARAM, false);
+
+            if (_isActiveBirdwatchingExitButton)
+            {
+                _exitBirdwatchingModeButton.gameObject.SetActive(false);
+                _exitBirdwatchingModeButton.onClick.RemoveListener(OnBirdwatchingExitButtonPressed);
+                _isActiveBirdwatchingExitButton = false;
+            }
 
             if (GameManager.PLAYER != null)
             {
