@@ -92,9 +92,10 @@ namespace Norvonor.LPEngine.Tests
             Boot();
             Run(1.1f);
             GameObject joystickRoot = null;
-            VirtualJoystickController joystick = null;
-            Scene(() => joystick = Ui<VirtualJoystickController>("Joystick", null, ("_root", joystickRoot = Ui("Root").gameObject), ("_joystickBaseRoot", Ui("Base")),
-                ("_joystickTopRoot", Ui("Top")), ("_canvasCamera", Ui<Camera>("Camera"))));
+            RectTransform joystickBase = null;
+            Camera canvasCamera = null;
+            Scene(() => Ui<VirtualJoystickController>("Joystick", null, ("_root", joystickRoot = Ui("Root").gameObject), ("_joystickBaseRoot", joystickBase = Ui("Base")),
+                ("_joystickTopRoot", Ui("Top")), ("_canvasCamera", canvasCamera = Ui<Camera>("Camera"))));
             Set(Key.MasterVolume, 0.5f);
             Set(Key.AmbientVolume, 0.4f);
             Set(Key.UiVolume, 0.3f);
@@ -118,10 +119,10 @@ namespace Norvonor.LPEngine.Tests
 
             UnityHost.SetTouch(0, new Vector2(10, 10));
             Frames(2);
-            joystick.DoUpdate();
             Assert.True(joystickRoot.activeSelf);
+            Assert.Equal(canvasCamera.ScreenToWorldPoint(new Vector3(10, 10, 0)), joystickBase.position);
             Set(Key.VirtualJoystick, 0f);
-            joystick.DoUpdate();
+            Frames(1);
             Assert.False(joystickRoot.activeSelf);
         }
     }

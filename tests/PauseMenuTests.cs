@@ -1,4 +1,5 @@
 using Norvonor.LPEngine.Actions;
+using Norvonor.LPEngine.Inputs;
 using Norvonor.LPEngine.MVC;
 using Norvonor.LPEngine.Transitions;
 using Norvonor.LPEngine.UI;
@@ -39,14 +40,17 @@ namespace Norvonor.LPEngine.Tests
             Boot();
             var pause = PauseMenu();
             var suppression = Ui<PauseMenuSuppression>("NoPause");
+            var touchPause = Ui("TouchPause").gameObject;
+            Ui<MobilePauseMenuButton>("TouchPauseButton", null, ("_pauseMenuButtonRoot", touchPause));
 
             Tap(START);
-            Assert.False(Open(pause));
+            Assert.False(Open(pause) || touchPause.activeSelf);
             suppression.gameObject.SetActive(false);
             GameManager.TransitionManager.RunTransition(Action<FadeTransitionArgs>(null, ("_duration", 1f)), true);
             Tap(START);
-            Assert.False(Open(pause));
+            Assert.False(Open(pause) || touchPause.activeSelf);
             Run(2.5f);
+            Assert.True(touchPause.activeSelf);
             Tap(START);
             Assert.True(Open(pause));
         }

@@ -7,6 +7,11 @@ namespace Norvonor.LPEngine.Inputs
     {
         [SerializeField] private GameObject _pauseMenuButtonRoot;
 
+        private void Update()
+        {
+            DoUpdate();
+        }
+
         public void DoUpdate()
         {
             if (PauseMenuController.SUPPRESS_PAUSE_MENU || GameManager.TransitionManager.IsInTransition)

@@ -32,6 +32,11 @@ namespace Norvonor.LPEngine.Inputs
             }
         }
 
+        private void Update()
+        {
+            DoUpdate();
+        }
+
         public void DoUpdate()
         {
             _isEnabled = SingletonMonoBehavior<OptionsManager>.Instance.VirtualJoystickEnabled;
