@@ -29,7 +29,7 @@ namespace Norvonor.LPEngine.Tests
         public void AnOptionsMenuSetsStoresAndShowsTheValues()
         {
             Boot();
-            Mappings(new(), new());
+            Mappings(new(), new() { TextColor = Color.red }, new());
             Slider slider = null;
             GameObject on = null;
             RectTransform mark = null;
@@ -43,9 +43,13 @@ namespace Norvonor.LPEngine.Tests
                 }
                 var music = Item<SliderSelectable>("Music", ("_slider", slider = Ui<Slider>("Slider")), ("_slideSpeed", 0.05f), ("_onSelectedUpdated", Setter(Key.MusicVolume)),
                     ("GetOptionValue", Getter<GetOption_Float>(Key.MusicVolume)));
-                var colors = Item<PointArraySelectable>("Colors", ("_points", points), ("_indicator", mark = Ui("Mark")), ("GetOption", Getter<GetOption_Int>(Key.DialogueColorMapping)));
-                context = Context(View("options", colors, music, Item<ToggleSelectable>("Tutorials", ("_toggleObj", on = Ui("On").gameObject), ("GetOption", Getter<GetOption_Bool>(Key.Tutorials)))));
+                var colors = Item<PointArraySelectable>("Colors", ("_points", points), ("_indicator", mark = Ui("Mark")), ("GetOption", Getter<GetOption_Int>(Key.DialogueColorMapping)),
+                    ("_onSelectionUpdated", Action<IntOptionSetterAction>(null, ("_key", Key.DialogueColorMapping))));
+                var tutorials = Item<ToggleSelectable>("Tutorials", ("_toggleObj", on = Ui("On").gameObject), ("GetOption", Getter<GetOption_Bool>(Key.Tutorials)),
+                    ("_onValueSet", Action<BoolOptionSetterAction>(null, ("_key", Key.Tutorials))));
+                context = Context(View("options", colors, music, tutorials));
                 Link(colors, down: music);
+                Link(music, down: tutorials);
             });
             context.EnterContext();
             Frames(9);
@@ -54,6 +58,7 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(points[0].position, mark.position);
             Nav(1);
             Assert.Equal(points[1].position, mark.position);
+            Assert.Equal(Color.red, ColorProviderManager.Instance.GetColor(ColorKey.DialogText));
 
             Nav(2);
             Axes(-1, 0);
@@ -62,10 +67,13 @@ namespace Norvonor.LPEngine.Tests
             Frames(1);
             Assert.Equal(0.75f, Float(Key.MusicVolume), 3);
             Assert.Equal(0.75f, GameManager.GAME.transform.Find("OverrideMusic").GetComponent<AudioSource>().volume, 3);
-            Set(Key.Tutorials, 0);
+            Nav(2);
+            Tap(INTERACT);
+            Assert.False(on.activeSelf || OptionsManager.Instance.GetOptionValue_Bool(Key.Tutorials));
             Set(Key.DialogueColorMapping, 2);
-            Assert.False(on.activeSelf);
             Assert.Equal(points[2].position, mark.position);
+            Restart();
+            Assert.False(Getter<GetOption_Bool>(Key.Tutorials).GetOptionValue());
         }
 
         [Fact]
@@ -83,6 +91,12 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(0.25f, Float(Key.MusicVolume));
             Assert.Equal(2f, OptionsManager.Instance.TurnSensitivity);
             Assert.True(GameManager.INPUT.InvertXAxis);
+            UnityHost.PressGamepadButton(UnityHost.ConnectGamepad().buttonEast);
+            Frames(1);
+            Assert.Equal((InputManagerHub.InputStyles.Controller, true), (InputManagerHub.ActiveInputStyle, GameManager.INPUT.InvertXAxis));
+            UnityHost.SetAxis("Horizontal_Keyboard", 1f);
+            Frames(1);
+            Assert.Equal((InputManagerHub.InputStyles.Keyboard, true), (InputManagerHub.ActiveInputStyle, GameManager.INPUT.InvertXAxis));
             Assert.True(OptionsManager.Instance.GetOptionValue_Bool(Key.Tutorials));
         }
 

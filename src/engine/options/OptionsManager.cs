@@ -42,10 +42,23 @@ namespace Norvonor.LPEngine.Options
             {
                 ApplyOption(key);
             }
+
+            InputManagerHub.OnInputStyleUpdated -= OnInputStyleUpdated;
+            InputManagerHub.OnInputStyleUpdated += OnInputStyleUpdated;
+        }
+
+        private void OnInputStyleUpdated(InputManagerHub.InputStyles style)
+        {
+            ApplyOption(OptionKey.InvertXAxis);
         }
 
         public void SetOptionValue(OptionKey key, float value)
         {
+            if (GetOptionValue_Float(key) == value)
+            {
+                return;
+            }
+
             switch (key)
             {
                 case OptionKey.MasterVolume:

@@ -24,6 +24,28 @@ namespace Norvonor.LPEngine.Actions
         }
     }
 
+    public class BoolOptionSetterAction : BoolAction
+    {
+        [SerializeField]
+        private Options.OptionsManager.OptionKey _key;
+
+        public override void DoAction(bool value)
+        {
+            SingletonMonoBehavior<Options.OptionsManager>.Instance.SetOptionValue(_key, value ? 1f : 0f);
+        }
+    }
+
+    public class IntOptionSetterAction : IntAction
+    {
+        [SerializeField]
+        private Options.OptionsManager.OptionKey _key;
+
+        public override void DoAction(int value)
+        {
+            SingletonMonoBehavior<Options.OptionsManager>.Instance.SetOptionValue(_key, value);
+        }
+    }
+
     public abstract class BaseAction : MonoBehaviour
     {
         public abstract void DoAction();
