@@ -68,6 +68,10 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(0.75f, Float(Key.MusicVolume), 3);
             Assert.Equal(0.75f, GameManager.GAME.transform.Find("OverrideMusic").GetComponent<AudioSource>().volume, 3);
             Nav(2);
+            Set(Key.Tutorials, 0);
+            Assert.False(on.activeSelf);
+            Tap(INTERACT);
+            Assert.True(on.activeSelf && OptionsManager.Instance.GetOptionValue_Bool(Key.Tutorials));
             Tap(INTERACT);
             Assert.False(on.activeSelf || OptionsManager.Instance.GetOptionValue_Bool(Key.Tutorials));
             Set(Key.DialogueColorMapping, 2);
