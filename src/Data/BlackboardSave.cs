@@ -41,7 +41,7 @@ namespace Norvonor.Datas
         {
             Blackboard blackboard = new Blackboard();
             Dictionary<string, object> data = new Dictionary<string, object>();
-            var splitBlackboard = save.Split('\n');
+            var splitBlackboard = save.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
             for (int i = 0; i < splitBlackboard.Length; i++)
             {
                 var split = splitBlackboard[i].Split(SPLIT);

@@ -24,7 +24,7 @@ namespace Norvonor.Promises
             _onComplete += onComplete;
             if (_isFulfilled)
             {
-                _onComplete?.Invoke();
+                onComplete?.Invoke();
             }
 
             return this;
@@ -67,10 +67,10 @@ namespace Norvonor.Promises
 
         public Promise<T> OnComplete(Action<T> onComplete)
         {
-            _onComplete = onComplete;
+            _onComplete += onComplete;
             if (_isFulfilled)
             {
-                _onComplete?.Invoke(_result);
+                onComplete?.Invoke(_result);
             }
 
             return this;

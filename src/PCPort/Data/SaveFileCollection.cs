@@ -32,6 +32,7 @@ namespace Norvonor.Datas
                 Collection[key] = value;
             else
                 Collection.Add(key, value);
+            _rawCollection.Remove(key);
         }
 
         public void StoreAsJson<T>(string key, T value) where T : new()

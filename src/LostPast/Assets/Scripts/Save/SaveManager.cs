@@ -61,8 +61,7 @@ namespace Norvonor.LPEngine.SaveLoad
             }
             else
             {
-                collection = new SaveFileCollection(groupId);
-                _allSaveFiles.Add(groupId, collection);
+                collection = LoadCollection(groupId);
             }
 
             if (!_dirtySaveFiles.Contains(collection))
