@@ -13,10 +13,10 @@ namespace Norvonor.LPEngine.Tests
 {
     public class DialogTests : SceneWorld
     {
-        private const string TEXT = "[character=Nona;key=greet]\nNona: Hello there.\n{portrait happy} How are you?\nLean Teen: Fine. {label boss}\n~\n"
-            + "[c=Nona;k=bye]\nNona: Bye.\n~\n[k=visit-2]\nNona: Again?\n";
+        private const string TEXT = "[character=Nona;key=greet]\nNona: Hello there. {label chief}\n{portrait happy} How are you?\nLean Teen: Fine. {label boss}\n~\n"
+            + "[c=Nona;k=bye]\nNona: Bye: see you.\n~\n[k=visit-2]\nNona: Again?\n";
 
-        private static GameObject _happy, _boss;
+        private static GameObject _happy, _boss, _chief;
 
         /// <summary>Boots with dialog text, portraits, special portrait and label, and a voice for Nona.</summary>
         private static void BootDialogs(string text = TEXT) => BootWith(() =>
@@ -26,7 +26,7 @@ namespace Norvonor.LPEngine.Tests
             ((PortraitProviderObject)Get(handler, "_portraitProviderObject")).AllPortraits = new[] { "Nona", "meanteen4" }
                 .Select(n => new PortraitProvider { CharacterName = n, PortraitSprite = UnityHost.MakeSprite(n, 8, 8) }).ToArray();
             UnityHost.SetField(handler, "_altPortraits", new[] { Add<KeyedGameObject>(_happy = new GameObject("Happy"), ("_key", "happy")) });
-            UnityHost.SetField(handler, "_altTextLabels", new[] { Add<KeyedGameObject>(_boss = new GameObject("Boss"), ("_key", "boss")) });
+            UnityHost.SetField(handler, "_altTextLabels", new[] { Add<KeyedGameObject>(_boss = new GameObject("Boss"), ("_key", "boss")), Add<KeyedGameObject>(_chief = new GameObject("Chief"), ("_key", "chief")) });
             var voice = new DialogSoundPlayer.DialogSoundTuple();
             UnityHost.SetField(voice, "_key", "Nona");
             UnityHost.SetField(voice, "_clip", UnityHost.MakeAudioClip("nona", 5f));
@@ -70,7 +70,7 @@ namespace Norvonor.LPEngine.Tests
             Run(0.3f);
             Press();
             Run(0.7f);
-            Assert.True(GameManager.PAUSE.IsPaused() && voice.isPlaying);
+            Assert.True(GameManager.PAUSE.IsPaused() && voice.isPlaying && _chief.activeSelf);
             Assert.Equal(("NONA", "Nona"), (name.text, portrait.sprite.name));
             Assert.Matches(@"^ H\w*<alpha=#00>\w", line.text);
             Press();
@@ -82,7 +82,7 @@ namespace Norvonor.LPEngine.Tests
             Press();
             Frames(4);
             Press();
-            Assert.Equal(("LEAN TEEN", "meanteen4", false, true), (name.text, portrait.sprite.name, _happy.activeSelf, _boss.activeSelf));
+            Assert.Equal(("LEAN TEEN", "meanteen4", false, true, false), (name.text, portrait.sprite.name, _happy.activeSelf, _boss.activeSelf, _chief.activeSelf));
             Assert.Equal(0, over.Runs);
             Press();
             Frames(4);
@@ -115,7 +115,7 @@ namespace Norvonor.LPEngine.Tests
             BootDialogs();
             SceneStateManager.Instance.SetValue("visits", 2);
             var followup = Action<DisplayDialogFromKeyWithFollowup>(("_character", "nona"), ("_sceneKey", "bye"), ("_followUpKey", "visit-2"));
-            Assert.Equal(" Bye.<alpha=#00>,</color>", Talk(followup));
+            Assert.Equal(" Bye: see you.<alpha=#00>,</color>", Talk(followup));
             Assert.Equal(" Again?<alpha=#00>,</color>", Talk(followup));
             Assert.Equal(" Again?<alpha=#00>,</color>", Talk(Action<DisplayDialogFromKeyWithSceneStateAction>(("_character", "nona"), ("_sceneKey", "visit"), ("_sceneStateKey", "visits"))));
 

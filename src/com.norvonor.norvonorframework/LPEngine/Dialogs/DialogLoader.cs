@@ -169,7 +169,7 @@ namespace Norvonor.LPEngine.Dialogs
         public Dictionary<string, List<string>> GetCategorizedKeys()
         {
             Dictionary<string, List<string>> characterToKeys = new Dictionary<string, List<string>>();
-            Regex pullDialogRegex = new Regex($@"character=(.*)?;key=(.*)?(;|\])");
+            Regex pullDialogRegex = new Regex(@"\[\s*(?:character|c)\s*=([^;\]\n]*);\s*(?:key|k)\s*=([^;\]\n]*)(;|\])", RegexOptions.IgnoreCase);
             foreach (var textAsset in _textAssetCollection.TextAssets)
             {
                 MatchCollection matches = pullDialogRegex.Matches(textAsset.text);
@@ -177,8 +177,8 @@ namespace Norvonor.LPEngine.Dialogs
                 {
                     if (m.Groups.Count >= 3)
                     {
-                        var character = m.Groups[1].Value;
-                        var key = m.Groups[2].Value;
+                        var character = m.Groups[1].Value.ToLower().Trim();
+                        var key = m.Groups[2].Value.ToLower().Trim();
                         if (!characterToKeys.ContainsKey(character))
                         {
                             characterToKeys.Add(character, new List<string>());

@@ -49,6 +49,7 @@ namespace Norvonor.LPEngine.Dialogs
 
             if (_activeDialog != null)
             {
+                GameManager.GAME.SetPause(false, gameObject, "dialogManager");
                 _activeDialog.OnDialogClose();
                 _activeDialog = null;
             }

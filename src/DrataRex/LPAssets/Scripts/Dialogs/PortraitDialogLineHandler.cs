@@ -79,6 +79,11 @@ namespace Norvonor.LPEngine.Dialogs
                 }
                 return;
             }
+
+            if (_activeKeyedLabel != null)
+            {
+                _activeKeyedLabel.SetActive(false);
+            }
             
             if (!string.IsNullOrEmpty(labelKey))
             {
@@ -92,7 +97,7 @@ namespace Norvonor.LPEngine.Dialogs
                 }
             }
             
-            base.SetSpecialPortraitAction(labelKey);
+            base.SetSpecialNameLabelAction(labelKey);
         }
 
         public override void OnDialogOver()
@@ -138,7 +143,7 @@ namespace Norvonor.LPEngine.Dialogs
                 _portraitImage.gameObject.SetActive(false);
             }
 
-            var splitLines = line.line.Split(':');
+            var splitLines = line.line.Split(new[] { ':' }, 2);
             var displayLine = splitLines.Length > 1 ? splitLines[1] : splitLines[0];
             
             var writeOn = new TextWriteOnUtility(displayLine, _textSpeed * TextSpeedModifier);
