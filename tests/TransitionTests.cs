@@ -97,11 +97,12 @@ namespace Norvonor.LPEngine.Tests
             Assert.True(Root.activeSelf);
 
             var hotdog = GameManager.TransitionManager.GetComponentInChildren<HotdogTransition>().transform.Find("Visual").gameObject;
-            GameManager.TransitionManager.RunTransition(Make<HotdogTransitionArgs>(("_duration", 1f)), true);
+            var covered = GameManager.TransitionManager.RunTransition(Make<HotdogTransitionArgs>(("_duration", 1f), ("PausePlayer", true)), true);
             Run(0.3f);
-            Assert.True(hotdog.activeSelf);
+            Assert.True(hotdog.activeSelf && GameManager.PAUSE.IsPaused());
             GameManager.TransitionManager.RunTransition(Types.None, null, false, null, null, () => done++);
-            Assert.False(hotdog.activeSelf);
+            Assert.False(hotdog.activeSelf || GameManager.PAUSE.IsPaused());
+            Assert.True(covered.IsFulfilled());
             UnityHost.Step();
             Assert.Equal(2, done);
             Assert.False(Root.activeSelf);

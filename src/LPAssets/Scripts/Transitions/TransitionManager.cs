@@ -12,6 +12,8 @@ namespace Norvonor.LPEngine.Transitions
         [SerializeField] GameObject _transtionRoot;
 
         Coroutine _runTransitionCoroutine;
+        Action _onRunningTransitionComplete;
+        bool _isPausingPlayer = false;
         
         Dictionary<TransitionTypes, BaseTransition> _transitionDictionary;
         BaseTransition _fallback;
@@ -94,6 +96,7 @@ namespace Norvonor.LPEngine.Transitions
 
         public void RunTransition(TransitionTypes transitionType, BaseTransitionArgs args, bool isTransitionOut, BaseAction[] onTransitionBegin, BaseAction[] onTransitionEnd, Action onTransitionComplete = null)
         {
+            Action onStoppedTransitionComplete = null;
             if (_runTransitionCoroutine != null)
             {
                 StopCoroutine(_runTransitionCoroutine);
@@ -102,11 +105,21 @@ namespace Norvonor.LPEngine.Transitions
                 {
                     _activeTransition.ClearTransition();
                 }
+
+                if (_isPausingPlayer)
+                {
+                    GameManager.GAME.SetPause(false, gameObject);
+                    _isPausingPlayer = false;
+                }
+
+                onStoppedTransitionComplete = _onRunningTransitionComplete;
             }
             
             var transition = GetTransition(transitionType);
             
+            _onRunningTransitionComplete = onTransitionComplete;
             _runTransitionCoroutine = StartCoroutine(C_RunTransition(transition, args, isTransitionOut, onTransitionBegin, onTransitionEnd, onTransitionComplete));
+            onStoppedTransitionComplete?.Invoke();
         }
 
         IEnumerator C_RunTransition(BaseTransition transition, BaseTransitionArgs args, bool isTransitionOut, BaseAction[] onTransitionBegin, BaseAction[] onTransitionEnd , Action onTransitionComplete = null)
@@ -141,13 +154,16 @@ namespace Norvonor.LPEngine.Transitions
             if (pausePlayer)
             {
                 GameManager.GAME.SetPause(true, gameObject);
+                _isPausingPlayer = true;
             }
             
             yield return transition.DoTransition(isTransitionOut);
+            _onRunningTransitionComplete = null;
 
             if (pausePlayer)
             {
                 GameManager.GAME.SetPause(false, gameObject);
+                _isPausingPlayer = false;
             }
 
             if (onTransitionEnd != null)
