@@ -13,13 +13,13 @@ namespace Norvonor.LPEngine.SceneState
                 case Comparisons.IsEqual:
                     return Value == withValue;
                 case Comparisons.IsLess:
-                    return Value > withValue;
-                case Comparisons.IsGreater:
                     return Value < withValue;
+                case Comparisons.IsGreater:
+                    return Value > withValue;
                 case Comparisons.IsLessOrEqual:
-                    return Value >= withValue;
-                case Comparisons.IsGreaterOrEqual:
                     return Value <= withValue;
+                case Comparisons.IsGreaterOrEqual:
+                    return Value >= withValue;
             }
 
             return false;
