@@ -138,7 +138,7 @@ namespace Norvonor.LPEngine.Tests
         public void ControlSceneControllerBootsThroughItsControlSceneAndKeepsIt()
         {
             BootScene.Register();
-            Scenes("Control", "Level", "SubA", "SubB");
+            Scenes("Control", "Level", "SubA", "SubB", "SubC");
             SceneManager.LoadScene(BootScene.SCENE_NAME);
             SwapInControlSceneController();
             Frames(3);
@@ -157,6 +157,12 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(new[] { "Control", "SubA", "SubB" }, Loaded());
             Assert.Equal(3, loaded);
             Assert.Equal(new[] { "gone Control", "wake Control", "wake Level", "wake SubA", "wake SubB", "gone Level" }, SceneProbe.Log);
+
+            GameManager.SCENE.LoadSubScenesStaggered(new[] { "SubC" }, 0.5f, () => loaded++);
+            GameManager.SCENE.LoadSubScenesStaggered(new[] { "Level" }, 0f, () => loaded++);
+            GameManager.SCENE.LoadSubScenes(new[] { "SubB" }, () => loaded++);
+            Run(1f);
+            Assert.Equal((6, "Control,SubA,SubB,SubC,Level"), (loaded, string.Join(",", Loaded())));
         }
 
         [Fact]

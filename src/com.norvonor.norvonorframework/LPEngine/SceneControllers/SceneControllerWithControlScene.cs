@@ -20,6 +20,7 @@ namespace Norvonor.LPEngine.SceneControllers
 
         private Coroutine _loadSceneCoroutine;
         private Coroutine _unloadSceneCoroutine;
+        private bool _isLoadingStaggered;
         private float _mostRecentSceneLoadStart;
 
         public override Action<string> OnMainSceneChange { get; set; }
@@ -130,14 +131,14 @@ namespace Norvonor.LPEngine.SceneControllers
 
         public override void LoadSubScenesStaggered(string[] scenesToLoad, float staggerTime = 0.0f, Action onAllScenesLoaded = null)
         {
-            if (_loadSceneCoroutine == null)
-            {
-                _loadSceneCoroutine = StartCoroutine(C_LoadSubScenesStaggered(scenesToLoad, staggerTime, onAllScenesLoaded));
-            }
+            StartCoroutine(C_LoadSubScenesStaggered(scenesToLoad, staggerTime, onAllScenesLoaded));
         }
 
         private IEnumerator C_LoadSubScenesStaggered(string[] scenesToLoad, float staggerTime, Action onAllScenesLoaded = null)
         {
+            while (_isLoadingStaggered) yield return null;
+            _isLoadingStaggered = true;
+            ThreadPriority loadingPriority = Application.backgroundLoadingPriority;
             Application.backgroundLoadingPriority = ThreadPriority.Low;
             foreach (var scene in scenesToLoad)
             {
@@ -152,8 +153,9 @@ namespace Norvonor.LPEngine.SceneControllers
                 yield return new WaitForSeconds(staggerTime);
             }
 
+            Application.backgroundLoadingPriority = loadingPriority;
             onAllScenesLoaded?.Invoke();
-            _loadSceneCoroutine = null;
+            _isLoadingStaggered = false;
         }
         
         
