@@ -20,7 +20,10 @@ namespace Norvonor.LPEngine.Actions
         {
             foreach (var action in _onSubscenesLoaded)
             {
-                action.DoAction();
+                if (action != null)
+                {
+                    action.DoAction();
+                }
             }
         }
     }

@@ -21,7 +21,10 @@ namespace Norvonor.LPEngine.Actions
         {
             foreach (var action in _onAllScenesLoadedActions)
             {
-                action.DoAction();
+                if (action != null)
+                {
+                    action.DoAction();
+                }
             }
         }
     }

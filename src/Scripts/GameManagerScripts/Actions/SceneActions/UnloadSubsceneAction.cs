@@ -19,7 +19,10 @@ namespace Norvonor.LPEngine.Actions
         {
             foreach (var action in _onScenesUnloaded)
             {
-                action.DoAction();
+                if (action != null)
+                {
+                    action.DoAction();
+                }
             }
         }
     }
