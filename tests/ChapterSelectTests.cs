@@ -42,6 +42,7 @@ namespace Norvonor.LPEngine.Tests
                 bounds.sizeDelta = new Vector2(300, 100);
                 carousel = Ui<CarouselUI>("Carousel", null, ("_itemTemplate", Card()), ("_containerBounds", bounds), ("_itemParent", Ui("Items")), ("_animationDuration", 0.5f));
                 var select = Item<CarouselSelectable>("Select", ("_carousel", carousel));
+                carousel.transform.SetParent(select.transform);
                 context = Context(View("chapters", select));
                 select.With("_selectionHandler", Handler(context));
             });
@@ -62,6 +63,12 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal("Check-in", Title(carousel));
             Nav(1);
             Assert.Equal("Check-in", Title(carousel));
+            Nav(3);
+            context.ExitContext(null);
+            context.EnterContext();
+            Nav(1);
+            Run(1f);
+            Assert.Equal("Entrance", Title(carousel));
 
             Tap(INTERACT);
             Assert.True(GameManager.PAUSE.IsPaused(BaseViewContext.PAUSE_LOCK));

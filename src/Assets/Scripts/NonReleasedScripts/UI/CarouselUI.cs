@@ -73,6 +73,19 @@ namespace Norvonor.LPEngine.UI
 		}
 
 		/// <summary>
+		/// On disable, drop the stopped animation and stay at the current index
+		/// </summary>
+		private void OnDisable()
+		{
+			if (_carouselAnimationCoroutine != null)
+			{
+				StopCoroutine(_carouselAnimationCoroutine);
+				_carouselAnimationCoroutine = null;
+			}
+			_goalIndex = _itemIndex;
+		}
+
+		/// <summary>
 		/// Init the carousel and generate the desired item count
 		/// </summary>
 		private void Init()
@@ -131,8 +144,8 @@ namespace Norvonor.LPEngine.UI
 		/// <returns>The result of the operation.</returns>
 		public bool MoveCarousel(int direction)
 		{
-			// Ignore if ongoing
-			if (_itemIndex != _goalIndex)
+			// Ignore if ongoing or inactive
+			if (_itemIndex != _goalIndex || !gameObject.activeInHierarchy)
 			{
 				return false;
 			}
@@ -196,7 +209,7 @@ namespace Norvonor.LPEngine.UI
 					timer += Time.deltaTime;
 
 					// Evaluate
-					var easeTime = _animationCurve.Evaluate(timer / _animationDuration);
+					var easeTime = _animationCurve.Evaluate(timer / goalTime);
 					var lerpTarget = Vector2.LerpUnclamped(startPosition, endPosition, easeTime);
 
 					// Set the anchored position to transform and animate
