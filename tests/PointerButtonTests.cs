@@ -51,6 +51,14 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(new[] { 2, 1 }, counts[..2]);
             Assert.InRange(counts[2], 15, 19);
             Assert.Equal(1, counts[3]);
+            UnityHost.PointerDown(button);
+            Run(0.5f);
+            button.SetActive(false);
+            Assert.Equal(2, counts[3]);
+            button.SetActive(true);
+            UnityHost.Click(button);
+            Frames(2);
+            Assert.Equal(new[] { 4, 2 }, counts[..2]);
         }
     }
 }

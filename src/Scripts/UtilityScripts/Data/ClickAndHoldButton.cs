@@ -47,6 +47,20 @@ namespace Norvonor.UI
             m_actionCoroutine = null;
         }
         
+        private void OnDisable()
+        {
+            if (m_actionCoroutine != null)
+            {
+                StopCoroutine(m_actionCoroutine);
+                m_actionCoroutine = null;
+                m_interactActive = false;
+                if (m_buttonTimer > CLICK_TIME)
+                {
+                    OnButtonHoldRelease?.Invoke();
+                }
+            }
+        }
+
         public void OnPointerDown(PointerEventData p_eventData)
         {
             if (m_actionCoroutine == null)

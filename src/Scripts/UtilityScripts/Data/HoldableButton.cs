@@ -20,6 +20,15 @@ namespace Norvonor.UI.Holdable
             }
         }
         
+        private void OnDisable()
+        {
+            if (m_actionCoroutine != null)
+            {
+                StopCoroutine(m_actionCoroutine);
+                m_actionCoroutine = null;
+            }
+        }
+
         public void OnPointerDown(PointerEventData p_eventData)
         {
             if (m_actionCoroutine == null)
