@@ -230,6 +230,7 @@ namespace Norvonor.LPEngine.MVC
             if (_activeSelection != null)
             {
                 _activeSelection.OnDeselect();
+                _activeSelection = null;
             }
 
             if (_activeView != null)

@@ -73,7 +73,10 @@ namespace Norvonor.LPEngine.MVC
 
         public override void UpdateSelectable(BaseViewSelectable newActiveSelectable)
         {
-            _startSelectableProvider.OnSelectableUpdated(newActiveSelectable);
+            if (_startSelectableProvider != null)
+            {
+                _startSelectableProvider.OnSelectableUpdated(newActiveSelectable);
+            }
         }
     }
 }
