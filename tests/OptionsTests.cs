@@ -41,7 +41,7 @@ namespace Norvonor.LPEngine.Tests
                 {
                     (points[i] = Ui("Point")).position = Vector3.right * i;
                 }
-                var music = Item<SliderSelectable>("Music", ("_slider", slider = Ui<Slider>("Slider")), ("_slideSpeed", 0.05f), ("_onSelectedUpdated", Setter(Key.MusicVolume)),
+                var music = Item<SliderSelectable>("Music", ("_slider", slider = Ui<Slider>("Slider")), ("_slideSpeed", 3f), ("_onSelectedUpdated", Setter(Key.MusicVolume)),
                     ("GetOptionValue", Getter<GetOption_Float>(Key.MusicVolume)));
                 var colors = Item<PointArraySelectable>("Colors", ("_points", points), ("_indicator", mark = Ui("Mark")), ("GetOption", Getter<GetOption_Int>(Key.DialogueColorMapping)),
                     ("_onSelectionUpdated", Action<IntOptionSetterAction>(null, ("_key", Key.DialogueColorMapping))));

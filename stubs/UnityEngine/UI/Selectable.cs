@@ -134,8 +134,10 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        // Clamped to min/max, rounded for whole numbers; listeners hear of a change only.
-        private void Set(float input)
+        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
+
+        // Clamped to min/max, rounded for whole numbers; listeners hear of a change only, and only when sent.
+        private void Set(float input, bool sendCallback = true)
         {
             var newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_WholeNumbers)
@@ -147,7 +149,10 @@ namespace UnityEngine.UI
                 return;
             }
             m_Value = newValue;
-            m_OnValueChanged.Invoke(newValue);
+            if (sendCallback)
+            {
+                m_OnValueChanged.Invoke(newValue);
+            }
         }
     }
 

@@ -33,7 +33,7 @@ namespace Norvonor.LPEngine.MVC
         public override bool OnSelectedUpdate(out BaseViewSelectable newSelection)
         {
             float rawInput = GameManager.INPUT.GetHorizontalRaw();
-            _slider.value += rawInput * _slideSpeed;
+            _slider.value += rawInput * _slideSpeed * Time.deltaTime;
             if (_onSelectedUpdated != null)
             {
                 _onSelectedUpdated.DoAction(_slider.value);

@@ -35,7 +35,7 @@ namespace Norvonor.LPEngine.MVC
         public override void SetIndex(int index)
         {
             base.SetIndex(index);
-            _slider.value = index;
+            _slider.SetValueWithoutNotify(index);
         }
     }
 }
