@@ -109,7 +109,7 @@ namespace Norvonor.LPEngine.Cameras
                 return;
             }
 
-            if (_mainCamera != null)
+            if (_mainCamera != null && _cameraDictionary.ContainsKey(cameraKey))
             {
                 _mainCamera.enabled = false;
             }
