@@ -53,6 +53,9 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(DepthTextureMode.Depth, depthCamera.depthTextureMode);
             Act<SetDepthAndNormalsCameraActiveAction>().DoAction();
             Assert.Equal(2, main.transform.childCount);
+            var normals = main.transform.GetChild(1).GetComponent<Camera>().targetTexture;
+            ChangeCamera("nowhere");
+            Assert.True(main.enabled);
             var warnings = new Warnings();
 
             ChangeCamera("overlook");
@@ -60,6 +63,7 @@ namespace Norvonor.LPEngine.Tests
             Assert.Same(overlook.transform, ((NorvonorTarget)Get(GameManager.NORVONOR, "_followObj")).transform);
             Frames(1);
             Assert.Equal(0f, Quaternion.Angle(overlook.transform.rotation, sky.rotation), 2);
+            Assert.True(normals == null);
             Assert.Equal((0, "Depth_Camera", "Normals_Camera"), (main.transform.childCount, overlook.transform.GetChild(0).name, overlook.transform.GetChild(1).name));
             ChangeCamera("nowhere");
             Assert.Same(overlook, GameManager.CAMERA.GetActiveCamera());

@@ -122,6 +122,8 @@ namespace Norvonor.LPEngine.Cameras
         // ReSharper disable Unity.PerformanceAnalysis
         private void SetUpAsNormalsCamera(Camera normalsCamera, Camera activeCamera)
         {
+            if (_normalsRenderTexture != null)
+                Destroy(_normalsRenderTexture);
             _normalsRenderTexture = new RenderTexture(activeCamera.pixelWidth, activeCamera.pixelHeight, 24);
             Shader.SetGlobalTexture(NORMALS_TEXTURE_PID, _normalsRenderTexture);
             
