@@ -153,6 +153,9 @@ namespace Norvonor.LPEngine.Tests
             var frames = new[] { new GameObject("A"), new GameObject("B"), new GameObject("C") };
             Spawn("Flipbook", go => Add<GameObjectArrayAnimation>(go, ("_gameObjects", frames), ("_stepPace", 0.2f), ("_startIndex", 2)));
             var spinner = Spawn("Spinner", go => Add<AutoRotateGameObject>(go, ("_rotationSpeed", 90f)));
+            var tilt = Quaternion.Euler(30f, 0f, 0f);
+            var tilted = Array.ConvertAll(new[] { true, false }, local => Spawn("Tilted", go => Add<AutoRotateGameObject>(go, ("_rotationSpeed", 90f),
+                ("_localSpace", local)).transform.rotation = tilt).transform);
 
             play.DoAction();
             Frames(29);
@@ -164,6 +167,8 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(2, done.Done);
             Assert.Equal(new[] { true, false, false }, Array.ConvertAll(frames, f => f.activeSelf));
             Assert.Equal(90f * 62 / 60f, spinner.transform.eulerAngles.y, 1);
+            var turn = Quaternion.Euler(0f, 90f * 62 / 60f, 0f);
+            Assert.InRange(Quaternion.Angle(tilt * turn, tilted[0].rotation) + Quaternion.Angle(turn * tilt, tilted[1].rotation), 0f, 0.5f);
         }
     }
 }

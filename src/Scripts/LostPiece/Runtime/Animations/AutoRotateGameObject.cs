@@ -10,7 +10,7 @@ namespace Norvonor.LPEngine.Animations
         private void Update()
         {
             var space = _localSpace ? transform.up : Vector3.up;
-            transform.Rotate(space, _rotationSpeed * Time.deltaTime);
+            transform.Rotate(space, _rotationSpeed * Time.deltaTime, Space.World);
         }
     }
 }
