@@ -83,7 +83,7 @@ namespace Norvonor.LPEngine.Cameras
 
             if (_queuedActiveCamera == keyedCamera.Key)
             {
-                SetMainCamera(keyedCamera.Camera);
+                SetOverrideCamera(keyedCamera.Camera);
                 _queuedActiveCamera = HOPEFULLY_UNUSED_CAMERA_KEY;
             }
         }
