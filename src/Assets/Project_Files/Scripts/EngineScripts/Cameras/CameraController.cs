@@ -180,7 +180,7 @@ namespace Norvonor.LPEngine.Cameras
             foreach (var checkPoint in checkPoints)
             {
                 var castDirection = checkPoint.position - origin;
-                if (Physics.Raycast(origin, castDirection, out var hit, _defaultCameraSetup.MaxDistance, _layerMask))
+                if (Physics.Raycast(origin, castDirection, out var hit, distanceRef, _layerMask))
                 {
                     isCollisionDetected = true;
                     var distance = Vector3.Distance(cameraTransform, hit.point);
