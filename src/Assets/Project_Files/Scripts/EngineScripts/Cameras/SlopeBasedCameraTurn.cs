@@ -30,6 +30,14 @@ namespace Norvonor.LPEngine.Cameras
             _turnableCamera.OnCameraPositionAndRotationSet += CameraPositionAndRotationSet;
         }
 
+        private void OnDestroy()
+        {
+            if (_turnableCamera != null)
+            {
+                _turnableCamera.OnCameraPositionAndRotationSet -= CameraPositionAndRotationSet;
+            }
+        }
+
         private void CameraPositionAndRotationSet()
         {
             Update();
