@@ -216,7 +216,7 @@ namespace Norvonor.LPEngine.Cameras
 
         public override void OnPositionAndRotationSet()
         {
-            if (!gameObject.activeInHierarchy)
+            if (!gameObject.activeInHierarchy || _targets.Count <= 0)
             {
                 return;
             }
