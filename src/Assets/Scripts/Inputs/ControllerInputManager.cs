@@ -38,11 +38,18 @@ namespace Norvonor.LPEngine.Inputs
 			_interactDelayFrames = frames;
 		}
 
-		public override bool GetInteractDown()
+		private void Update()
 		{
 			if ( _interactDelayFrames > 0 )
 			{
 				_interactDelayFrames--;
+			}
+		}
+
+		public override bool GetInteractDown()
+		{
+			if ( _interactDelayFrames > 0 )
+			{
 				return false;
 			}
 			else
@@ -64,7 +71,6 @@ namespace Norvonor.LPEngine.Inputs
 		{
 			if ( _interactDelayFrames > 0 )
 			{
-				_interactDelayFrames--;
 				return false;
 			}
 			else
@@ -248,12 +254,12 @@ namespace Norvonor.LPEngine.Inputs
 
 			if ( InteractDelayFrames > 0 )
 			{
-				InteractDelayFrames--;
 				return false;
 			}
 			else
 			{
-				return UnityEngine.InputSystem.Gamepad.current.buttonSouth.wasPressedThisFrame;
+				return BaseInputManager.InvertInputButtons ? UnityEngine.InputSystem.Gamepad.current.buttonEast.wasPressedThisFrame :
+					UnityEngine.InputSystem.Gamepad.current.buttonSouth.wasPressedThisFrame;
 
 			}
 		}
@@ -267,12 +273,12 @@ namespace Norvonor.LPEngine.Inputs
 
 			if ( InteractDelayFrames > 0 )
 			{
-				InteractDelayFrames--;
 				return false;
 			}
 			else
 			{
-				return UnityEngine.InputSystem.Gamepad.current.buttonEast.wasPressedThisFrame;
+				return BaseInputManager.InvertInputButtons ? UnityEngine.InputSystem.Gamepad.current.buttonSouth.wasPressedThisFrame :
+					UnityEngine.InputSystem.Gamepad.current.buttonEast.wasPressedThisFrame;
 			}
 		}
 
