@@ -151,7 +151,7 @@ namespace Norvonor.LPEngine.Players
             var leftSidePreference = (leftTargetCached.XZ() - leftActorPos.XZ() ).sqrMagnitude;
             var rightSidePrefernce = (leftTargetCached.XZ() - rightActorPos.XZ() ).sqrMagnitude;
 
-            var availablePick = leftSidePreference < rightSidePrefernce;
+            var availablePick = leftSidePreference <= rightSidePrefernce;
 
             left  = availablePick ? _leftTarget : _rightTarget;
             right = availablePick ? _rightTarget : _leftTarget;

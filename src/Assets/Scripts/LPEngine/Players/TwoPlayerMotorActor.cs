@@ -20,7 +20,7 @@ namespace Norvonor.LPEngine.Players
         {
             _cachedTarget = target;
 
-            var enabled = _controller != null;
+            var enabled = _controller != null && _controller.enabled;
 
             if ( enabled )
                 _controller.enabled = false;
