@@ -23,7 +23,10 @@ namespace Norvonor.LPEngine.Players
 
         private void OnDisable()
         {
-            GameManager.LOADINGSPOT.DeregisterLoadingSpot( Key, this );
+            if ( GameManager.GAME != null && GameManager.LOADINGSPOT != null )
+            {
+                GameManager.LOADINGSPOT.DeregisterLoadingSpot( Key, this );
+            }
         }
     }
 }
