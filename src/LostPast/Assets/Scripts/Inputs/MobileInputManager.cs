@@ -305,9 +305,9 @@ namespace Norvonor.LPEngine.Inputs
             // Stop tracking input.
             if (Input.touchCount > 0)
             {
-                if (Input.GetTouch(touchId).phase == TouchPhase.Ended)
+                if (Input.GetTouch(touchId).phase == TouchPhase.Ended || Input.GetTouch(touchId).phase == TouchPhase.Canceled)
                 {
-                    if(_firstTouchTimer < _clickDelay && !_menuNavFired)
+                    if(_firstTouchTimer < _clickDelay && !_menuNavFired && Input.GetTouch(touchId).phase == TouchPhase.Ended)
                     {
                         _aAction = true;
                     }

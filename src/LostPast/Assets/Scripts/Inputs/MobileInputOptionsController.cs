@@ -22,6 +22,8 @@ namespace Norvonor.LPEngine.Inputs
 
             if (_mobileInput != null)
             {
+                _touchSensitivitySlider.value = _mobileInput.TouchSensitivity;
+                _menuNavDeadzoneSlider.value = _mobileInput.MenuNavDeadzone;
                 _touchSensitivityDisplay.text = _mobileInput.TouchSensitivity.ToString();
                 _menuNavDeadzoneDisplay.text = _mobileInput.MenuNavDeadzone.ToString();
             }

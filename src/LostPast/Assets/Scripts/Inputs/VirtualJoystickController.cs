@@ -65,7 +65,7 @@ namespace Norvonor.LPEngine.Inputs
                 }
 
                 _joystickBaseRoot.transform.position = basePosition;
-                _joystickTopRoot.transform.position = basePosition + joystickVector;
+                _joystickTopRoot.transform.position = basePosition + _canvasCamera.ScreenToWorldPoint(joystickVector) - _canvasCamera.ScreenToWorldPoint(Vector3.zero);
             } else
             {
                 _root.SetActive(false);
