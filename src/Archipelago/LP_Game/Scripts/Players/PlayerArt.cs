@@ -10,10 +10,12 @@ namespace Norvonor.LPEngine.Players
             get => _onStateProcessed;
             set
             {
+                var previous = _onStateProcessed;
                 _onStateProcessed = value;
-                if (_mostRecentState != null)
+                var added = System.Delegate.Remove(value, previous) as System.Action<PlayerStateObj>;
+                if (_mostRecentState != null && (previous == null || added != value))
                 {
-                    _onStateProcessed?.Invoke(_mostRecentState);
+                    added?.Invoke(_mostRecentState);
                 }
             }
         }
