@@ -83,7 +83,7 @@ namespace Norvonor.LPEngine.Cameras
 
             if (_queuedActiveCamera == keyedCamera.Key)
             {
-                SetMainCamera(keyedCamera.Camera);
+                SetOverrideCamera(keyedCamera.Camera);
                 _queuedActiveCamera = HOPEFULLY_UNUSED_CAMERA_KEY;
             }
         }
@@ -109,7 +109,7 @@ namespace Norvonor.LPEngine.Cameras
                 return;
             }
 
-            if (_mainCamera != null)
+            if (_mainCamera != null && _cameraDictionary.ContainsKey(cameraKey))
             {
                 _mainCamera.enabled = false;
             }
