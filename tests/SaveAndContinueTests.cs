@@ -67,6 +67,16 @@ namespace Norvonor.LPEngine.Tests
             SceneLoadingTests.Action<SaveGlowbonesPositionAction>(("_positionIndex", 4)).DoAction();
 
             Assert.Equal("MAIN_SAVE_KEY⎗{\"LevelSave\":1,\"GlowBonesPosition\":4}⎘OTHER⎗kept as written⎘", File.ReadAllText(SaveFile));
+
+            GameManager.SAVE.StoreSaveData("OTHER", new GameManager.GameSave { LevelSave = 5 }, "GAME");
+            GameManager.SAVE.StoreSaveData("KEPT", new GameManager.GameSave { LevelSave = 6 }, "EXTRA");
+            GameManager.SAVE.Save();
+            Restart();
+            GameManager.SAVE.StoreSaveData("NEW", new GameManager.GameSave(), "EXTRA");
+            GameManager.SAVE.Save();
+            Restart();
+            Assert.Equal(5, GameManager.SAVE.RestoreSaveData<GameManager.GameSave>("OTHER", "GAME").LevelSave);
+            Assert.Equal(6, GameManager.SAVE.RestoreSaveData<GameManager.GameSave>("KEPT", "EXTRA").LevelSave);
         }
 
         [Fact]

@@ -103,6 +103,9 @@ namespace Norvonor.LPEngine.Tests
             GameManager.TransitionManager.RunTransition(Types.None, null, false, null, null, () => done++);
             Assert.False(hotdog.activeSelf || GameManager.PAUSE.IsPaused());
             Assert.True(covered.IsFulfilled());
+            var heard = 0;
+            covered.OnComplete(() => heard++).OnComplete(() => heard += 10);
+            Assert.Equal(11, heard);
             UnityHost.Step();
             Assert.Equal(2, done);
             Assert.False(Root.activeSelf);
