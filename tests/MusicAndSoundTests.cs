@@ -142,13 +142,19 @@ namespace Norvonor.LPEngine.Tests
         {
             Boot();
             var chime = Make<PlayOneShotSoundAction>(("_clip", UnityHost.MakeAudioClip("chime", 0.5f)), ("_type", Shot.Music));
-            Load("Level", () => Make<MusicObjectWithEndAction>(("_key", "loop"), ("_clip", UnityHost.MakeAudioClip("loop", 3f)), ("_doLoop", true),
-                ("_onClipEndedAction", (BaseAction)chime)));
+            var gong = Make<PlayOneShotSoundAction>(("_clip", UnityHost.MakeAudioClip("gong", 9f)), ("_type", Shot.UI));
+            Load("Level", () =>
+            {
+                Make<MusicObjectWithEndAction>(("_key", "loop"), ("_clip", UnityHost.MakeAudioClip("loop", 3f)), ("_doLoop", true),
+                    ("_onClipEndedAction", (BaseAction)chime));
+                Make<MusicObjectWithEndAction>(("_key", "once"), ("_clip", UnityHost.MakeAudioClip("once", 3f)), ("_onClipEndedAction", (BaseAction)gong));
+            });
             Make<PlayMusicAction>(("_key", "loop")).DoAction();
-            foreach (var (seconds, playing) in new[] { (2.9f, 0), (0.3f, 1), (2.6f, 0), (0.3f, 1) })
+            Make<PlayMusicAction>(("_key", "once")).DoAction();
+            foreach (var (seconds, playing, once) in new[] { (2.9f, 0, 0), (0.3f, 1, 1), (2.6f, 0, 1), (0.3f, 1, 1) })
             {
                 Run(seconds);
-                Assert.Equal(playing, UnityHost.PlayingOneShots(Channel(Shot.Music)).Length);
+                Assert.Equal((playing, once), (UnityHost.PlayingOneShots(Channel(Shot.Music)).Length, UnityHost.PlayingOneShots(Channel(Shot.UI)).Length));
             }
         }
 

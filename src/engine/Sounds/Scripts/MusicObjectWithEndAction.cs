@@ -38,6 +38,12 @@ namespace Norvonor.LPEngine.Sounds
             _isPlaying = false;
         }
 
+        public override void Stop()
+        {
+            base.Stop();
+            _isPlaying = false;
+        }
+
         public override void OnDeregisterComplete()
         {
             base.OnDeregisterComplete();
@@ -68,6 +74,8 @@ namespace Norvonor.LPEngine.Sounds
                 if (curFrame - _lastFireFrame > 120)
                 {
                     _lastFireFrame = curFrame;
+                    //  a clip that does not loop ends once
+                    _isPlaying = _source.loop;
                     
                     if (_onClipEndedAction != null)
                     {
