@@ -79,10 +79,21 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(1f, Source("night").volume);
             Assert.Equal(new[] { beep }, UnityHost.PlayingOneShots(Channel(Shot.UI)));
 
+            Make<SetMusicVolumeAction>(("_key", "night"), ("_level", 0.5f),
+                ("_onVolumeSetComplete", (BaseAction)Make<SetMusicVolumeAction>(("_key", "night"), ("_level", 0f)))).DoAction();
+            Run(1.5f);
+            Assert.InRange(Source("night").volume, 0.2f, 0.3f);
+
             var night = Source("night");
             Make<StopMusicAction>(("_key", "night")).DoAction();
             Assert.Null(GameManager.MUSIC.GetMusicObject("night"));
             Assert.False(night.isPlaying);
+            Load("Dusk", () => Music("dusk"));
+            Make<PlayMusicAction>(("_key", "dusk"), ("_startingVolume", 0.2f)).DoAction();
+            Make<SetMusicVolumeAction>(("_key", "dusk")).DoAction();
+            Run(0.5f);
+            Option(Key.MusicVolume, 0.5f);
+            Assert.InRange(Source("dusk").volume, 0.5f, 0.7f);
             Assert.Empty(UnityHost.LoggedExceptions);
         }
 

@@ -106,7 +106,7 @@ namespace Norvonor.LPEngine.Sounds
             {
                 if (_activeMusicObjects.ContainsKey(key))
                 {
-                    _activeMusicObjects.Remove(key);
+                    DeregisterMusicObject(mo);
                 }
                 mo.Clear(0f);
             }
@@ -198,6 +198,8 @@ namespace Norvonor.LPEngine.Sounds
         {
             foreach (KeyValuePair<string, BaseMusicObject> kvp in _activeMusicObjects)
             {
+                _onMasterMusicVolumeChange -= kvp.Value.OnMasterVolumeChange;
+                _onOverrideVolumeChange -= kvp.Value.OnOverrideVolumeChange;
                 kvp.Value.Clear(fadeDuration);
             }
 

@@ -156,11 +156,13 @@ namespace Norvonor.LPEngine.Sounds
                 yield return 0;
             }
 
-            _onVolumeReached?.Invoke();
+            var onVolumeReached = _onVolumeReached;
             _onVolumeReached = null;
 
             _source.volume = _goalVolume * TotalVolumeMod();
             _volumeChangeCoroutine = null;
+
+            onVolumeReached?.Invoke();
         }
     }
 }
