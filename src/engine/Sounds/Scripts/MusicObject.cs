@@ -28,6 +28,8 @@ namespace Norvonor.LPEngine.Sounds
 
         private System.Action _onVolumeReached;
 
+        public AudioClip Clip { get => _clip; set => _clip = value; }
+
         private float TotalVolumeMod() => _volumeMod * _masterVolumeLevel * _overrideVolumeLevel;
 
         private void LoadClip(AudioClip clip)

@@ -11,7 +11,7 @@ namespace Norvonor.LPEngine.Sounds
             typeof(Norvonor.LPEngine.Actions.StopMusicAction)
         )]
         [SerializeField] private string _key;
-        public string Key => _key;
+        public string Key { get => _key; set => _key = value; }
 
         protected virtual void OnEnable()
         {

@@ -14,7 +14,11 @@ namespace Norvonor.LPEngine.Sounds
         public override void Load(string key, System.Action<BaseMusicObject> onLoaded)
         {
             var target = new GameObject(_clip.name);
+            target.SetActive(false);
             var mo = target.AddComponent<MusicObject>();
+            mo.Key = key;
+            mo.Clip = _clip;
+            target.SetActive(true);
 
             onLoaded?.Invoke(mo);
         }
