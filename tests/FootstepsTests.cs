@@ -70,6 +70,11 @@ namespace Norvonor.LPEngine.Tests
             UnityHost.SetAxis("Vertical_Keyboard", 0f);
             Run(0.2f);
             Assert.Empty(Listen(1f));
+            _steps.enabled = false;
+            Run(1.1f);
+            _steps.enabled = true;
+            UnityHost.SetAxis("Vertical_Keyboard", 1f);
+            Assert.InRange(Listen(1f).Count, 3, 4);
             Assert.Empty(UnityHost.LoggedExceptions);
         }
 

@@ -40,7 +40,7 @@ namespace Norvonor.LPEngine.Sounds.Footsteps
             Init();
         }
 
-        private void Start()
+        private void InitSource()
         {
             if (BaseSoundManager.Instance != null)
             {
@@ -59,6 +59,8 @@ namespace Norvonor.LPEngine.Sounds.Footsteps
 
         private void OnEnable()
         {
+            InitSource();
+
             if (AmbientAudioManager.Instance != null)
                 AmbientAudioManager.Instance.SubscribeToOnMasterAmbientVolumeChanged(MasterAmbientVolumeChanged);
         }
