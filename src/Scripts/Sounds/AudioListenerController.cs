@@ -37,10 +37,7 @@ namespace Norvonor.LPEngine.Sounds {
 
         public override void SetMasterVolumeLevel(float level) {
             _masterVolumeMod = level;
-            if (_transitionCoroutine != null) {
-                _goalVolume = _baseLevel;
-
-            } else {
+            if (_transitionCoroutine == null) {
                 AudioListener.volume = GetVolumeLevel();
             }
         }
