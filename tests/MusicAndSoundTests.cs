@@ -79,10 +79,21 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal(1f, Source("night").volume);
             Assert.Equal(new[] { beep }, UnityHost.PlayingOneShots(Channel(Shot.UI)));
 
+            Make<SetMusicVolumeAction>(("_key", "night"), ("_level", 0.5f),
+                ("_onVolumeSetComplete", (BaseAction)Make<SetMusicVolumeAction>(("_key", "night"), ("_level", 0f)))).DoAction();
+            Run(1.5f);
+            Assert.InRange(Source("night").volume, 0.2f, 0.3f);
+
             var night = Source("night");
             Make<StopMusicAction>(("_key", "night")).DoAction();
             Assert.Null(GameManager.MUSIC.GetMusicObject("night"));
             Assert.False(night.isPlaying);
+            Load("Dusk", () => Music("dusk"));
+            Make<PlayMusicAction>(("_key", "dusk"), ("_startingVolume", 0.2f)).DoAction();
+            Make<SetMusicVolumeAction>(("_key", "dusk")).DoAction();
+            Run(0.5f);
+            Option(Key.MusicVolume, 0.5f);
+            Assert.InRange(Source("dusk").volume, 0.5f, 0.7f);
             Assert.Empty(UnityHost.LoggedExceptions);
         }
 
@@ -142,13 +153,19 @@ namespace Norvonor.LPEngine.Tests
         {
             Boot();
             var chime = Make<PlayOneShotSoundAction>(("_clip", UnityHost.MakeAudioClip("chime", 0.5f)), ("_type", Shot.Music));
-            Load("Level", () => Make<MusicObjectWithEndAction>(("_key", "loop"), ("_clip", UnityHost.MakeAudioClip("loop", 3f)), ("_doLoop", true),
-                ("_onClipEndedAction", (BaseAction)chime)));
+            var gong = Make<PlayOneShotSoundAction>(("_clip", UnityHost.MakeAudioClip("gong", 9f)), ("_type", Shot.UI));
+            Load("Level", () =>
+            {
+                Make<MusicObjectWithEndAction>(("_key", "loop"), ("_clip", UnityHost.MakeAudioClip("loop", 3f)), ("_doLoop", true),
+                    ("_onClipEndedAction", (BaseAction)chime));
+                Make<MusicObjectWithEndAction>(("_key", "once"), ("_clip", UnityHost.MakeAudioClip("once", 3f)), ("_onClipEndedAction", (BaseAction)gong));
+            });
             Make<PlayMusicAction>(("_key", "loop")).DoAction();
-            foreach (var (seconds, playing) in new[] { (2.9f, 0), (0.3f, 1), (2.6f, 0), (0.3f, 1) })
+            Make<PlayMusicAction>(("_key", "once")).DoAction();
+            foreach (var (seconds, playing, once) in new[] { (2.9f, 0, 0), (0.3f, 1, 1), (2.6f, 0, 1), (0.3f, 1, 1) })
             {
                 Run(seconds);
-                Assert.Equal(playing, UnityHost.PlayingOneShots(Channel(Shot.Music)).Length);
+                Assert.Equal((playing, once), (UnityHost.PlayingOneShots(Channel(Shot.Music)).Length, UnityHost.PlayingOneShots(Channel(Shot.UI)).Length));
             }
         }
 

@@ -28,6 +28,8 @@ namespace Norvonor.LPEngine.Sounds
 
         private System.Action _onVolumeReached;
 
+        public AudioClip Clip { get => _clip; set => _clip = value; }
+
         private float TotalVolumeMod() => _volumeMod * _masterVolumeLevel * _overrideVolumeLevel;
 
         private void LoadClip(AudioClip clip)
@@ -156,11 +158,13 @@ namespace Norvonor.LPEngine.Sounds
                 yield return 0;
             }
 
-            _onVolumeReached?.Invoke();
+            var onVolumeReached = _onVolumeReached;
             _onVolumeReached = null;
 
             _source.volume = _goalVolume * TotalVolumeMod();
             _volumeChangeCoroutine = null;
+
+            onVolumeReached?.Invoke();
         }
     }
 }
