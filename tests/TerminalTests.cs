@@ -51,7 +51,7 @@ namespace Norvonor.LPEngine.Tests
             Type("");
             Type("do");
             Type("ssa");
-            Assert.Equal("No Command Mapping Found for: fly\n> fly\nNo Command Mapping Found for: \n> \n"
+            Assert.Equal("No Command Mapping Found for: fly\n> fly\nEmpty Command\n> \n"
                 + "No Commands Provided! Try 'list' to see available actions\n> do\nNo Commands Provided! Try 'set' 'list' 'status'\n> ssa\n",
                 _output.text);
         }
@@ -100,7 +100,7 @@ namespace Norvonor.LPEngine.Tests
             Type("noclip");
             Assert.True(noClip.IsActive);
             Assert.True(onEnable.activeSelf);
-            Assert.False(UnityHost.SubmitInput(_input, "noclip"));
+            Type("version");
 
             UnityHost.SetAxis("Vertical_Keyboard", 1f);
             UnityHost.Step();
@@ -112,7 +112,7 @@ namespace Norvonor.LPEngine.Tests
             Run(1f);
             UnityHost.ReleaseKey(KeyCode.Space);
             Assert.InRange(noClip.transform.position.z, 24f, 26.5f);
-            Assert.InRange(noClip.transform.position.y, 8f, 9.2f);
+            Assert.InRange(noClip.transform.position.y, 10.5f, 12f);
 
             ToggleTerminal();
             Type("noclip");

@@ -54,7 +54,7 @@ namespace Norvonor.LPEngine.Utilities
 
             transform.position += Time.deltaTime * movementVector.z * speed * _camera.transform.forward;
             transform.position += Time.deltaTime * movementVector.x * speed * transform.right;
-            transform.position += Time.deltaTime * movementVector.y * speed * _heightSpeedModifier * transform.up;
+            transform.position += Time.deltaTime * movementVector.y * speed * transform.up;
 
             transform.RotateAround(transform.position, transform.up, mouseX * _cameraSpeedX);
             _camera.RotateAround(_camera.transform.position, _camera.transform.right, mouseY * _cameraSpeedY);

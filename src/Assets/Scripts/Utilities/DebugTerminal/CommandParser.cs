@@ -31,7 +31,7 @@ namespace Norvonor.Utilities.DebugTerminal
         public void ParseCommand(string commandLine, Action<string> output, Action<string> onCommandComplete)
         {
             string[] argsArray = commandLine.Split(' ');
-            if (argsArray.Length == 0)
+            if (string.IsNullOrWhiteSpace(commandLine))
             {
                 ProcessError("Empty Command", onCommandComplete);
                 return;

@@ -32,6 +32,8 @@ namespace Norvonor.Utilities.DebugTerminal
                 }
                 activeNoClipController.SetActiveState(true);
             }
+
+            onCommandCompleted?.Invoke("");
         }
 
         public override string HelpText()

@@ -38,6 +38,7 @@ namespace Norvonor.Utilities.DebugTerminal
                     ProcessStatus();
                     break;
                 default:
+                    _onCommandCompleted?.Invoke($"Unknown Command: {subCommand}! Try 'set' 'list' 'status'");
                     return;
             }
         }
