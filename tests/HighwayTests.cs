@@ -41,6 +41,10 @@ namespace Norvonor.LPEngine.Tests
 
             Run(4f);
             Assert.InRange(new[] { line.transform, provider.transform }.Sum(p => p.GetComponentsInChildren<Transform>(true).Count(t => t.name == "Pine")), 10, 12);
+            line.gameObject.SetActive(false);
+            line.gameObject.SetActive(true);
+            Run(3f);
+            Assert.InRange(line.transform.Find("SpawnLineParent").childCount, 9, 11);
             Assert.Empty(UnityHost.LoggedExceptions);
         }
 
@@ -139,6 +143,9 @@ namespace Norvonor.LPEngine.Tests
             UnityHost.Step();
             Assert.False(inside.activeSelf);
             Assert.True(outside.activeSelf);
+            Object.Destroy(inside);
+            UnityHost.Step();
+            Assert.Single((List<InBoundsObject>)Get(Object.FindObjectOfType<InBoundsUpdater>(), "_inBoundsObjects"));
         }
 
         [Fact]

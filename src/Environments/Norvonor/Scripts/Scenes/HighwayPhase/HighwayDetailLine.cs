@@ -75,6 +75,11 @@ namespace Norvonor.LPEngine.Highway
 			}
 		}
 
+		private void OnDisable()
+		{
+			_spawnCoroutine = null;
+		}
+
 		private LineItem GetNewItem()
 		{
 			var detail = BiomeItemProvider.GetSpawn(_depthGroupKey);
