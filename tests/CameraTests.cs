@@ -171,8 +171,8 @@ namespace Norvonor.LPEngine.Tests
                 view = camera.transform;
                 Spawn("Right", go => Add<PoiCameraTarget>(go, ("_key", "tower"))).transform.position = new Vector3(4f, 0f, 4f);
                 return (Add<EmptyPlayer>(body, ("_interactor", Add<Interactor>(body))), Add<PointsOfInterestCamera>(root.gameObject, ("_targetKey", "tower"),
-                    ("_camera", camera), ("_turnLength", 0.25f), ("_targets", new List<Transform> { Child("Ahead", null, new Vector3(0f, 0f, 4f)).transform,
-                        Child("Left", null, new Vector3(-4f, 0f, 4f)).transform })));
+                    ("_camera", camera), ("_turnLength", 0.25f), ("_targets", new List<Transform> { Child("BackRight", null, new Vector3(2f, 0f, -4f)).transform,
+                        Child("Ahead", null, new Vector3(0f, 0f, 4f)).transform, Child("Left", null, new Vector3(-4f, 0f, 4f)).transform })));
             });
             Frames(1);
             Near(new Vector3(-1f, 0f, 1f).normalized, view.forward);
@@ -181,7 +181,7 @@ namespace Norvonor.LPEngine.Tests
             Hold(1f, 0f, 20);
             Near(Vector3.forward, view.forward);
             Frames(60);
-            Near(new Vector3(1f, 0f, 1f).normalized, view.forward);
+            Near(new Vector3(2f, 0f, -4f).normalized, view.forward);
             GameManager.PLAYER.Player.GetComponent<Interactor>().SetInteractable(Sign(Vector3.down * 9f, probe).GetComponent<Interactable>());
             Press();
             Assert.Equal(1, probe.Done);

@@ -37,7 +37,7 @@ namespace Norvonor.LPEngine.Tests
 
             var lines = File.ReadAllLines(LogFile);
             Assert.StartsWith("NEW LOG - " + DateTime.Now.ToString("yyyy-MM-dd"), lines[2]);
-            Assert.Equal(new[] { "the road is long", "12 km to go", "shown", "shown too" }, lines[^4..]);
+            Assert.Equal(new[] { "the road is long", "12 km to go", "shown", "shown too", "System.InvalidOperationException: boom" }, lines[^5..]);
             Assert.Equal("the road is long\nshown\nshown too\n", console.ToString());
             Assert.StartsWith("12 km to go\nSystem.InvalidOperationException: boom", errors.ToString());
         }

@@ -79,6 +79,8 @@ namespace Norvonor.LPEngine.Utilities
 
         public void LogException(System.Exception exception, Object context)
         {
+            Log(exception.ToString());
+
             _defaultHandler.LogException(exception, context);
         }
     }
