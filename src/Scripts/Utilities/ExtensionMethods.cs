@@ -33,6 +33,9 @@ namespace Norvonor.LPEngine.Utilities
 
         public static T GetSelectionSafe<T>(this T[] a, int index)
         {
+            if (a.Length == 0)
+                return default(T);
+
             var i = Mathf.Clamp(index, 0, a.Length - 1);
             return a[i];
         }

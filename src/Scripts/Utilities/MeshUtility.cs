@@ -19,7 +19,7 @@ namespace Norvonor.LPEngine.Utilities
                 Debug.LogWarning($"{bone.name}");
             }
 
-            ReassignMeshToArmature(mesh, newArmature, rootBoneName);
+            s = ReassignMeshToArmature(mesh, newArmature, rootBoneName);
 
             return s;
         }

@@ -17,6 +17,11 @@ namespace Norvonor.LPEngine
             _pauseSenders = new List<string>();
         }
 
+        private void OnDestroy()
+        {
+            GameManager.OnPauseUpdated -= PauseUpdated;
+        }
+
         private void PauseUpdated(bool isPaused, object sender)
         {
             _isPaused = isPaused;
