@@ -144,7 +144,7 @@ namespace Norvonor.LPEngine.Tests
             Assert.False(inside.activeSelf);
             Assert.True(outside.activeSelf);
             Object.Destroy(inside);
-            UnityHost.Step();
+            Frames(2);
             Assert.Single((List<InBoundsObject>)Get(Object.FindObjectOfType<InBoundsUpdater>(), "_inBoundsObjects"));
         }
 

@@ -14,15 +14,6 @@ namespace Norvonor.LPEngine.Highway
             }
         }
 
-        void OnDestroy()
-        {
-            InBoundsUpdater ibu = FindObjectOfType<InBoundsUpdater>();
-            if (ibu != null)
-            {
-                ibu.RemoveInBoundsObj(this);
-            }
-        }
-
         public void UpdateBounds(Bounds bounds)
         {
             bool newState = bounds.Contains(transform.position);

@@ -29,6 +29,7 @@ namespace Norvonor.LPEngine.Highway
 
         public void UpdateAllObjects()
         {
+            _inBoundsObjects.RemoveAll(ibo => ibo == null);
             foreach (InBoundsObject ibo in _inBoundsObjects)
             {
                 ibo.UpdateBounds(_bounds.bounds);
