@@ -92,6 +92,17 @@ namespace Norvonor.LPEngine.Tests
             player.Rotate(Vector3.up, 180f);
             Frames(3);
             Assert.Equal((1, 1, 0), (seen.Runs, unseen.Runs, far.Runs));
+            player.Rotate(Vector3.up, 180f);
+            Frames(1);
+            var screen = Box("Screen", new Vector3(0f, 1f, 0.8f), go => go.transform.localScale = new Vector3(1f, 1f, 0.1f));
+            Frames(3);
+            Assert.Equal((2, 2), (seen.Runs, unseen.Runs));
+            screen.SetActive(false);
+            Frames(1);
+            Add<IsLookedAtActionTrigger>(screen, ("_maxDistance", 0.5f), ("_lookedAtActions", Acts()), ("_lookedAwayActions", Acts()));
+            screen.SetActive(true);
+            Frames(3);
+            Assert.Equal((3, 3), (seen.Runs, unseen.Runs));
         }
 
         [Fact]

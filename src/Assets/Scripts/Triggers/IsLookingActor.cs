@@ -47,6 +47,8 @@ namespace Norvonor.LPEngine.Actions
                         if (_cachedLookObj != null)
                         {
                             _cachedLookObj.OnIsLookedAway();
+                            _cachedCollider = null;
+                            _cachedLookObj = null;
                         }
 
                         if (hitDistance < lookObj.MaxDistance)
@@ -55,6 +57,12 @@ namespace Norvonor.LPEngine.Actions
                             _cachedCollider = hit.collider;
                             lookObj.OnIsLookedAt();
                         }
+                    }
+                    else if (_cachedLookObj != null)
+                    {
+                        _cachedLookObj.OnIsLookedAway();
+                        _cachedCollider = null;
+                        _cachedLookObj = null;
                     }
                 }
             }
