@@ -83,7 +83,7 @@ namespace Norvonor.LPEngine.Actions.Triggers
 			{
 				_defaultAction.DoAction();
 			}
-			_mostRecentAction = null;
+			_mostRecentAction = _defaultAction;
 		}
 	}
 }
