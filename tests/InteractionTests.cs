@@ -84,6 +84,27 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
+        public void TurningFromAnInteractableToAWallOrAnotherClearsItAndThePromptFollowsAfterTheUiWasHidden()
+        {
+            Boot();
+            var interactor = Rig().GetComponent<Interactor>();
+            var cleared = Count();
+            Box("Lever", new Vector3(0f, 1f, 1.5f), go => Add<Interactable>(go, ("_interactionLabel", "Pull"), ("_onClearedActiveInteractable", (BaseAction)cleared)));
+            Run(0.1f);
+            var handler = UnityEngine.Object.FindObjectOfType<SlideOnTextDisplayHandler>().gameObject;
+            handler.SetActive(false);
+            handler.SetActive(true);
+            var wall = Box("Wall", new Vector3(0f, 1f, 0.6f), go => go.transform.localScale = new Vector3(1f, 1f, 0.1f));
+            Run(0.3f);
+            Assert.Equal((1, null), (cleared.Runs, interactor.ActiveInteractable));
+            wall.SetActive(false);
+            Run(0.3f);
+            Box("Cup", new Vector3(0f, 1f, 0.8f), go => Add<Interactable>(go, ("_interactionLabel", "Take")).transform.localScale = new Vector3(1f, 1f, 0.1f));
+            Run(0.5f);
+            Assert.Equal((2, "Take"), (cleared.Runs, Prompt("SlideOn/Text").text));
+        }
+
+        [Fact]
         public void ASphereCastFindsInteractablesWhoseArgsPickTheirPromptHandler()
         {
             Boot();

@@ -15,6 +15,8 @@ namespace Norvonor.LPEngine.Interactables
         public void SetInteractable(Interactable interactable)
         {
             if (interactable != null && !interactable.CanInteract()) return;
+            if (_activeInteractable != null && _activeInteractable != interactable)
+                _activeInteractable.OnClearInteractable();
             _activeInteractable = interactable;
             if(interactable != null)
                 interactable.OnSetActiveInteractable(this);

@@ -34,6 +34,11 @@ namespace Norvonor.LPEngine.Interactables
                         _castInteractable = interactable;
                         SetInteractable(interactable);
                     }
+                    else if(_castInteractable == _activeInteractable)
+                    {
+                        _castInteractable = null;
+                        ClearInteractable(_activeInteractable);
+                    }
                 }
             }
             else

@@ -43,6 +43,11 @@ public class FadeOnTextDisplayHandler : BaseTextDisplayHandler
         _activeColor = _fadeOnText.color;
     }
 
+    private void OnDisable()
+    {
+        _labelCoroutine = null;
+    }
+
     public override void SetColor(Color color)
     {
         _activeColor = color;
@@ -149,6 +154,7 @@ public class FadeOnTextDisplayHandler : BaseTextDisplayHandler
         }
 
         _fadeOnText.text = "";
+        _fadeOnTextDisplayRoot.SetActive(false);
         _labelCoroutine = null;
     }
 }

@@ -58,6 +58,11 @@ namespace Norvonor.LPEngine.Interactables
             SetArrangement(_defaultSlideOn);
         }
 
+        private void OnDisable()
+        {
+            _labelCoroutine = null;
+        }
+
         private void InitializeArrangements()
         {
             _arrangementDict = new Dictionary<string, SlideOnArrangement>();
