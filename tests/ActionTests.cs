@@ -43,7 +43,9 @@ namespace Norvonor.LPEngine.Tests
             toggle.DoAction();
             Action<SetTentDoorStateAction>(("_isLeftDoorLocked", true)).DoAction();
             Action<SetGameObjectArrayActiveStateAction>(("_gameObjects", new[] { things[6], null }), ("_toState", false)).DoAction();
-            Action<DropGameObjectAction>(("_castDropOrigin", dropper.transform), ("_objectToDrop", crate), ("_castLayer", 8)).DoAction();
+            Box("Shelf", new Vector3(2f, 1f, 0f), go => go.transform.localScale = Vector3.one * 0.2f);
+            Spawn("Drop", go => Add<DropGameObjectAction>(go, ("_castDropOrigin", dropper.transform), ("_objectToDrop", crate), ("_castLayer", 8)))
+                .GetComponent<DropGameObjectAction>().DoAction();
             Action<SendTransformToOtherTransform>(("_objToSend", keep.transform), ("_sentToObj", target.transform)).DoAction();
             Action<FollowPlayerWithSameOffsetAction>(("_objectToFollowPlayer", lantern.transform)).DoAction();
             Action<SaveThisGameObjectAction>(("_overrideObject", keep)).DoAction();
@@ -121,6 +123,12 @@ namespace Norvonor.LPEngine.Tests
             GameManager.GAME.SetPause(false, null, "PAUSE_MENU_LOCK");
             Frames(2);
             Assert.Equal((1, 1), (later.Runs, random.Runs));
+            randomDelay.DoAction();
+            randomDelay.gameObject.SetActive(false);
+            randomDelay.gameObject.SetActive(true);
+            randomDelay.DoAction();
+            Run(0.9f);
+            Assert.Equal(2, random.Runs);
         }
 
         [Fact]

@@ -77,7 +77,7 @@ namespace Norvonor.LPEngine.Actions
 
         public override void DoAction()
         {
-            Cameras.ITurnableCamera turnableCamera = GameManager.PLAYER.Camera as Cameras.ITurnableCamera;
+            Cameras.ITurnableCamera turnableCamera = GameManager.PLAYER != null ? GameManager.PLAYER.Camera as Cameras.ITurnableCamera : null;
             if (turnableCamera == null) { return; }
             
             if (_lockState == LockState.UNLOCK)

@@ -14,6 +14,11 @@ namespace Norvonor.LPEngine.Actions
 
         private bool _coroActive;
 
+        private void OnDisable()
+        {
+            _coroActive = false;
+        }
+
         public override void DoAction()
         {
             if (_coroActive) return;

@@ -23,7 +23,7 @@ namespace Norvonor.LPEngine.Actions
             var rayOrigin = _castDropOrigin.position;
             var direction = _castDropOrigin.forward;
 
-            if (Physics.Raycast(rayOrigin, direction, out var hitInfo, 3f))
+            if (Physics.Raycast(rayOrigin, direction, out var hitInfo, 3f, _layerMask))
             {
                 if (hitInfo.collider.gameObject.layer == _castLayer)
                 {
