@@ -82,6 +82,25 @@ namespace Norvonor.LPEngine.Tests
         }
 
         [Fact]
+        public void BackWhileABirdsInfoIsWritingHidesTheInfo()
+        {
+            Boot();
+            Binoculars();
+            Frames(130);
+            Press();
+            Frames(30);
+            UnityHost.SetAxis("Horizontal_Keyboard", 1f);
+            Frames(30);
+            UnityHost.SetAxis("Horizontal_Keyboard", 0f);
+            Frames(40);
+            Press();
+            Frames(5);
+            Press("Back_Keyboard");
+            Frames(2);
+            Assert.True(_watching.IsBirdwatching && !_info.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void TheExitButtonShowsWhileBirdwatchingAndLeavesItOnceTheInfoDelayIsOver()
         {
             Boot();

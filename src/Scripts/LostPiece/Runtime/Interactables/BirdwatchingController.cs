@@ -160,6 +160,7 @@ namespace Norvonor.LPEngine.Players
                             StopCoroutine(_infoShowingCoroutine);
                             _infoShowingCoroutine = null;
                         }
+                        _infoRoot.SetActive(false);
                         _isInfoShowing = false;
                         _birdInfoDelayTimer = 0f;
                     }
