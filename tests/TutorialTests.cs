@@ -127,6 +127,21 @@ namespace Norvonor.LPEngine.Tests
             Assert.False(Prompt("interaction").activeSelf);
         }
 
+        [Fact]
+        public void AmbientAnimationTutorialsWithoutThePlayersAnimationShowNothingAndCartwheelLetsTheNextFollow()
+        {
+            Boot();
+            Show("cartwheel");
+            Show("movement");
+            Run(2f);
+            Assert.True(Shown("movement"));
+            Make<ClearTutorialAction>().DoAction();
+            Show("birdwatching");
+            Run(1.1f);
+            Assert.False(Prompt("birdwatching").activeSelf || Prompt("cartwheel").activeSelf);
+            Assert.Empty(UnityHost.LoggedExceptions);
+        }
+
         [Theory]
         [InlineData("cartwheel")]
         [InlineData("drink_beer")]

@@ -20,7 +20,7 @@ namespace Norvonor.LPEngine.Tutorials
 
         protected override bool InternalShouldShow()
         {
-            return _controller.AmbientAnimationAvailable();
+            return _controller != null && _controller.AmbientAnimationAvailable();
         }
 
         protected override bool IsTutorialCompleted()

@@ -10,7 +10,7 @@ namespace Norvonor.LPEngine.Tutorials
         protected override bool InternalShouldShow()
         {
             // We can't cartwheel if this value is not true
-            return _cartwheelController.AmbientAnimationAvailable();
+            return _cartwheelController != null && _cartwheelController.AmbientAnimationAvailable();
         }
 
         public override void ShowTutorial(Inputs.InputManagerHub.InputStyles style, System.Action onTutorialCompleted)
@@ -25,7 +25,7 @@ namespace Norvonor.LPEngine.Tutorials
 
         protected override bool IsTutorialCompleted()
         {
-            if (_cartwheelController == null != (_cartwheelController.InAnimation))
+            if (_cartwheelController == null || _cartwheelController.InAnimation)
             {
                 return true;
             }
