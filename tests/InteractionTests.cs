@@ -138,6 +138,17 @@ namespace Norvonor.LPEngine.Tests
             Run(0.3f);
             Assert.Equal("", fade.text);
             Assert.Null(sphere.ActiveInteractable);
+
+            sign.transform.position = new Vector3(0.8f, 1f, 1.5f);
+            Frames(3);
+            var wordHandler = UnityEngine.Object.FindObjectOfType<WordWriteTextDisplayHandler>().gameObject;
+            wordHandler.SetActive(false);
+            wordHandler.SetActive(true);
+            sign.transform.position = new Vector3(9f, 1f, -9f);
+            Frames(3);
+            sign.transform.position = new Vector3(0.8f, 1f, 1.5f);
+            Run(0.5f);
+            Assert.Equal("Read the sign", words.text);
         }
 
         [Fact]

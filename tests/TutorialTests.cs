@@ -132,6 +132,7 @@ namespace Norvonor.LPEngine.Tests
         {
             Boot();
             Show("cartwheel");
+            Show("drink_beer");
             Show("movement");
             Run(2f);
             Assert.True(Shown("movement"));

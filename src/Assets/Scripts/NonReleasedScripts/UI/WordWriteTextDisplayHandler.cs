@@ -59,6 +59,11 @@ namespace Norvonor.LPEngine.UI
 			_defaultAlignment = _interactionText.alignment;
 		}
 
+		private void OnDisable()
+		{
+			_labelCoroutine = null;
+		}
+
 		/// <inheritdoc />
 		public override void SetColor(Color color)
 		{

@@ -19,12 +19,12 @@ namespace Norvonor.LPEngine.Tutorials
 
         protected override bool InternalShouldShow()
         {
-           return _ambientPlayerAnimationController.AmbientAnimationAvailable();
+           return _ambientPlayerAnimationController != null && _ambientPlayerAnimationController.AmbientAnimationAvailable();
         }
 
         protected override bool IsTutorialCompleted()
         {
-            if (_ambientPlayerAnimationController.InAnimation)
+            if (_ambientPlayerAnimationController == null || _ambientPlayerAnimationController.InAnimation)
             {
                 return true;
             }
