@@ -23,13 +23,18 @@ namespace Norvonor.LPEngine.Tests
             Assert.Equal((-0.5f, true), (input.GetHorizontal(), input.GetInteractDown()));
             UnityHost.Step();
             Assert.False(input.GetInteractDown());
-            input.SetInteractDelay(2);
             UnityHost.ReleaseButton("Interact_Keyboard");
             UnityHost.Step();
+            input.SetInteractDelay(2);
             UnityHost.PressButton("Interact_Keyboard");
             UnityHost.PressButton("Back_Keyboard");
             UnityHost.Step();
-            Assert.Equal((false, false, true), (input.GetInteractDown(), input.GetBackButtonDown(), input.GetInteractDown()));
+            Assert.Equal((false, false, false), (input.GetInteractDown(), input.GetBackButtonDown(), input.GetInteractDown()));
+            UnityHost.ReleaseButton("Interact_Keyboard");
+            UnityHost.Step();
+            UnityHost.PressButton("Interact_Keyboard");
+            UnityHost.Step();
+            Assert.True(input.GetInteractDown());
 
             UnityHost.SetAxis("Horizontal_Keyboard", 0f);
             var pad = UnityHost.ConnectGamepad();

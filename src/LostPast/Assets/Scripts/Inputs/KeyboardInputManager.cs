@@ -72,11 +72,18 @@ namespace Norvonor.LPEngine.Inputs
             _interactDelayFrames = frames;
         }
 
-        public override bool GetInteractDown()
+        private void Update()
         {
             if (_interactDelayFrames > 0)
             {
                 _interactDelayFrames--;
+            }
+        }
+
+        public override bool GetInteractDown()
+        {
+            if (_interactDelayFrames > 0)
+            {
                 return false;
             }
 
@@ -87,7 +94,6 @@ namespace Norvonor.LPEngine.Inputs
         {
             if (_interactDelayFrames > 0)
             {
-                _interactDelayFrames--;
                 return false;
             }
 
@@ -98,7 +104,6 @@ namespace Norvonor.LPEngine.Inputs
         {
             if (_interactDelayFrames > 0)
             {
-                _interactDelayFrames--;
                 return false;
             }
 
