@@ -69,19 +69,18 @@ namespace Norvonor.LPEngine.Players
 
         public override PlayerStateObj ProcessState( PlayerStateObj inState )
         {
-            var pso = inState;
             UpdateLoop();
-            pso.AnimationSpeedMod = _animationSpeedMod * _slowDownMod;
-            pso.IsSprinting       = _isSprinting;
-            pso.LateralSpeed      = _controller.velocity.XZ().magnitude;
-            pso.InputDirection    = _rawInput;
-            pso.QuickTurnFlag     = _quickTurnFlag;
-            pso.QuickTurnT        = _quickTurnT;
-            pso.QuickTurnDirection = _quickTurnDirection;
+            inState.AnimationSpeedMod = _animationSpeedMod * _slowDownMod;
+            inState.IsSprinting       = _isSprinting;
+            inState.LateralSpeed      = _controller.velocity.XZ().magnitude;
+            inState.InputDirection    = _rawInput;
+            inState.QuickTurnFlag     = _quickTurnFlag;
+            inState.QuickTurnT        = _quickTurnT;
+            inState.QuickTurnDirection = _quickTurnDirection;
 
-            _onStateProcessed?.Invoke( pso );
+            _onStateProcessed?.Invoke( inState );
 
-            return pso;
+            return inState;
         }
 
         public override void LoadPlayerStateObj( PlayerStateObj state )
