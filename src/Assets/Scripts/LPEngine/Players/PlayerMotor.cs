@@ -147,7 +147,7 @@ namespace Norvonor.LPEngine.Players
         {
             _animationSpeedMod = 1;
 
-            var fwdMovement = isUnbounded ? movement.y : movement.y > _movementDeadZone ? 1 : movement.y < -.1f ? -1 : 0;
+            var fwdMovement = isUnbounded ? movement.y : movement.y > _movementDeadZone ? 1 : movement.y < -_movementDeadZone ? -1 : 0;
             var sideways = movement.x.Abs() > _turningDeadZone ? movement.x : 0;
             var movementMagnitude = movement.y.Abs();
 
