@@ -23,7 +23,7 @@ namespace Norvonor.LPEngine
     {
         public static GameManager GAME;
 
-        private LogToFile _ltf;
+        private LogToFile _logToFile;
         
         public static BaseSaveManager SAVE;
         
@@ -138,7 +138,7 @@ namespace Norvonor.LPEngine
             if (GAME == null)
             {
                 GAME = this;
-                _ltf = new LogToFile(false);
+                _logToFile = new LogToFile(false);
                 gameObject.transform.SetParent(null);
                 DontDestroyOnLoad(gameObject);
                 SAVE = new SaveManager();
