@@ -10,8 +10,8 @@ namespace Norvonor.LPEngine.Players
 
         public override void LoadInPlayer( BasePlayerAndCameraSingleton playerAndCamera )
         {
-            Transform playerTransform = transform;
-            playerAndCamera.SetPositionAndRotation( playerTransform.position, playerTransform.rotation );
+            Transform spotTransform = transform;
+            playerAndCamera.SetPositionAndRotation( spotTransform.position, spotTransform.rotation );
         }
     }
 }

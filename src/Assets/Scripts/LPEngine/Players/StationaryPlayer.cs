@@ -38,12 +38,12 @@ namespace Norvonor.LPEngine.Players
             }
 
             int direction;
-            var isPositiveDirection = GameManager.INPUT.GetMenuNav( out direction );
-            if ( isPositiveDirection && direction == 1 )
+            var hasNavInput = GameManager.INPUT.GetMenuNav( out direction );
+            if ( hasNavInput && direction == 1 )
             {
                 SwitchTarget( 1 );
             }
-            else if(isPositiveDirection && direction == 3)
+            else if(hasNavInput && direction == 3)
             {
                 SwitchTarget( -1 );
             }
