@@ -41,8 +41,8 @@ namespace Norvonor.LPEngine.Dialogs
         {
             if (args.Length > 1)
             {
-                var portaitKey = args[1];
-                receiver.SetSpecialPortraitAction(portaitKey);
+                var portraitKey = args[1];
+                receiver.SetSpecialPortraitAction(portraitKey);
             }
         }
         

@@ -149,9 +149,9 @@ namespace Norvonor.LPEngine.Players
             var     rightActorPos    = _rightActor != null ? _rightActor.Position : leftActorPos;
 
             var leftSidePreference = (leftTargetCached.XZ() - leftActorPos.XZ() ).sqrMagnitude;
-            var rightSidePrefernce = (leftTargetCached.XZ() - rightActorPos.XZ() ).sqrMagnitude;
+            var rightSidePreference = (leftTargetCached.XZ() - rightActorPos.XZ() ).sqrMagnitude;
 
-            var availablePick = leftSidePreference <= rightSidePrefernce;
+            var availablePick = leftSidePreference <= rightSidePreference;
 
             left  = availablePick ? _leftTarget : _rightTarget;
             right = availablePick ? _rightTarget : _leftTarget;
