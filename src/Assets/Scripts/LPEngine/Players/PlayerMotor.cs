@@ -69,19 +69,18 @@ namespace Norvonor.LPEngine.Players
 
         public override PlayerStateObj ProcessState( PlayerStateObj inState )
         {
-            var pso = inState;
             UpdateLoop();
-            pso.AnimationSpeedMod = _animationSpeedMod * _slowDownMod;
-            pso.IsSprinting       = _isSprinting;
-            pso.LateralSpeed      = _controller.velocity.XZ().magnitude;
-            pso.InputDirection    = _rawInput;
-            pso.QuickTurnFlag     = _quickTurnFlag;
-            pso.QuickTurnT        = _quickTurnT;
-            pso.QuickTurnDirection = _quickTurnDirection;
+            inState.AnimationSpeedMod = _animationSpeedMod * _slowDownMod;
+            inState.IsSprinting       = _isSprinting;
+            inState.LateralSpeed      = _controller.velocity.XZ().magnitude;
+            inState.InputDirection    = _rawInput;
+            inState.QuickTurnFlag     = _quickTurnFlag;
+            inState.QuickTurnT        = _quickTurnT;
+            inState.QuickTurnDirection = _quickTurnDirection;
 
-            _onStateProcessed?.Invoke( pso );
+            _onStateProcessed?.Invoke( inState );
 
-            return pso;
+            return inState;
         }
 
         public override void LoadPlayerStateObj( PlayerStateObj state )
@@ -148,7 +147,7 @@ namespace Norvonor.LPEngine.Players
         {
             _animationSpeedMod = 1;
 
-            var fwdMovement = isUnbounded ? movement.y : movement.y > _movementDeadZone ? 1 : movement.y < -.1f ? -1 : 0;
+            var fwdMovement = isUnbounded ? movement.y : movement.y > _movementDeadZone ? 1 : movement.y < -_movementDeadZone ? -1 : 0;
             var sideways = movement.x.Abs() > _turningDeadZone ? movement.x : 0;
             var movementMagnitude = movement.y.Abs();
 
