@@ -22,7 +22,7 @@ public class DoActionCommand : Command
             return;
         }
 
-        DoSubCommang(subCommand);
+        DoSubCommand(subCommand);
     }
 
     public override string HelpText()
@@ -30,7 +30,7 @@ public class DoActionCommand : Command
         return "Try 'list' to see available actions";
     }
 
-    private void DoSubCommang(string subcommand)
+    private void DoSubCommand(string subcommand)
     {
         StringBuilder resultsBuilder = new StringBuilder();
         resultsBuilder.AppendFormat("do {0}", subcommand);

@@ -97,17 +97,17 @@ namespace Norvonor.LPEngine.Npcs.Birds
 		/// from the camera.
 		/// </summary>
 		/// <param name="movementDirection">The current movement direction of the bird.</param>
-		private void UpdateFilppedState(Vector3 movementDirection)
+		private void UpdateFlippedState(Vector3 movementDirection)
 		{
 			// initialize check requirements
-			var lastCamera = CameraManager.Instance.GetActiveCamera();
-			if (lastCamera == null)
+			var activeCamera = CameraManager.Instance.GetActiveCamera();
+			if (activeCamera == null)
 			{
 				return;
 			}
 			
 			// Determine if flip
-			var dirToCamera = _renderer.transform.position - lastCamera.transform.position;
+			var dirToCamera = _renderer.transform.position - activeCamera.transform.position;
 			var angle = Vector3.SignedAngle(dirToCamera, movementDirection, Vector3.up);
 			var flipped = angle <= 0;
 			_renderer.flipX = flipped;
@@ -158,15 +158,15 @@ namespace Norvonor.LPEngine.Npcs.Birds
 			{
 				// Select the sprites and update based on direction
 				UpdateSprites(_currentSprites);
-				UpdateFilppedState(_currentMovementDirection);
+				UpdateFlippedState(_currentMovementDirection);
 				
 				// Update the state to change selection and timing
 				// from idle to flying and vice versa
 				UpdateState(_currentState);
 				
 				// Wait for a random time within the range
-				var pauseRange = _currentAnimationRange.GetRandomBetween();
-				yield return new WaitForSeconds(pauseRange);
+				var pauseTime = _currentAnimationRange.GetRandomBetween();
+				yield return new WaitForSeconds(pauseTime);
 
 				// Loop
 				yield return 0;
