@@ -23,10 +23,9 @@ namespace Norvonor.LPEngine.Players
 
         public override PlayerStateObj ProcessState(PlayerStateObj inState)
         {
-            var obj =  inState;
-            _onStateProcessed?.Invoke(obj);
+            _onStateProcessed?.Invoke(inState);
             _mostRecentState = inState;
-            return obj;
+            return inState;
         }
     }
 }

@@ -191,8 +191,7 @@ namespace Norvonor.LPEngine.Cameras
 
             if (isCollisionDetected)
             {
-                var v = cameraTransform + ((origin - cameraTransform).normalized * (checkDist * 1.1f));
-                _collisionCameraPosition = v;
+                _collisionCameraPosition = cameraTransform + ((origin - cameraTransform).normalized * (checkDist * 1.1f));
             }
             
             return isCollisionDetected;
