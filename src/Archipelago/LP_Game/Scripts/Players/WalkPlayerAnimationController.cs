@@ -6,7 +6,7 @@ namespace Norvonor.LPEngine.Players
     public class WithDownhillWalkPlayerAnimationController : PlayerAnimationController
     {
         private const           string WALKING_SLOPE_STATE_PARAM_NAME = "walkingSlopeState";
-        private static readonly int    _walkingSlopeState            = Animator.StringToHash("walkingSlopeState");
+        private static readonly int    _walkingSlopeState            = Animator.StringToHash(WALKING_SLOPE_STATE_PARAM_NAME);
 
         [SerializeField]
         private WalkingSlopeProvider _slopeProvider;

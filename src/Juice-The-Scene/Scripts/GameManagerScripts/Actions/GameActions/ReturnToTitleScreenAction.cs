@@ -21,7 +21,7 @@ namespace Norvonor.LPEngine.Actions
         {
             _transitionDuration = _args.Duration * .9f;
             GameManager.TransitionManager.RunTransition(_args, true, null, null, OnTransitionComplete);
-            GameManager.GAME.SetPause(true, gameObject, "CONTEXT_PAUSE_LOCK");
+            GameManager.GAME.SetPause(true, gameObject, BaseViewContext.PAUSE_LOCK);
         }
 
         private void OnTransitionComplete()
@@ -39,7 +39,7 @@ namespace Norvonor.LPEngine.Actions
 
         private void OnContextExited()
         {
-            GameManager.GAME.SetPause(false, gameObject, "CONTEXT_PAUSE_LOCK");
+            GameManager.GAME.SetPause(false, gameObject, BaseViewContext.PAUSE_LOCK);
         }
     }
 }
