@@ -36,9 +36,9 @@ namespace Norvonor.LPEngine.Highway
             }
         }
 
-        public bool InBounds(InBoundsObject obo)
+        public bool InBounds(InBoundsObject ibo)
         {
-            return _bounds.bounds.Contains(obo.transform.position);
+            return _bounds.bounds.Contains(ibo.transform.position);
         }
 
         private void Update()

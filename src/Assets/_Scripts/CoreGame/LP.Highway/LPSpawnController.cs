@@ -122,13 +122,13 @@ namespace Norvonor.LPEngine.Highway
 
             foreach (SpawnGroup.SpawnGroupItem item in itemsToSpawn)
             {
-                MultiObjectPool.Item sgi = _objectPool.GetInstance(item.Item);
-                newItems.Add(sgi);
-                gameObjects.Add(sgi.Instance);
+                MultiObjectPool.Item poolItem = _objectPool.GetInstance(item.Item);
+                newItems.Add(poolItem);
+                gameObjects.Add(poolItem.Instance);
 
                 // Make the random scale and rotation changes.
-                item.ApplyRandomScaleAndRotation(sgi.Instance);
-                sgi.Instance.transform.SetParent(mg.Value.transform);
+                item.ApplyRandomScaleAndRotation(poolItem.Instance);
+                poolItem.Instance.transform.SetParent(mg.Value.transform);
             }
             area.SpawnInto(gameObjects.ToArray());
 
