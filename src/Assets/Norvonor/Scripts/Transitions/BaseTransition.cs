@@ -27,8 +27,8 @@ namespace Norvonor.LPEngine.Transitions
 
         public override void SetUp(BaseTransitionArgs args = null)
         {
-            T cutArgs = args as T;
-            SetUp(cutArgs);
+            T typedArgs = args as T;
+            SetUp(typedArgs);
         }
     }
 }

@@ -171,7 +171,7 @@ namespace Norvonor.LPEngine.Cameras
         private bool CheckForCollisions()
         {
             var origin = Vector3.Lerp(_defaultCameraSetup.MoveInTarget.position, _overrideCameraSetUp.MoveInTarget.position, _overrideProgressT);
-            var cameraTransform = Vector3.Lerp(_defaultCameraSetup.CamTarget.position, _overrideCameraSetUp.CamTarget.position, _overrideProgressT);
+            var cameraPosition = Vector3.Lerp(_defaultCameraSetup.CamTarget.position, _overrideCameraSetUp.CamTarget.position, _overrideProgressT);
             var distanceRef = Mathf.Lerp(_defaultCameraSetup.MaxDistance, _overrideCameraSetUp.MaxDistance, _overrideProgressT);
             var checkPoints = _defaultCameraSetup.OrigCamFrustumBounds;
             
@@ -183,7 +183,7 @@ namespace Norvonor.LPEngine.Cameras
                 if (Physics.Raycast(origin, castDirection, out var hit, distanceRef, _layerMask))
                 {
                     isCollisionDetected = true;
-                    var distance = Vector3.Distance(cameraTransform, hit.point);
+                    var distance = Vector3.Distance(cameraPosition, hit.point);
                     if (distance > checkDist)
                         checkDist = distance;
                 }
@@ -191,7 +191,7 @@ namespace Norvonor.LPEngine.Cameras
 
             if (isCollisionDetected)
             {
-                _collisionCameraPosition = cameraTransform + ((origin - cameraTransform).normalized * (checkDist * 1.1f));
+                _collisionCameraPosition = cameraPosition + ((origin - cameraPosition).normalized * (checkDist * 1.1f));
             }
             
             return isCollisionDetected;

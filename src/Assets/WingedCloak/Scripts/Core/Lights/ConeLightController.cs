@@ -39,8 +39,8 @@ namespace Norvonor.LPEngine.Lights
 		private static readonly int LIGHT_SOURCE_POS = Shader.PropertyToID(LIGHT_SOURCE_POS_PNAME);
 		private static readonly int LIGHT_DIRECTION = Shader.PropertyToID(LIGHT_DIRECTION_PNAME);
 		private static readonly int LIGHT_COLOR = Shader.PropertyToID(LIGHT_COLOR_PNAME);
-		private static readonly int DROPOFF = Shader.PropertyToID(LAT_DROPOFF_PNAME);
-		private static readonly int LAT_DROPOFF = Shader.PropertyToID(DROPOFF_PNAME);
+		private static readonly int LAT_DROPOFF = Shader.PropertyToID(LAT_DROPOFF_PNAME);
+		private static readonly int DROPOFF = Shader.PropertyToID(DROPOFF_PNAME);
 		private static readonly int DROPOFF_STEPS = Shader.PropertyToID(DROPOFF_STEPS_PNAME);
 		private static readonly int PROJECTION_ENABLED = Shader.PropertyToID(PROJECTION_ENABLED_PNAME);
 		private static readonly int PROJECTION_ALPHA = Shader.PropertyToID(PROJECTION_ALPHA_PNAME);
@@ -92,8 +92,8 @@ namespace Norvonor.LPEngine.Lights
 			Shader.SetGlobalFloat(LIGHT_MIN, min);
 			Shader.SetGlobalFloat(LIGHT_MAX, max);
 			Shader.SetGlobalFloat(LIGHT_LENGTH, length);
-			Shader.SetGlobalFloat(LAT_DROPOFF, dropoff);
-			Shader.SetGlobalFloat(DROPOFF, lDropoff);
+			Shader.SetGlobalFloat(DROPOFF, dropoff);
+			Shader.SetGlobalFloat(LAT_DROPOFF, lDropoff);
 			Shader.SetGlobalInt(DROPOFF_STEPS, dropoffSteps);
 			
 			// Update pos, dir, and color
