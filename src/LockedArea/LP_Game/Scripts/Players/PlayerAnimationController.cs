@@ -5,8 +5,8 @@ namespace Norvonor.LPEngine.Players
 {
     public class PlayerAnimationController : BasePlayerAnimationController
     {
-        private static readonly int _isMoving       = Animator.StringToHash("isMoving");
-        private static readonly int _walkAnimSpeed  = Animator.StringToHash("walkAnimationSpeed");
+        private static readonly int _isMoving       = Animator.StringToHash(IS_MOVING_PARAM_NAME);
+        private static readonly int _walkAnimSpeed  = Animator.StringToHash(WALK_ANIM_SPEED_PARAM_NAME);
         
         private const           string IS_MOVING_PARAM_NAME       = "isMoving";
         private const           string WALK_ANIM_SPEED_PARAM_NAME = "walkAnimationSpeed";

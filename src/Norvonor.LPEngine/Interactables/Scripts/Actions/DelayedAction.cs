@@ -35,7 +35,7 @@ namespace Norvonor.LPEngine.Actions
         {
             yield return new WaitForSeconds(_delayInSeconds);
 
-            while (GameManager.PAUSE.IsPaused("PAUSE_MENU_LOCK"))
+            while (GameManager.PAUSE.IsPaused(UI.PauseMenuController.PAUSE_MENU_PAUSE_LOCK))
             {
                 yield return 0;
             }
