@@ -19,12 +19,12 @@ namespace Norvonor.LPEngine.Players
         
         public override PlayerStateObj ProcessState(PlayerStateObj inState)
         {
-            var val = base.ProcessState(inState);
+            var state = base.ProcessState(inState);
             if (_autowalkEnabled)
             {
-                val.AnimationSpeedMod = _autowalkAnimationMod;
+                state.AnimationSpeedMod = _autowalkAnimationMod;
             }
-            return val;
+            return state;
         }
 
         protected override void UpdateLoop()

@@ -71,9 +71,9 @@ namespace Norvonor.LPEngine.Players
 				_postQuickTurnDelayTimer += Time.deltaTime;
 				if (y.Abs() > PlayerAnimationController.MOVEMENT_DEADZONE)
 				{
-					bool flag = y > -0.2f || _postQuickTurnDelayTimer < _postQuickTurnDelay;
-					_isFlipped = !flag;
-					Quaternion quaternion = flag ? Quaternion.identity : Quaternion.Euler(0f, 180f, 0f);
+					bool faceForward = y > -0.2f || _postQuickTurnDelayTimer < _postQuickTurnDelay;
+					_isFlipped = !faceForward;
+					Quaternion quaternion = faceForward ? Quaternion.identity : Quaternion.Euler(0f, 180f, 0f);
 					var trans = _animator.transform.parent;
 					if (trans != null)
 					{

@@ -92,17 +92,17 @@ namespace Norvonor.LPEngine.Inputs
         public override bool GetDirectionalDoubleTap(out int direction){
             direction = -1;
 
-            float absX = GetHorizontal();
-            float absY = GetVertical();
+            float x = GetHorizontal();
+            float y = GetVertical();
 
-            if(Mathf.Abs(absX) > 0.1f)
+            if(Mathf.Abs(x) > 0.1f)
             {
-                direction = absX > 0 ? 1 : 3;
+                direction = x > 0 ? 1 : 3;
             }
 
-            if (Mathf.Abs(absY) > 0.1f)
+            if (Mathf.Abs(y) > 0.1f)
             {
-                direction = absY > 0 ? 0 : 2;
+                direction = y > 0 ? 0 : 2;
             }
 
             if (direction < 0)
