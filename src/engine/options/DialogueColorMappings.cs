@@ -38,12 +38,12 @@ namespace Norvonor.LPEngine.Options
             
             var clampedIndex = Mathf.Clamp(index, 0, _mappings.Length - 1);
             
-            var color = _mappings[clampedIndex];
+            var mapping = _mappings[clampedIndex];
             
             if(SingletonMonoBehavior<ColorProviderManager>.Instance != null)
             {
-                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogBackground, color.BgColor);
-                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogText, color.TextColor);
+                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogBackground, mapping.BgColor);
+                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogText, mapping.TextColor);
             }
         }
     }

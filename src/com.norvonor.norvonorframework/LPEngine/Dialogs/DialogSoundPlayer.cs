@@ -22,10 +22,10 @@ namespace Norvonor.LPEngine.Dialogs
         void SetUpDictionary()
         {
             _soundDict = new Dictionary<string, DialogSoundTuple>();
-            foreach (var dst in _allDialogSounds)
+            foreach (var dialogSound in _allDialogSounds)
             {
-                string lowCaseKey = dst.Key.ToLower();
-                _soundDict.Add(lowCaseKey, dst);
+                string lowCaseKey = dialogSound.Key.ToLower();
+                _soundDict.Add(lowCaseKey, dialogSound);
             }
         }
 

@@ -23,9 +23,9 @@ namespace Norvonor.LPEngine.SceneState
 			SceneManager.sceneLoaded += SceneManagerOnSceneLoaded;
 		}
 
-		private void SceneManagerOnSceneLoaded(Scene arg0, LoadSceneMode arg1)
+		private void SceneManagerOnSceneLoaded(Scene scene, LoadSceneMode mode)
 		{
-			var sceneName = arg0.name;
+			var sceneName = scene.name;
 
 			var sceneIndex = _requirements.GetSceneIndex(sceneName) - 1;
 			

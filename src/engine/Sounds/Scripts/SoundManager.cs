@@ -176,9 +176,9 @@ namespace Norvonor.LPEngine.Sounds
         {
             GameObject go = new GameObject(string.Format("audio_source_{0}", id));
             go.transform.SetParent(transform);
-            AudioSource as0 = go.AddComponent<AudioSource>();
-            _activeSourceDict.Add(id, as0);
-            return as0;
+            AudioSource source = go.AddComponent<AudioSource>();
+            _activeSourceDict.Add(id, source);
+            return source;
         }
     }
 }

@@ -6,18 +6,18 @@ namespace Norvonor.LPEngine.Factory
     {
         public static T Create(GameObject owner = null, bool ownObject = false)
         {
-            GameObject temp = owner;
+            GameObject host = owner;
 
-            if(temp == null)
+            if(host == null)
             {
-                temp = new GameObject(typeof(T).Name);
+                host = new GameObject(typeof(T).Name);
             } else if (ownObject)
             {
-                temp = new GameObject();
-                temp.transform.SetParent(owner.transform);
+                host = new GameObject();
+                host.transform.SetParent(owner.transform);
             }
 
-            T t = temp.AddComponent<T>();
+            T t = host.AddComponent<T>();
             t.OnCreate();
             return t;
         }

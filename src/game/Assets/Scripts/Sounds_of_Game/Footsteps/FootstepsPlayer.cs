@@ -95,11 +95,11 @@ namespace Norvonor.LPEngine.Sounds.Footsteps
             _controllerTransform = _controller.transform;
             _layer = (1 << _groundTagLayer);
 
-            var fsp = SingletonMonoBehavior<FootstepsCollectionProvider>.Instance;
-            if (fsp != null)
+            var provider = SingletonMonoBehavior<FootstepsCollectionProvider>.Instance;
+            if (provider != null)
             {
-                _fallbackFootstepsCollection = fsp.FallbackCollection;
-                _stepsDict = fsp.StepDict;
+                _fallbackFootstepsCollection = provider.FallbackCollection;
+                _stepsDict = provider.StepDict;
             }
             else
             {
