@@ -50,18 +50,16 @@ namespace Norvonor.LPEngine.Sounds
         public override AudioSource GetAudioSource(out int id)
         {
             AudioSource source = null;
-            int sourceId = 0;
 
             _audioIdKey++;
             source = GetAudioSourceInstance(_audioIdKey);
-            sourceId = _audioIdKey;
+            id = _audioIdKey;
 
             if (source != null)
             {
                 source.gameObject.SetActive(true);
             }
 
-            id = sourceId;
             return source;
         }
 

@@ -86,12 +86,11 @@ namespace Norvonor.LPEngine.Players
 					_horizontalMovementTimer += Time.deltaTime;
 					if (_horizontalMovementTimer > _horizontalFlipThreshold)
 					{
-						Quaternion identity = Quaternion.identity;
                         var trans = _animator.transform.parent;
                         if (trans != null)
 						{
 							_isFlipped = false;
-                            trans.localRotation = identity;
+                            trans.localRotation = Quaternion.identity;
 						}
 					}
 				}

@@ -9,8 +9,7 @@ namespace Norvonor.LPEngine.Players
 		protected override void HandleTurnaround(PlayerStateObj obj)
 		{
 			base.HandleTurnaround(obj);
-			Vector3 vector = !_isFlipped || _inQuickTurn ? Vector3.one : _flippedScale;
-			transform.localScale = vector;
+			transform.localScale = !_isFlipped || _inQuickTurn ? Vector3.one : _flippedScale;
 		}
 	}
 }

@@ -90,8 +90,7 @@ namespace Norvonor.LPEngine.SaveLoad
                 collection = LoadCollection(groupId);
             }
 
-            T ret = collection.Restore<T>(key);
-            return ret;
+            return collection.Restore<T>(key);
         }
 
         protected virtual SaveFileCollection InternalLoad(string groupId)
