@@ -50,18 +50,16 @@ namespace Norvonor.LPEngine.Sounds
         public override AudioSource GetAudioSource(out int id)
         {
             AudioSource source = null;
-            int sourceId = 0;
 
             _audioIdKey++;
             source = GetAudioSourceInstance(_audioIdKey);
-            sourceId = _audioIdKey;
+            id = _audioIdKey;
 
             if (source != null)
             {
                 source.gameObject.SetActive(true);
             }
 
-            id = sourceId;
             return source;
         }
 
@@ -176,9 +174,9 @@ namespace Norvonor.LPEngine.Sounds
         {
             GameObject go = new GameObject(string.Format("audio_source_{0}", id));
             go.transform.SetParent(transform);
-            AudioSource as0 = go.AddComponent<AudioSource>();
-            _activeSourceDict.Add(id, as0);
-            return as0;
+            AudioSource source = go.AddComponent<AudioSource>();
+            _activeSourceDict.Add(id, source);
+            return source;
         }
     }
 }

@@ -5,8 +5,8 @@ namespace Norvonor.LPEngine.Players
 {
     public class PlayerAnimationController : BasePlayerAnimationController
     {
-        private static readonly int _isMoving       = Animator.StringToHash("isMoving");
-        private static readonly int _walkAnimSpeed  = Animator.StringToHash("walkAnimationSpeed");
+        private static readonly int _isMoving       = Animator.StringToHash(IS_MOVING_PARAM_NAME);
+        private static readonly int _walkAnimSpeed  = Animator.StringToHash(WALK_ANIM_SPEED_PARAM_NAME);
         
         private const           string IS_MOVING_PARAM_NAME       = "isMoving";
         private const           string WALK_ANIM_SPEED_PARAM_NAME = "walkAnimationSpeed";
@@ -71,9 +71,9 @@ namespace Norvonor.LPEngine.Players
 				_postQuickTurnDelayTimer += Time.deltaTime;
 				if (y.Abs() > PlayerAnimationController.MOVEMENT_DEADZONE)
 				{
-					bool flag = y > -0.2f || _postQuickTurnDelayTimer < _postQuickTurnDelay;
-					_isFlipped = !flag;
-					Quaternion quaternion = flag ? Quaternion.identity : Quaternion.Euler(0f, 180f, 0f);
+					bool faceForward = y > -0.2f || _postQuickTurnDelayTimer < _postQuickTurnDelay;
+					_isFlipped = !faceForward;
+					Quaternion quaternion = faceForward ? Quaternion.identity : Quaternion.Euler(0f, 180f, 0f);
 					var trans = _animator.transform.parent;
 					if (trans != null)
 					{
@@ -86,12 +86,11 @@ namespace Norvonor.LPEngine.Players
 					_horizontalMovementTimer += Time.deltaTime;
 					if (_horizontalMovementTimer > _horizontalFlipThreshold)
 					{
-						Quaternion identity = Quaternion.identity;
                         var trans = _animator.transform.parent;
                         if (trans != null)
 						{
 							_isFlipped = false;
-                            trans.localRotation = identity;
+                            trans.localRotation = Quaternion.identity;
 						}
 					}
 				}
