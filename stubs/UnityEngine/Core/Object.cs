@@ -55,8 +55,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            var clone = (T)Cloner.Clone(original, parent, true, () => (position, rotation));
-            return clone;
+            return (T)Cloner.Clone(original, parent, true, () => (position, rotation));
         }
 
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
