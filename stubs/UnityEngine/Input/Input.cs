@@ -7,7 +7,7 @@ using UnityEngine.InputSystem;
 
 namespace UnityEngine
 {
-    public static partial class Input
+    public static class Input
     {
         private static readonly HashSet<KeyCode> _pendingKeys = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
@@ -49,9 +49,7 @@ namespace UnityEngine
             NewFrame();
         }
 
-        static partial void NewFrame();
-
-        static partial void NewFrame()
+        private static void NewFrame()
         {
             Advance(_pendingKeys, _keys, _previousKeys);
             Advance(_pendingButtons, _buttons, _previousButtons);

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static partial class Physics
+    public static class Physics
     {
         private const int DEFAULT_RAYCAST_LAYERS = ~(1 << 2);
 
