@@ -234,7 +234,7 @@ namespace Norvonor.LPEngine.Players
         private IEnumerator C_DisplayInfoLoop(string[] lines)
         {
             var portraitLineHandler = FindObjectOfType<PortraitDialogLineHandler>();
-            float _textSpeed = portraitLineHandler != null ? portraitLineHandler.TextSpeed : 0.1f;
+            float textSpeed = portraitLineHandler != null ? portraitLineHandler.TextSpeed : 0.1f;
             _isInfoShowing = true;
 
             _infoRoot.SetActive(true);
@@ -242,7 +242,7 @@ namespace Norvonor.LPEngine.Players
                 
             var lineIndex = 0;
 
-            var dsp = FindObjectOfType<DialogSoundPlayer>();
+            var dialogSoundPlayer = FindObjectOfType<DialogSoundPlayer>();
             
             //can't skip the first frame?
             yield return 0;
@@ -251,11 +251,11 @@ namespace Norvonor.LPEngine.Players
                 var line = lines[lineIndex];
 
                 //set up writeOn
-                var writeOn = new TextWriteOnUtility(line, _textSpeed);
+                var writeOn = new TextWriteOnUtility(line, textSpeed);
                 
-                if (dsp != null)
+                if (dialogSoundPlayer != null)
                 {
-                    dsp.PlaySound("cloanne");
+                    dialogSoundPlayer.PlaySound("cloanne");
                 }
                 
                 //Write each line
