@@ -36,19 +36,19 @@ namespace Norvonor.LPEngine.Utilities
             float mouseX = Input.GetAxis("Mouse X");
             float mouseY = Input.GetAxis("Mouse Y");
 
-            float get = 0;
+            float heightInput = 0;
             if (Input.GetKey(KeyCode.Space) || Input.GetKey(KeyCode.E))
             {
-                get = _heightSpeedModifier;
+                heightInput = _heightSpeedModifier;
             }
             else if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.Q))
             {
-                get = -_heightSpeedModifier;
+                heightInput = -_heightSpeedModifier;
             }
 
             Vector3 movementVector = new Vector3(horizontal, 0, vertical);
 
-            movementVector.y = get;
+            movementVector.y = heightInput;
 
             var speed = Input.GetKey(KeyCode.LeftShift) ? _moveSpeed * _sprintModifier : _moveSpeed;
 

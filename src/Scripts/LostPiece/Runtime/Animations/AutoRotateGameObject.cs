@@ -9,8 +9,8 @@ namespace Norvonor.LPEngine.Animations
 
         private void Update()
         {
-            var space = _localSpace ? transform.up : Vector3.up;
-            transform.Rotate(space, _rotationSpeed * Time.deltaTime, Space.World);
+            var axis = _localSpace ? transform.up : Vector3.up;
+            transform.Rotate(axis, _rotationSpeed * Time.deltaTime, Space.World);
         }
     }
 }
