@@ -11,17 +11,13 @@ namespace Norvonor.LPEngine.Utilities
         /// </summary>
         public static string ReassignMeshToArmatureWithReference(SkinnedMeshRenderer mesh, SkinnedMeshRenderer reference, Transform newArmature, string rootBoneName)
         {
-            string s = "";
-
             mesh.bones = reference.bones;
             foreach (var bone in mesh.bones)
             {
                 Debug.LogWarning($"{bone.name}");
             }
 
-            s = ReassignMeshToArmature(mesh, newArmature, rootBoneName);
-
-            return s;
+            return ReassignMeshToArmature(mesh, newArmature, rootBoneName);
         }
 
         /// <summary>
@@ -41,10 +37,9 @@ namespace Norvonor.LPEngine.Utilities
             }
 
             // Cache reference
-            var sb = mesh;
-            var bones = sb.bones;
+            var bones = mesh.bones;
             // Assign new
-            sb.rootBone = newArmature.Find(rootBoneName);
+            mesh.rootBone = newArmature.Find(rootBoneName);
 
             // Grab all children
             Transform[] newBones = newArmature.GetComponentsInChildren<Transform>();
@@ -74,7 +69,7 @@ namespace Norvonor.LPEngine.Utilities
                 }
             }
 
-            sb.bones = bones;
+            mesh.bones = bones;
 
             return "Successfully Reassigned Mesh To Armature!";
         }
