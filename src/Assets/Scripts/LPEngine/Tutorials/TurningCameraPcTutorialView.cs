@@ -10,7 +10,7 @@ namespace Norvonor.LPEngine.Tutorials
             int value;
             if (GameManager.INPUT.GetMenuNav(out value))
             {
-                if (value == 1 || value == 3)
+                if (value == (int)BaseInputManager.NavDirections.Right || value == (int)BaseInputManager.NavDirections.Left)
                 {
                     return true;
                 }
