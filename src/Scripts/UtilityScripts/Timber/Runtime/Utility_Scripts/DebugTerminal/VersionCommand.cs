@@ -1,3 +1,4 @@
+using Norvonor.LPEngine.Builds;
 using System;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace Norvonor.Utilities.DebugTerminal
     {
         public override void ExecuteCommand(string[] args, Action<string> output, Action<string> onCommandCompleted)
         {
-            string versionText = $"Version: {"IGF_0.0.2"}";
+            string versionText = $"Version: {BuildData.VERSION}";
             output?.Invoke(versionText);
 
             onCommandCompleted?.Invoke("");
