@@ -5,7 +5,6 @@ using Norvonor.Promises;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using SceneCont = UnityEngine.SceneManagement.SceneManager; // Alias for the SceneManager
 
 namespace Norvonor.SceneControl
 {
@@ -34,16 +33,16 @@ namespace Norvonor.SceneControl
             _subLoadQueue    = new List<string>();
             _subUnloadQueue  = new List<string>();
 
-            int sceneCount = SceneCont.sceneCount;
+            int sceneCount = SceneManager.sceneCount;
             for (int i = 0; i < sceneCount; i++)
             {
-                var scene = SceneCont.GetSceneAt(i);
+                var scene = SceneManager.GetSceneAt(i);
                 string sceneName = scene.name;
                 _activeScenes.Add(sceneName);
             }
 
-            SceneCont.sceneLoaded += e_OnSceneLoad;
-            SceneCont.sceneUnloaded += e_OnSceneUnload;
+            SceneManager.sceneLoaded += e_OnSceneLoad;
+            SceneManager.sceneUnloaded += e_OnSceneUnload;
         }
 
         public List<string> GetUnloadedScenes(List<string> p_scenes)
@@ -52,7 +51,7 @@ namespace Norvonor.SceneControl
             int sceneCount = SceneManager.sceneCount;
             for (int i = 0; i < sceneCount; i++)
             {
-                var scene = SceneCont.GetSceneAt(i);
+                var scene = SceneManager.GetSceneAt(i);
                 if (scene.IsValid())
                 {
                     if (unloaded.Contains(scene.name))
@@ -127,7 +126,7 @@ namespace Norvonor.SceneControl
                 string scene = unloadScenes[i];
                 if (p_clearScenes || !scenesToLoad.Contains(scene))
                 {
-                    SceneCont.UnloadSceneAsync(scene);
+                    SceneManager.UnloadSceneAsync(scene);
                     _mainUnloadQueue.Add(scene);
                     _activeScenes.Remove(scene);
                 }
@@ -144,7 +143,7 @@ namespace Norvonor.SceneControl
             {
                 if (!_activeScenes.Contains(scene))
                 {
-                    SceneCont.LoadSceneAsync(scene, LoadSceneMode.Additive);
+                    SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
                     _mainLoadQueue.Add(scene);
                     _activeScenes.Add(scene);
                 }
@@ -215,9 +214,9 @@ namespace Norvonor.SceneControl
                 if (_subUnloadQueue.Count > 0)
                 {
                     sceneToEffect = _subUnloadQueue[0];
-                    if (SceneCont.GetSceneByName(sceneToEffect).isLoaded)
+                    if (SceneManager.GetSceneByName(sceneToEffect).isLoaded)
                     {
-                        yield return SceneCont.UnloadSceneAsync(sceneToEffect);
+                        yield return SceneManager.UnloadSceneAsync(sceneToEffect);
                     }
 
                     _subUnloadQueue.Remove(sceneToEffect);
@@ -227,7 +226,7 @@ namespace Norvonor.SceneControl
                 if (_subLoadQueue.Count > 0)
                 {
                     sceneToEffect = _subLoadQueue[0];
-                    yield return SceneCont.LoadSceneAsync(sceneToEffect, LoadSceneMode.Additive);
+                    yield return SceneManager.LoadSceneAsync(sceneToEffect, LoadSceneMode.Additive);
                     _subLoadQueue.Remove(sceneToEffect);
                     _activeScenes.Add(sceneToEffect);
                 }
