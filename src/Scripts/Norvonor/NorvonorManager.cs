@@ -37,8 +37,8 @@ namespace Norvonor.LPEngine.NorvonorSystem {
             }
         }
 
-        private void OnFollowObjectDestoryed(NorvonorTarget tfObj) {
-            if(_followObj == tfObj) {
+        private void OnFollowObjectDestoryed(NorvonorTarget destroyedTarget) {
+            if(_followObj == destroyedTarget) {
                 SetFollow(null);
             }
         }
