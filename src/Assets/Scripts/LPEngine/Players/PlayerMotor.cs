@@ -104,17 +104,17 @@ namespace Norvonor.LPEngine.Players
             int doubleTap;
             if ( _input.GetDirectionalDoubleTap( out doubleTap ) )
             {
-                if ( doubleTap == 1 || doubleTap == 3 )
+                if ( doubleTap == (int)BaseInputManager.NavDirections.Right || doubleTap == (int)BaseInputManager.NavDirections.Left )
                 {
                     if ( _quickTurnCoroutine == null )
                     {
-                        var direction = doubleTap == 1 ? 1 : -1;
+                        var direction = doubleTap == (int)BaseInputManager.NavDirections.Right ? 1 : -1;
                         _quickTurnCoroutine = StartCoroutine( C_Quickturn( direction, 60f ) );
                     }
                 }
-                else if ( doubleTap == 0 || doubleTap == 2 )
+                else if ( doubleTap == (int)BaseInputManager.NavDirections.Up || doubleTap == (int)BaseInputManager.NavDirections.Down )
                 {
-                    if ( doubleTap != 0 && _quickTurnCoroutine == null )
+                    if ( doubleTap != (int)BaseInputManager.NavDirections.Up && _quickTurnCoroutine == null )
                     {
                         var direction = UnityEngine.Random.Range( 0, 2 ) == 0 ? -1 : 1;
                         _quickTurnCoroutine = StartCoroutine( C_Quickturn( direction, 180f, 2f ) );

@@ -1,6 +1,7 @@
 using System.Collections;
 using Norvonor.LPEngine.Interactables;
 using UnityEngine;
+using Norvonor.LPEngine.Inputs;
 
 namespace Norvonor.LPEngine.Players
 {
@@ -39,11 +40,11 @@ namespace Norvonor.LPEngine.Players
 
             int direction;
             var hasNavInput = GameManager.INPUT.GetMenuNav( out direction );
-            if ( hasNavInput && direction == 1 )
+            if ( hasNavInput && direction == (int)BaseInputManager.NavDirections.Right )
             {
                 SwitchTarget( 1 );
             }
-            else if(hasNavInput && direction == 3)
+            else if(hasNavInput && direction == (int)BaseInputManager.NavDirections.Left)
             {
                 SwitchTarget( -1 );
             }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Norvonor.LPEngine.Inputs;
 
 namespace Norvonor.LPEngine.Cameras
 {
@@ -124,10 +125,10 @@ namespace Norvonor.LPEngine.Cameras
             {
                 switch (input)
                 {
-                    case 1:
+                    case (int)BaseInputManager.NavDirections.Right:
                         SwitchTarget(GameManager.INPUT.InvertXAxis ? -1 : 1);
                         break;
-                    case 3:
+                    case (int)BaseInputManager.NavDirections.Left:
                         SwitchTarget(GameManager.INPUT.InvertXAxis ? 1 : -1);
                         break;
                 }

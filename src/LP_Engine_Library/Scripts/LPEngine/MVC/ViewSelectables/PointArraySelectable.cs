@@ -1,6 +1,7 @@
 using UnityEngine;
 using Norvonor.LPEngine.Options;
 using Norvonor.LPEngine.Actions;
+using Norvonor.LPEngine.Inputs;
 
 namespace Norvonor.LPEngine.MVC
 {
@@ -47,7 +48,7 @@ namespace Norvonor.LPEngine.MVC
 
             if (GameManager.INPUT.GetMenuNav(out int menuNav))
             {
-                int pointMovement = menuNav == 3 ? -1 : menuNav == 1 ? 1 : 0;
+                int pointMovement = menuNav == (int)BaseInputManager.NavDirections.Left ? -1 : menuNav == (int)BaseInputManager.NavDirections.Right ? 1 : 0;
                 _currentPoint += pointMovement;
                 _currentPoint = Mathf.Clamp(_currentPoint, 0, _points.Length - 1);
                 RefreshIcons(_currentPoint);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Norvonor.LPEngine.Inputs;
 
 namespace Norvonor.LPEngine.MVC
 {
@@ -88,7 +89,7 @@ namespace Norvonor.LPEngine.MVC
 
             if (GameManager.INPUT.GetMenuNav(out int nav))
             {
-                if (nav == 1 && _currentIndex < _cards.Length - 1)
+                if (nav == (int)BaseInputManager.NavDirections.Right && _currentIndex < _cards.Length - 1)
                 {
                     _currentIndex++;
                     if (_indicator != null)
@@ -97,7 +98,7 @@ namespace Norvonor.LPEngine.MVC
                     }
                     _movementCoroutine = StartCoroutine(C_MovementCoroutine());
                 }
-                else if (nav == 3 && _currentIndex > 0)
+                else if (nav == (int)BaseInputManager.NavDirections.Left && _currentIndex > 0)
                 {
                     _currentIndex--;
                     if (_indicator != null)
@@ -123,12 +124,12 @@ namespace Norvonor.LPEngine.MVC
                 return;
             }
 
-            if (direction == 1 && _currentIndex < _cards.Length - 1)
+            if (direction == (int)BaseInputManager.NavDirections.Right && _currentIndex < _cards.Length - 1)
             {
                 _currentIndex++;
                 _movementCoroutine = StartCoroutine(C_MovementCoroutine());
             }
-            else if (direction == 3 && _currentIndex > 0)
+            else if (direction == (int)BaseInputManager.NavDirections.Left && _currentIndex > 0)
             {
                 _currentIndex--;
                 _movementCoroutine = StartCoroutine(C_MovementCoroutine());
