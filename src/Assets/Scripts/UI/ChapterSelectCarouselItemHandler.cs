@@ -32,7 +32,7 @@ namespace Norvonor.LPEngine.UI
             }
 
             // Pause and jump into next scene
-            GameManager.GAME.SetPause(true, gameObject, "CONTEXT_PAUSE_LOCK");
+            GameManager.GAME.SetPause(true, gameObject, BaseViewContext.PAUSE_LOCK);
 
             // Now run the "clear" transition
             float modTime = _transitionOutArgs.Duration * 0.9f;
@@ -51,7 +51,7 @@ namespace Norvonor.LPEngine.UI
             {
                 void run()
                 {
-                    GameManager.GAME.SetPause(false, gameObject, "CONTEXT_PAUSE_LOCK");
+                    GameManager.GAME.SetPause(false, gameObject, BaseViewContext.PAUSE_LOCK);
                     GameManager.SetComingFromChapterSelect();
                     GameManager.SCENE.LoadSubScenes(data.ScenesToLoad, null, true);
                 }

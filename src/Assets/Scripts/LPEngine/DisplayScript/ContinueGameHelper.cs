@@ -3,6 +3,7 @@ using Norvonor.LPEngine.Transitions;
 using Norvonor.LPEngine.UI;
 using Norvonor.LPEngine.Utilities;
 using UnityEngine;
+using Norvonor.LPEngine.MVC;
 
 namespace Norvonor.LPEngine
 {
@@ -51,12 +52,12 @@ namespace Norvonor.LPEngine
             Sounds.AmbientAudioManager.Instance.ClearAllAmbientAudio(.5f);
 
             //Pause and do the transition now
-            GameManager.GAME.SetPause(true, this.gameObject, "CONTEXT_PAUSE_LOCK");
+            GameManager.GAME.SetPause(true, this.gameObject, BaseViewContext.PAUSE_LOCK);
             GameManager.TransitionManager.RunTransition(_args, true, null, null, () =>
             {
                 GameManager.SetComingFromChapterSelect();
 
-                GameManager.GAME.SetPause(false, this.gameObject, "CONTEXT_PAUSE_LOCK");
+                GameManager.GAME.SetPause(false, this.gameObject, BaseViewContext.PAUSE_LOCK);
 
                 GameManager.SCENE.LoadSubScenes(data.ScenesToLoad, null, true);
             });

@@ -28,6 +28,6 @@ namespace Norvonor.LPEngine.UI
 		/// <summary>
 		/// OverrideTextDisplayKey property.
 		/// </summary>
-		public string OverrideTextDisplayKey => "FadeOn";
+		public string OverrideTextDisplayKey => FadeOnTextDisplayHandler.KEY;
 	}
 }

@@ -28,6 +28,6 @@ namespace Norvonor.LPEngine.UI
 		/// <summary>
 		/// OverrideTextDisplayKey property.
 		/// </summary>
-		public string OverrideTextDisplayKey => "WordWriteOn";
+		public string OverrideTextDisplayKey => WordWriteTextDisplayHandler.KEY;
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Norvonor.LPEngine.Transitions;
+using Norvonor.LPEngine.MVC;
 
 
 namespace Norvonor.LPEngine.Actions
@@ -10,7 +11,7 @@ namespace Norvonor.LPEngine.Actions
 
         public override void DoAction()
         {
-            GameManager.GAME.SetPause(true, gameObject, "CONTEXT_PAUSE_LOCK");
+            GameManager.GAME.SetPause(true, gameObject, BaseViewContext.PAUSE_LOCK);
             GameManager.TransitionManager.RunTransition(_transitionArgs, true, null, null, OnTransitionComplete);
         }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Norvonor.LPEngine.Sounds;
 using Norvonor.LPEngine.Transitions;
+using Norvonor.LPEngine.MVC;
 
 namespace Norvonor.LPEngine.Actions
 {
@@ -15,11 +16,11 @@ namespace Norvonor.LPEngine.Actions
         {
             GameManager.MUSIC.ClearAllMusic(_audioFadeDuration);
             AmbientAudioManager.Instance.ClearAllAmbientAudio(_audioFadeDuration);
-            GameManager.GAME.SetPause(true, gameObject, "CONTEXT_PAUSE_LOCK");
+            GameManager.GAME.SetPause(true, gameObject, BaseViewContext.PAUSE_LOCK);
             GameManager.TransitionManager.RunTransition(_args, true, null, null, ()=>
             {
                 GameManager.SetComingFromChapterSelect();
-                GameManager.GAME.SetPause(false, gameObject, "CONTEXT_PAUSE_LOCK");
+                GameManager.GAME.SetPause(false, gameObject, BaseViewContext.PAUSE_LOCK);
                 GameManager.SCENE.LoadSubScenes(_startScenes, null, true);
             });
         }
