@@ -20,10 +20,10 @@ namespace Norvonor.LPEngine.Options
         {
             if (index == 0)
             {
-                if(SingletonMonoBehavior<ColorProviderManager>.Instance != null)
+                if(ColorProviderManager.Instance != null)
                 {
-                    SingletonMonoBehavior<ColorProviderManager>.Instance.UnlockColor(ColorKey.DialogBackground);
-                    SingletonMonoBehavior<ColorProviderManager>.Instance.UnlockColor(ColorKey.DialogText);
+                    ColorProviderManager.Instance.UnlockColor(ColorKey.DialogBackground);
+                    ColorProviderManager.Instance.UnlockColor(ColorKey.DialogText);
 
                     var setColActions = FindObjectsOfType<SetKeyedColorAction>();
 
@@ -40,10 +40,10 @@ namespace Norvonor.LPEngine.Options
             
             var mapping = _mappings[clampedIndex];
             
-            if(SingletonMonoBehavior<ColorProviderManager>.Instance != null)
+            if(ColorProviderManager.Instance != null)
             {
-                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogBackground, mapping.BgColor);
-                SingletonMonoBehavior<ColorProviderManager>.Instance.LockColor(ColorKey.DialogText, mapping.TextColor);
+                ColorProviderManager.Instance.LockColor(ColorKey.DialogBackground, mapping.BgColor);
+                ColorProviderManager.Instance.LockColor(ColorKey.DialogText, mapping.TextColor);
             }
         }
     }

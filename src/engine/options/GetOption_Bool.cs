@@ -10,7 +10,7 @@ namespace Norvonor.LPEngine.Options
         
         public override bool GetOptionValue()
         {
-            return SingletonMonoBehavior<OptionsManager>.Instance != null && SingletonMonoBehavior<OptionsManager>.Instance.GetOptionValue_Bool(_key);
+            return OptionsManager.Instance != null && OptionsManager.Instance.GetOptionValue_Bool(_key);
         }
     }
 }

@@ -10,8 +10,8 @@ namespace Norvonor.LPEngine.Options
 
         public override float GetOptionValue()
         {
-            return SingletonMonoBehavior<OptionsManager>.Instance != null
-                ? SingletonMonoBehavior<OptionsManager>.Instance.GetOptionValue_Float(_key)
+            return OptionsManager.Instance != null
+                ? OptionsManager.Instance.GetOptionValue_Float(_key)
                 : 0f;
         }
     }

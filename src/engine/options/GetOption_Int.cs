@@ -10,8 +10,8 @@ namespace Norvonor.LPEngine.Options
 
         public override int GetOptionValue()
         {
-            return SingletonMonoBehavior<OptionsManager>.Instance != null
-                ? SingletonMonoBehavior<OptionsManager>.Instance.GetOptionValue_Int(_key)
+            return OptionsManager.Instance != null
+                ? OptionsManager.Instance.GetOptionValue_Int(_key)
                 : 0;
         }
     }

@@ -83,9 +83,9 @@ namespace Norvonor.LPEngine.Transitions
             BaseTransitionArgs transitionOut = _transitionOut;
             if (transitionOut != null)
             {
-                if (SingletonMonoBehavior<ColorProviderManager>.Instance != null)
+                if (ColorProviderManager.Instance != null)
                 {
-                    Color transitionColor = SingletonMonoBehavior<ColorProviderManager>.Instance.GetColor(ColorKey.DialogBackground);
+                    Color transitionColor = ColorProviderManager.Instance.GetColor(ColorKey.DialogBackground);
                     transitionOut.Color = transitionColor;
                 }
                 Promise execute = GameManager.TransitionManager.RunTransition(transitionOut, true);
@@ -98,9 +98,9 @@ namespace Norvonor.LPEngine.Transitions
             BaseTransitionArgs transitionIn = _transitionIn;
             if (transitionIn != null && GameManager.TransitionManager.IsInTransition == false)
             {
-                if (SingletonMonoBehavior<ColorProviderManager>.Instance != null)
+                if (ColorProviderManager.Instance != null)
                 {
-                    Color transitionColor = SingletonMonoBehavior<ColorProviderManager>.Instance.GetColor(ColorKey.DialogBackground);
+                    Color transitionColor = ColorProviderManager.Instance.GetColor(ColorKey.DialogBackground);
                     transitionIn.Color = transitionColor;
                 }
                 Promise execute = GameManager.TransitionManager.RunTransition(transitionIn, false);

@@ -39,7 +39,7 @@ namespace Norvonor.LPEngine.Inputs
 
         public void DoUpdate()
         {
-            _isEnabled = SingletonMonoBehavior<OptionsManager>.Instance.VirtualJoystickEnabled;
+            _isEnabled = OptionsManager.Instance.VirtualJoystickEnabled;
 
             if (!_isEnabled || GameManager.PAUSE.IsPaused() || PauseMenuController.SUPPRESS_PAUSE_MENU)
             {

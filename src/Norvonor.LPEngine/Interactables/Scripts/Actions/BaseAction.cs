@@ -20,7 +20,7 @@ namespace Norvonor.LPEngine.Actions
 
         public override void DoAction(float value)
         {
-            SingletonMonoBehavior<Options.OptionsManager>.Instance.SetOptionValue(_key, value);
+            Options.OptionsManager.Instance.SetOptionValue(_key, value);
         }
     }
 
@@ -31,7 +31,7 @@ namespace Norvonor.LPEngine.Actions
 
         public override void DoAction(bool value)
         {
-            SingletonMonoBehavior<Options.OptionsManager>.Instance.SetOptionValue(_key, value ? 1f : 0f);
+            Options.OptionsManager.Instance.SetOptionValue(_key, value ? 1f : 0f);
         }
     }
 
@@ -42,7 +42,7 @@ namespace Norvonor.LPEngine.Actions
 
         public override void DoAction(int value)
         {
-            SingletonMonoBehavior<Options.OptionsManager>.Instance.SetOptionValue(_key, value);
+            Options.OptionsManager.Instance.SetOptionValue(_key, value);
         }
     }
 

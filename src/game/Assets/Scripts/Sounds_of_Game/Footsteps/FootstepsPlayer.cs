@@ -95,7 +95,7 @@ namespace Norvonor.LPEngine.Sounds.Footsteps
             _controllerTransform = _controller.transform;
             _layer = (1 << _groundTagLayer);
 
-            var provider = SingletonMonoBehavior<FootstepsCollectionProvider>.Instance;
+            var provider = FootstepsCollectionProvider.Instance;
             if (provider != null)
             {
                 _fallbackFootstepsCollection = provider.FallbackCollection;
