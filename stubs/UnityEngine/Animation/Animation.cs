@@ -12,7 +12,6 @@ namespace UnityEngine
         private const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         [SerializeField] private AnimationClip m_Animation;
-        [SerializeField] private AnimationClip[] m_Animations;
 
         private AnimationClip _playing;
         private float _time;
@@ -26,28 +25,13 @@ namespace UnityEngine
             set => m_Animation = value;
         }
 
-        public bool isPlaying => _playing != null;
-
-        public bool IsPlaying(string name) => _playing != null && _playing.name == name;
-
         public bool Play() => Begin(m_Animation);
-
-        public bool Play(string animation) => Begin(FindClip(animation));
 
         public void Stop()
         {
             _playing = null;
             _time = 0f;
             _session++;
-        }
-
-        private AnimationClip FindClip(string name)
-        {
-            if (m_Animation != null && m_Animation.name == name)
-            {
-                return m_Animation;
-            }
-            return (m_Animations ?? Array.Empty<AnimationClip>()).FirstOrDefault(c => c != null && c.name == name);
         }
 
         private bool Begin(AnimationClip clip)

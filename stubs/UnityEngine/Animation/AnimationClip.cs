@@ -17,16 +17,6 @@ namespace UnityEngine
 
         public float length { get; private set; }
 
-        public AnimationEvent[] events
-        {
-            get => _events.ToArray();
-            set
-            {
-                _events.Clear();
-                _events.AddRange((value ?? new AnimationEvent[0]).Where(e => e != null));
-            }
-        }
-
         public void AddEvent(AnimationEvent evt)
         {
             if (evt == null)

@@ -1,5 +1,5 @@
-// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): Animator, kept as its parameters (by name hash),
-// layer weights and speed; no state machine runs, so a trigger (a bool parameter) stays set until ResetTrigger.
+// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): Animator, kept as its parameters (by name hash)
+// and layer weights; no state machine runs, so a trigger (a bool parameter) stays set.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,14 +11,6 @@ namespace UnityEngine
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
 
-        [SerializeField] private float m_Speed = 1f;
-
-        public float speed
-        {
-            get => m_Speed;
-            set => m_Speed = value;
-        }
-
         public static int StringToHash(string name) => NameHash.Crc32(name);
 
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
@@ -28,8 +20,6 @@ namespace UnityEngine
         public float GetFloat(string name) => GetFloat(StringToHash(name));
 
         public float GetFloat(int id) => _floats.TryGetValue(id, out var value) ? value : 0f;
-
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
 
         public void SetInteger(int id, int value) => _integers[id] = value;
 
@@ -48,10 +38,6 @@ namespace UnityEngine
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 
         public void SetTrigger(int id) => _bools[id] = true;
-
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-
-        public void ResetTrigger(int id) => _bools[id] = false;
 
         public void SetLayerWeight(int layerIndex, float weight) => _layerWeights[layerIndex] = weight;
 
