@@ -44,10 +44,6 @@ namespace UnityEngine
         public RequireComponent(Type type)
         {
         }
-
-        public RequireComponent(Type type, Type type2)
-        {
-        }
     }
 
     public sealed class ExecuteInEditMode : Attribute

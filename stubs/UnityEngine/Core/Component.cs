@@ -1,6 +1,5 @@
 // Part of the plain stand-in for the Unity engine (stubs/UnityEngine): Component, Behaviour and MonoBehaviour,
 // the messages Unity sends them and their coroutines.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -43,15 +42,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
-        public T GetComponentInParent<T>(bool includeInactive = false) => _gameObject.GetComponentInParent<T>(includeInactive);
         internal virtual bool IsEnabledForMessages => true;
 
         internal void AwakeAndEnable()
@@ -166,8 +162,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
 
         public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutine(routine);
-
-        public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutine(this, routine);
 
     }
 }

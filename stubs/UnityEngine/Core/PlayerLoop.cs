@@ -119,14 +119,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var coroutine in _coroutines.Where(c => c.Owner == owner && c.Routine == routine).ToList())
-            {
-                Finish(coroutine);
-            }
-        }
-
         internal static void StopCoroutinesOf(Component owner)
         {
             foreach (var coroutine in _coroutines.Where(c => ReferenceEquals(c.Owner, owner)).ToList())

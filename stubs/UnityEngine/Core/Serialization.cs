@@ -116,7 +116,7 @@ namespace UnityEngine
 
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, bool worldSpace, Func<(Vector3, Quaternion)> pose = null)
+        internal static Object Clone(Object original, Transform parent, bool worldSpace)
         {
             if (original is ScriptableObject scriptable)
             {
@@ -139,12 +139,6 @@ namespace UnityEngine
                 if (parent != null)
                 {
                     root.transform.SetParent(parent, worldSpace);
-                }
-                if (pose != null)
-                {
-                    var (position, rotation) = pose();
-                    root.transform.position = position;
-                    root.transform.rotation = rotation;
                 }
                 result = map[original];
             });
