@@ -103,8 +103,6 @@ namespace UnityEngine.InputSystem.Controls
 
         public AxisControl y { get; }
 
-        public Vector2 ReadValue() => new Vector2(x.ReadValue(), y.ReadValue());
-
         internal virtual void Set(Vector2 value)
         {
             x.Pending = value.x;
