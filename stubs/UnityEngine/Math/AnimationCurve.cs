@@ -53,28 +53,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => _keys.Count;
-
-        public int AddKey(float time, float value)
-        {
-            return AddKey(new Keyframe(time, value));
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < _keys.Count && _keys[i].time < key.time)
-            {
-                i++;
-            }
-            if (i < _keys.Count && _keys[i].time == key.time)
-            {
-                return -1;
-            }
-            _keys.Insert(i, key);
-            return i;
-        }
-
         public float Evaluate(float time)
         {
             int n = _keys.Count;

@@ -12,18 +12,6 @@ namespace UnityEngine
             _direction = direction.normalized;
         }
 
-        public Vector3 origin
-        {
-            get => _origin;
-            set => _origin = value;
-        }
-
-        public Vector3 direction
-        {
-            get => _direction;
-            set => _direction = value.normalized;
-        }
-
         public Vector3 GetPoint(float distance)
         {
             return _origin + _direction * distance;
