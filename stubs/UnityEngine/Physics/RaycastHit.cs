@@ -12,7 +12,5 @@ namespace UnityEngine
         public float distance { get; internal set; }
 
         public int triangleIndex { get; internal set; }
-
-        public Transform transform => collider != null ? collider.transform : null;
     }
 }
