@@ -40,22 +40,6 @@ namespace UnityEngine
         private Shader _replacementShader;
         private string _replacementTag = "";
 
-        /// <summary>The first enabled camera on an active object tagged "MainCamera", or null.</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (var camera in FindObjectsOfType<Camera>())
-                {
-                    if (camera.enabled && camera.CompareTag("MainCamera"))
-                    {
-                        return camera;
-                    }
-                }
-                return null;
-            }
-        }
-
         public float depth
         {
             get => m_Depth;

@@ -1,39 +1,11 @@
-// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): renderers as plain state (enabled, materials)
+// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): renderers as plain state
 // with world bounds computed from what they draw.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private Material[] m_Materials;
-        private bool _instanced;
-
-        public bool enabled
-        {
-            get => m_Enabled;
-            set => m_Enabled = value;
-        }
-
-        public Material sharedMaterial
-        {
-            get => m_Materials != null && m_Materials.Length > 0 ? m_Materials[0] : null;
-            set => SetFirst(value, false);
-        }
-
-        /// <summary>This renderer's own first material: the shared materials are copied on first use, as Unity does.</summary>
-        public Material material
-        {
-            get
-            {
-                Instance();
-                return sharedMaterial;
-            }
-            set => SetFirst(value, true);
-        }
-
         /// <summary>The world-space box around what this renderer draws.</summary>
         public Bounds bounds
         {
@@ -60,31 +32,6 @@ namespace UnityEngine
 
         // The box around what is drawn, in this object's local space; null when nothing is drawn.
         internal virtual Bounds? LocalBounds() => null;
-
-        private void SetFirst(Material value, bool instanced)
-        {
-            if (m_Materials == null || m_Materials.Length == 0)
-            {
-                m_Materials = new[] { value };
-            }
-            else
-            {
-                m_Materials = (Material[])m_Materials.Clone();
-                m_Materials[0] = value;
-            }
-            _instanced = instanced;
-        }
-
-        private void Instance()
-        {
-            if (_instanced)
-            {
-                return;
-            }
-            m_Materials = (m_Materials ?? Array.Empty<Material>())
-                .Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
-            _instanced = true;
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -101,12 +48,6 @@ namespace UnityEngine
         [SerializeField] private Mesh m_Mesh;
         [SerializeField] private Transform[] m_Bones;
         [SerializeField] private Transform m_RootBone;
-
-        public Mesh sharedMesh
-        {
-            get => m_Mesh;
-            set => m_Mesh = value;
-        }
 
         public Transform[] bones
         {
@@ -126,19 +67,12 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_FlipX;
 
         public Sprite sprite
         {
             get => m_Sprite;
             set => m_Sprite = value;
-        }
-
-        public Color color
-        {
-            get => m_Color;
-            set => m_Color = value;
         }
 
         public bool flipX

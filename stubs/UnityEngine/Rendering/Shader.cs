@@ -52,31 +52,19 @@ namespace UnityEngine
 
         public static void SetGlobalFloat(int nameID, float value) => _floats[nameID] = value;
 
-        public static void SetGlobalFloat(string name, float value) => SetGlobalFloat(PropertyToID(name), value);
-
         public static float GetGlobalFloat(int nameID) => _floats.TryGetValue(nameID, out var value) ? value : 0f;
 
         public static float GetGlobalFloat(string name) => GetGlobalFloat(PropertyToID(name));
 
         public static void SetGlobalInt(int nameID, int value) => SetGlobalFloat(nameID, value);
 
-        public static void SetGlobalInt(string name, int value) => SetGlobalFloat(PropertyToID(name), value);
-
-        public static int GetGlobalInt(int nameID) => (int)GetGlobalFloat(nameID);
-
-        public static int GetGlobalInt(string name) => GetGlobalInt(PropertyToID(name));
-
         public static void SetGlobalVector(int nameID, Vector4 value) => _vectors[nameID] = value;
-
-        public static void SetGlobalVector(string name, Vector4 value) => SetGlobalVector(PropertyToID(name), value);
 
         public static Vector4 GetGlobalVector(int nameID) => _vectors.TryGetValue(nameID, out var value) ? value : default;
 
         public static Vector4 GetGlobalVector(string name) => GetGlobalVector(PropertyToID(name));
 
         public static void SetGlobalColor(int nameID, Color value) => SetGlobalVector(nameID, new Vector4(value.r, value.g, value.b, value.a));
-
-        public static void SetGlobalColor(string name, Color value) => SetGlobalColor(PropertyToID(name), value);
 
         public static Color GetGlobalColor(int nameID)
         {
@@ -87,12 +75,6 @@ namespace UnityEngine
         public static Color GetGlobalColor(string name) => GetGlobalColor(PropertyToID(name));
 
         public static void SetGlobalTexture(int nameID, Texture value) => _textures[nameID] = value;
-
-        public static void SetGlobalTexture(string name, Texture value) => SetGlobalTexture(PropertyToID(name), value);
-
-        public static Texture GetGlobalTexture(int nameID) => _textures.TryGetValue(nameID, out var value) ? value : null;
-
-        public static Texture GetGlobalTexture(string name) => GetGlobalTexture(PropertyToID(name));
 
         internal static void ResetState()
         {

@@ -31,7 +31,5 @@ namespace UnityEngine
         }
 
         public int depth { get; set; }
-
-        public bool Create() => true;
     }
 }
