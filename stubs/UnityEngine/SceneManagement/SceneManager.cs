@@ -101,8 +101,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(new AsyncOperation(true), () => Load(sceneName, mode));
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
             => Queue(new AsyncOperation(false), () => Load(sceneName, mode));
 
