@@ -1,4 +1,4 @@
-// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): the screen's size (set by the host) and the
+// Part of the plain stand-in for the Unity engine (stubs/UnityEngine): the screen's size (fixed at 1920 by 1080) and the
 // cursor state the game sets.
 namespace UnityEngine
 {

@@ -1,5 +1,5 @@
 // Part of the plain stand-in for the Unity engine (stubs/UnityEngine): the host's part for the application: its
-// folders, the screen size, text assets and asset bundle contents.
+// folders, text assets and asset bundle contents.
 namespace UnityEngine
 {
     public static partial class UnityHost
