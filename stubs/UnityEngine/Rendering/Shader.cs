@@ -1,5 +1,5 @@
 // Part of the plain stand-in for the Unity engine (stubs/UnityEngine): Shader, with the property id table and the
-// global shader properties the scripts set (kept as values the host can read back).
+// global shader properties the scripts set (kept as values; all but the textures can be read back).
 using System.Collections.Generic;
 
 namespace UnityEngine
